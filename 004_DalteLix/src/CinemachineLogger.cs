@@ -1,0 +1,32 @@
+using Cinemachine;
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+
+public class CinemachineLogger : MonoBehaviour {
+    CinemachineBrain _brain;
+    private void OnEnable() {
+        OnEnableAsync().Forget();
+    }
+    private async UniTaskVoid OnEnableAsync() {
+        // Polls once per frame until a brain exists; the wait is cancelled when this component is
+        // destroyed.
+        while ((_brain = FindFirstObjectByType<CinemachineBrain>()) == null) {
+            await UniTask.Yield(destroyCancellationToken);
+        }
+        _brain.m_CameraActivatedEvent.AddListener(Log);
+    }
+    /// <summary>
+    /// Re-enabling starts a new search and adds the listener again, so removal here keeps one
+    /// listener per enable.
+    /// </summary>
+    private void OnDisable() {
+        if (_brain != null) {
+            _brain.m_CameraActivatedEvent.RemoveListener(Log);
+        }
+    }
+
+    void Log(ICinemachineCamera cam1, ICinemachineCamera cam2) {
+        // The first event argument is the incoming camera.
+        Debug.Log("[VCAM] *New* active virtual camera: <b>"+ cam1.Name + "</b>", cam1.VirtualCameraGameObject);
+    }
+}

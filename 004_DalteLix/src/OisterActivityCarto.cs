@@ -1,0 +1,53 @@
+using System.Collections;
+
+public class OisterActivityCarto : OisterActivityBuilding
+{
+    /// <summary>
+    /// Placing the cartographer unlocks the map, but only when a save is loaded.
+    /// </summary>
+    public override void onBuildingPlaced()
+    {
+        base.onBuildingPlaced();
+        if (SaveMgr.HasSave)
+        {
+            SaveViewEvents.doUnlockMap();
+        }
+    }
+
+    protected override bool EvalMustExpress()
+    {
+        if (SaveMgr.HasSave && GlobalCartographer.Instance.hasSomethingForCarto())
+        {
+            return true;
+        }
+        return base.EvalMustExpress();
+    }
+
+    /// <summary>
+    /// The reveal feedback, the sound and the interaction re-evaluation happen only when new
+    /// discoveries were actually solved.
+    /// </summary>
+    protected override IEnumerator ExecBuildingActivity()
+    {
+        yield return null;
+        if (GlobalCartographer.Instance.CartoSolveNewDiscoveries())
+        {
+            CommonUiMgr.instance.discoveryFeedback.callMapReveal(true, false);
+            FmodWrapper.Instance.playGlobalEmitter("map_reveal");
+            OisterActivityTrigger.eventEvalInteract(false);
+        }
+    }
+
+    public override string stringify()
+    {
+        string text = base.stringify();
+        if (SaveMgr.HasSave)
+        {
+            text += stringifyFormatStatus(GlobalCartographer.Instance.hasSomethingForCarto(), "+carto.content");
+            text = text + "\ncartographer?" + GlobalCartographer.Instance?.ToString();
+        }
+
+        return text;
+    }
+
+}

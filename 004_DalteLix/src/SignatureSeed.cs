@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A distinct asset type with its own create menu. It adds no members to SignatureEncyclopedia.
+/// </summary>
+[CreateAssetMenu(menuName = "Merlies/Signatures/seed", order = 1)]
+public class SignatureSeed : SignatureEncyclopedia
+{
+
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Merlies/Achievements/+tachiev.book", order = 1)]
+public class TachievementBook : DataAchievement
+{
+	[Tooltip("encyclo contains all book signature?")]
+	public BookEncyclopedia book;
+
+	/// <summary>
+	/// Satisfied only when every page is in the encyclopedia. Encyclopedia.Instance must exist.
+	/// </summary>
+	public override bool isSatisfied()
+	{
+		if (book == null)
+		{
+			TiniesAchievements.log("book:not setup", this);
+			return false;
+		}
+		if (!book.HasPages)
+		{
+			TiniesAchievements.log("book:no page?", this);
+			return false;
+		}
+		int num = 0;
+		SignatureEncyclopedia[] pages = book.Pages;
+		foreach (SignatureEncyclopedia signatureEncyclopedia in pages)
+		{
+			if (!Encyclopedia.Instance.Contains(signatureEncyclopedia))
+			{
+				// Stops at the first unknown page. num counts the pages known before it, so "2/5"
+				// means the third page is missing.
+				TiniesAchievements.log("book.unknown(yet) : " + signatureEncyclopedia + " " + num + "/" + book.Pages.Length, this);
+				return false;
+			}
+			num++;
+		}
+		return true;
+	}
+}

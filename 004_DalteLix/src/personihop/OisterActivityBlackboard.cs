@@ -1,0 +1,9 @@
+namespace personihop
+{
+    /// <summary>
+    /// Inherits all behaviour from OisterActivityDialogsCond without changes.
+    /// </summary>
+    public class OisterActivityBlackboard : OisterActivityDialogsCond
+    {
+    }
+}
