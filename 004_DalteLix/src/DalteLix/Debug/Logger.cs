@@ -57,7 +57,7 @@ public class Logger {
 	/// callingMethod is passed on explicitly, so Winston records the original caller rather than
 	/// "Log".
 	/// </summary>
-	void Log(LogLevel level, string message, Object context, string callingMethod) => Winston.Log(level, channel, message, context, callingMethod);
+	void Log(LogLevel level, string message, Object context, string callingMethod) => Winston.Log(level, channel, message, context ?? this.context, callingMethod);
 
 }
 
