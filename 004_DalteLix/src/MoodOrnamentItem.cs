@@ -1,4 +1,3 @@
-using Zenbevel.FWP;
 using Cinemachine;
 using selnelix.save;
 using DalteLix.Animotion;

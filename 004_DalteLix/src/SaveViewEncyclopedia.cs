@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Library.Hephae;
-using fwp.localization;
 using selnelix.save;
 
 public static class SaveViewEncyclopedia //* all the get/set are knitted here

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using UnityEngine;
-using Library.Hephae;
 using DalteLix.Anify;
 using DalteLix.Map;
-using DalteLix.Interactive;
 using selnelix.save;
 
 public static class SaveViewEvents //* all the unlock are knitted here

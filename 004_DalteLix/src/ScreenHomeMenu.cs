@@ -76,7 +76,7 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
         FmodWrapper.Instance.refresh();
         FmodWrapper.Instance.playGlobalEmitter("homescreen_open");
         // Covering first makes the reveal always start from a fully covered screen.
-        Fader.CoverScreen(coverEvidence: true);
+        Fader.CoverScreen(forceAtEnd: true);
         Fader.RevealScreen();
         subSettings.Init();
         subSettings.SetMediator(this);
@@ -86,7 +86,7 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
         subHome.SetMediator(this);
         subHome.AppearInstantly();
         subHome.FooterBar.DisappearInstantly();
-        TiniesLanguages.subReact(this);
+        TiniesLanguages.subReact(this, true);
         updateLocalizedLogo();
         // Removing before adding keeps a single subscription when the screen is opened again.
         SaveSlots.onSlotChanged -= onSlotChanged;

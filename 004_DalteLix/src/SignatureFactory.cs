@@ -1,7 +1,6 @@
 using fwp.industries;
 using UnityEngine;
 using System;
-using fwp.tools;
 using Cysharp.Threading.Tasks;
 
 

@@ -1,5 +1,4 @@
 using System;
-using FWP.Serialization;
 using UnityEngine;
 
 /// <summary>

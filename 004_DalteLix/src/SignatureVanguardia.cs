@@ -1,5 +1,3 @@
-using FWP.App;
-using FWP.Book;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "Merlies/Signatures/vanguardia", order = 1)]

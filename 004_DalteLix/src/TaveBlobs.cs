@@ -2,9 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using UnityEngine;
 using selnelix.save;
-using Library.Hephae;
 using DalteLix.Anify;
-using DalteLix.Collections;
 
 //might be of need to build a series of IBlob that name doesnt clash with mono components
 

@@ -18,7 +18,7 @@ public class TiniesSaveDispatcher : SaveDispatcher {
     }
     public TiniesSaveDispatcher(string filename) : base(filename, ".save", SAVE_SERIAL_VERSION) {
         // A version mismatch is only logged; the save is still built.
-        if (!this.IsSerialVersionOlder(SAVE_SERIAL_VERSION)) {
+        if (this.IsSerialVersionOlder(SAVE_SERIAL_VERSION)) {
             Debug.LogWarning("/! serial version missmatch");
             Debug.LogWarning($"serial.missmatch > file:{SerialVersion}");
             Debug.LogWarning($"serial.missmatch > const:{SAVE_SERIAL_VERSION}");

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using fwp.industries.facebook;
 using selnelix.save;
-using MagicAttribute;
 using UnityEngine;
 using UnityEngine.U2D;
 using static SignatureOrnament;

@@ -1,4 +1,3 @@
-using MagicAttribute;
 using UnityEngine;
 using UnityEngine.U2D;
 using static TiniesLanguages;

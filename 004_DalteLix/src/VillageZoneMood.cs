@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Cinemachine;
-using MagicAttribute;
 using UnityEngine;
 using UnityEngine.U2D;
 using static TiniesLanguages;

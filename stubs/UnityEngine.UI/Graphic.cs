@@ -18,7 +18,16 @@ namespace UnityEngine.UI
 		[SerializeField] protected Color m_Color = Color.white;
 		public virtual Color color { get => m_Color; set => m_Color = value; }
 		public bool raycastTarget { get; set; } = true;
-		public virtual Material material { get; set; }
+		[SerializeField] protected Material m_Material;
+		static Material s_DefaultUI;
+		/// <summary>The material every graphic without its own shares (made anew after a reset of the player).</summary>
+		public static Material defaultGraphicMaterial {
+			get {
+				if (s_DefaultUI == null) s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
+				return s_DefaultUI;
+			}
+		}
+		public virtual Material material { get => m_Material != null ? m_Material : defaultGraphicMaterial; set => m_Material = value; }
 		public RectTransform rectTransform => transform as RectTransform;
 		public Canvas canvas => GetComponentInParent<Canvas>();
 		public virtual void SetAllDirty() { }

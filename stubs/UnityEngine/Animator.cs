@@ -146,6 +146,8 @@ namespace UnityEngine
 			if (!keepAnimatorStateOnDisable && _controller != null) Rebind();
 		}
 		internal override void EngineDestroy() => EngineLoop.animators.Remove(this);
+		/// <summary>A clone starts from its controller's defaults, not from the original's state.</summary>
+		internal override void EngineCloned() { if (_controller != null) Rebind(); }
 
 		// ---- parameters ------------------------------------------------------------------
 

@@ -24,6 +24,8 @@ namespace UnityEngine
 				clone.name = srcGo.name + "(Clone)";
 				foreach (var pair in new List<KeyValuePair<object, object>>(map))
 					if (pair.Value is Component c) CopyFields(pair.Key, c, map);
+				foreach (var pair in new List<KeyValuePair<object, object>>(map))
+					if (pair.Value is Component c) c.EngineCloned();
 				if (worldPositionStays) { clone.transform.position = srcGo.transform.position; clone.transform.rotation = srcGo.transform.rotation; }
 				EngineLoop.ActivateTree(clone);
 				return original is GameObject ? clone : (Object)map[original];
@@ -84,8 +86,10 @@ namespace UnityEngine
 		{
 			if (v == null) return null;
 			if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
-			if (shallow) return v;
 			var type = v.GetType();
+			// only persistent listeners are serialized (none here): a clone's event starts empty
+			if (v is Events.UnityEventBase) return Activator.CreateInstance(type, true);
+			if (shallow) return CopyCollection(v, type, map);
 			if (type.IsPrimitive || type.IsEnum || v is string || v is Delegate) return v;
 			if (map.TryGetValue(v, out var done)) return done;
 			if (v is Array arr) {
@@ -106,6 +110,31 @@ namespace UnityEngine
 			if (!type.IsValueType) map[v] = dst;
 			CopyFields(v, dst, map);
 			return dst;
+		}
+
+		/// <summary>The stand-in's own state: a collection is copied one level deep (a clone doesn't share
+		/// its points, materials or values with the original), references into the cloned hierarchy remapped.</summary>
+		static object CopyCollection(object v, Type type, Dictionary<object, object> map)
+		{
+			object Remap(object e) => e is Object o && map.TryGetValue(o, out var m) ? m : e;
+			if (v is Array arr) {
+				var copy = (Array)arr.Clone();
+				if (!type.GetElementType().IsValueType) for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i)), i);
+				return copy;
+			}
+			if (!type.IsGenericType) return v;
+			var def = type.GetGenericTypeDefinition();
+			if (def == typeof(List<>)) {
+				var copy = (IList)Activator.CreateInstance(type);
+				foreach (var e in (IList)v) copy.Add(Remap(e));
+				return copy;
+			}
+			if (def == typeof(Dictionary<,>)) {
+				var copy = (IDictionary)Activator.CreateInstance(type);
+				foreach (DictionaryEntry e in (IDictionary)v) copy[Remap(e.Key)] = Remap(e.Value);
+				return copy;
+			}
+			return v;
 		}
 	}
 }

@@ -37,6 +37,8 @@ namespace UnityEngine
 		internal virtual void EngineEnable() { }
 		internal virtual void EngineDisable() { }
 		internal virtual void EngineDestroy() { }
+		/// <summary>Called on a fresh clone once Instantiate copied the fields.</summary>
+		internal virtual void EngineCloned() { }
 
 		public T GetComponent<T>() => _gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => _gameObject.GetComponent(type);

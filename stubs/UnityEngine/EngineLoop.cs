@@ -186,6 +186,15 @@ namespace UnityEngine
 			return condition();
 		}
 
+		/// <summary>Names a project layer (8 to 31), as the project's tag settings would, for LayerMask and Physics2D.</summary>
+		public static void DefineLayer(int layer, string name) => LayerMask.names[layer] = name;
+
+		/// <summary>The next GUI pass, the first GUI.Button drawn with this text returns true.</summary>
+		public static void PressGUIButton(string text) => GUI.Press(text);
+
+		/// <summary>A click on a UI button: its onClick runs if it is active and interactable.</summary>
+		public static void Click(UI.Button button) => button.Press();
+
 		/// <summary>Back to a fresh player: every object destroyed, no scene, time at zero. The PlayerLoop
 		/// systems (UniTask's) stay.</summary>
 		public static void Reset()
@@ -197,7 +206,14 @@ namespace UnityEngine
 			destroyQueue.Clear(); timedDestroys.Clear(); invokes.Clear();
 			SceneManager.Reset();
 			Application.Reset();
+			PlayerPrefs.Unload();
+			InputSystem.InputSystem.Reset();
 			Time.Reset();
+			Random.InitState(0);
+			LayerMask.ResetNames();
+			GUI.EndPass();
+			Cursor.lockState = CursorLockMode.None;
+			Cursor.visible = true;
 		}
 
 		// ---- lifecycle -------------------------------------------------------------------
@@ -336,6 +352,7 @@ namespace UnityEngine
 				if (!Object.IsAlive(mb) || !mb.started || !mb.isActiveAndEnabled || !Messages.Has(mb, "OnGUI")) continue;
 				Messages.Invoke(mb, "OnGUI");
 			}
+			GUI.EndPass();
 		}
 
 		internal static void RunEndOfFrame()

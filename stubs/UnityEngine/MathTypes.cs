@@ -259,6 +259,27 @@ namespace UnityEngine
 		public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
 		public Vector3 ClosestPoint(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max);
 		public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
+		public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+		/// <summary>Slab test; distance is where the ray enters the box (negative when it starts inside).</summary>
+		public bool IntersectRay(Ray ray, out float distance)
+		{
+			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+			Vector3 mn = min, mx = max;
+			distance = 0f;
+			for (int i = 0; i < 3; i++) {
+				float o = ray.origin[i], d = ray.direction[i];
+				if (Math.Abs(d) < 1e-12f) {
+					if (o < mn[i] || o > mx[i]) return false;
+					continue;
+				}
+				float t1 = (mn[i] - o) / d, t2 = (mx[i] - o) / d;
+				if (t1 > t2) (t1, t2) = (t2, t1);
+				tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
+			}
+			if (tmin > tmax || tmax < 0f) return false;
+			distance = float.IsNegativeInfinity(tmin) ? 0f : tmin;
+			return true;
+		}
 		public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
 		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 		public bool Equals(Bounds o) => m_Center.Equals(o.m_Center) && m_Extents.Equals(o.m_Extents);
@@ -271,6 +292,13 @@ namespace UnityEngine
 	public struct Matrix4x4
 	{
 		public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
+		public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
+		{
+			m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
+			m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
+			m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
+			m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
+		}
 		public float this[int row, int col] {
 			get => this[row + col * 4];
 			set => this[row + col * 4] = value;
@@ -312,6 +340,8 @@ namespace UnityEngine
 		public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
 		public Vector3 MultiplyVector(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 		public Vector3 GetPosition() => new Vector3(m03, m13, m23);
+		/// <summary>The lengths of the three axes the matrix maps to.</summary>
+		public Vector3 lossyScale => new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
 		public Matrix4x4 inverse {
 			get {
 				// Gauss-Jordan on a copy

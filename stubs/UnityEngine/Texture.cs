@@ -22,6 +22,12 @@ namespace UnityEngine
 		public RenderTextureFormat format { get; set; }
 		public int antiAliasing { get; set; } = 1;
 		public bool useMipMap { get; set; }
+		public bool autoGenerateMips { get; set; } = true;
+		public bool enableRandomWrite { get; set; }
+		public bool useDynamicScale { get; set; }
+		public bool useDynamicScaleExplicit { get; set; }
+		public Experimental.Rendering.GraphicsFormat graphicsFormat { get; set; }
+		public Experimental.Rendering.GraphicsFormat depthStencilFormat { get; set; }
 		public bool IsCreated() => created;
 		bool created;
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }

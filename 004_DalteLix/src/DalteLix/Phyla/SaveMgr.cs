@@ -240,7 +240,7 @@ namespace DalteLix.Phyla
 
                 // Together with saveMap's 1s wait and frame yields, a play-mode save takes at
                 // least about 1.78s before writing.
-                await UniTask.WaitForSeconds(0.78f);
+                await UniTask.Delay(TimeSpan.FromSeconds(0.78f));
                 // A failed write is reported only for saves that are not RAM-only.
                 if ( !SaveActive.trySave() && !SaveActive.ramOnly )
                 {
@@ -283,7 +283,7 @@ namespace DalteLix.Phyla
 
 
 
-            await UniTask.WaitForSeconds(1f);
+            await UniTask.Delay(TimeSpan.FromSeconds(1f));
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace DalteLix.Phyla
                 var bootSlot = SaveSlots.getBootSlot();
                 if ( bootSlot != -1)
                 {
-                    fName = SaveSlots.getFileName(slotId: bootSlot);
+                    fName = SaveSlots.getFileName(bootSlot);
                 }
             }
 

@@ -1,0 +1,10 @@
+/// <summary>
+/// Shortcuts on brains.
+/// </summary>
+public static class BrainUtility
+{
+    public static void SetPlayable(BrainBase brain, bool playable)
+    {
+        brain.SetPlayable(playable);
+    }
+}

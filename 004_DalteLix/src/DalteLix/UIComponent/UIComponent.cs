@@ -1,0 +1,90 @@
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+
+namespace DalteLix.UIComponent
+{
+    /// <summary>
+    /// A piece of UI: it appears and disappears (Appear fades a CanvasGroup of the object in), it
+    /// can be selected, and it tells its mediator what happened to it.
+    /// </summary>
+    public class UIComponent : MonoBehaviour
+    {
+        [SerializeField, Tooltip("seconds of the fade of Appear")]
+        private float appearDuration = 0.2f;
+
+        private IUIComponentMediator mediator;
+        private bool selected;
+
+        public bool Selected => selected;
+
+        /// <summary>
+        /// Back to the start: hidden and not selected.
+        /// </summary>
+        public virtual void Init()
+        {
+            selected = false;
+            DisappearInstantly();
+        }
+
+        public virtual void SetMediator(IUIComponentMediator mediator)
+        {
+            this.mediator = mediator;
+        }
+
+        protected void SendNotification(string eventName)
+        {
+            mediator?.Notify(this, eventName);
+        }
+
+        public virtual void Select()
+        {
+            selected = true;
+        }
+
+        public virtual void Deselect()
+        {
+            selected = false;
+        }
+
+        public virtual void AppearInstantly()
+        {
+            gameObject.SetActive(true);
+            var group = GetComponent<CanvasGroup>();
+            if (group != null)
+            {
+                group.alpha = 1f;
+            }
+        }
+
+        public virtual void DisappearInstantly()
+        {
+            gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// Shows the component; with a CanvasGroup, its alpha goes from 0 to 1 in appearDuration
+        /// (unscaled time).
+        /// </summary>
+        public async UniTask Appear()
+        {
+            AppearInstantly();
+            var group = GetComponent<CanvasGroup>();
+            if (group == null || appearDuration <= 0f)
+            {
+                return;
+            }
+            float elapsed = 0f;
+            group.alpha = 0f;
+            while (elapsed < appearDuration)
+            {
+                await UniTask.Yield();
+                if (group == null)
+                {
+                    return;
+                }
+                elapsed += Time.unscaledDeltaTime;
+                group.alpha = Mathf.Clamp01(elapsed / appearDuration);
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using fwp.industries;
+
+/// <summary>
+/// Ornaments, by variant path (sub-NN).
+/// </summary>
+public class FactoryOrnament : FactoryBase<IFactoryRandomPoolObject>
+{
+    protected override string getFolder()
+    {
+        return "ornaments";
+    }
+
+    public static FactoryOrnament get()
+    {
+        return FactoriesMgr.getFactory<FactoryOrnament>();
+    }
+}

@@ -1,0 +1,12 @@
+using fwp.industries;
+
+/// <summary>
+/// Trinkets (ingredients), by sub.
+/// </summary>
+public class FactoryTrinket : FactoryBase<iTiniesFactoryObject>
+{
+    protected override string getFolder()
+    {
+        return "trinkets";
+    }
+}

@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using FMODUnity;
+using UnityEngine;
+
+/// <summary>
+/// The game's sound. Its global emitters are the StudioEventEmitter of its children, called by
+/// the name of their object. One lives for the whole run (made bare when the scenes hold none).
+/// </summary>
+public class FmodWrapper : MonoBehaviour
+{
+    private static FmodWrapper instance;
+
+    public static FmodWrapper Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = FindAnyObjectByType<FmodWrapper>(FindObjectsInactive.Include);
+            }
+            if (instance == null)
+            {
+                instance = new GameObject(nameof(FmodWrapper)).AddComponent<FmodWrapper>();
+            }
+            return instance;
+        }
+    }
+
+    private readonly Dictionary<string, StudioEventEmitter> emitters = new Dictionary<string, StudioEventEmitter>();
+
+    private void Awake()
+    {
+        if (instance != null && instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        instance = this;
+        DontDestroyOnLoad(gameObject);
+        refresh();
+    }
+
+    /// <summary>
+    /// Reads the global emitters again from the children.
+    /// </summary>
+    public void refresh()
+    {
+        emitters.Clear();
+        foreach (var emitter in GetComponentsInChildren<StudioEventEmitter>(true))
+        {
+            emitters[emitter.gameObject.name] = emitter;
+        }
+    }
+
+    /// <summary>
+    /// Every global emitter that plays stops.
+    /// </summary>
+    public void SetupSilence()
+    {
+        foreach (var emitter in emitters.Values)
+        {
+            if (emitter != null && emitter.IsPlaying())
+            {
+                emitter.Stop();
+            }
+        }
+    }
+
+    public void playGlobalEmitter(string uid)
+    {
+        var emitter = getGlobalEmitter(uid);
+        if (emitter != null)
+        {
+            emitter.Play();
+        }
+    }
+
+    public void stopGlobalEmitter(string uid)
+    {
+        var emitter = getGlobalEmitter(uid);
+        if (emitter != null)
+        {
+            emitter.Stop();
+        }
+    }
+
+    private StudioEventEmitter getGlobalEmitter(string uid)
+    {
+        if (emitters.TryGetValue(uid, out var emitter) && emitter != null)
+        {
+            return emitter;
+        }
+        Debug.LogWarning("fmod : no global emitter " + uid, this);
+        return null;
+    }
+}

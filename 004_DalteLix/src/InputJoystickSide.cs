@@ -1,0 +1,8 @@
+/// <summary>
+/// Which stick of the pad.
+/// </summary>
+public enum InputJoystickSide
+{
+    LEFT,
+    RIGHT
+}

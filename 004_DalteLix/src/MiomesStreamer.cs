@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The miomes (the scenes of a biome's parts, named by their uid "biome_part") loaded for the
+/// game, and the one the team is in (focused).
+/// </summary>
+public static class MiomesStreamer
+{
+    public const string miome_village = "village_common";
+
+    private static readonly List<string> miomes = new List<string>();
+    private static string focused;
+
+    public static bool isVillageFocused()
+    {
+        return !string.IsNullOrEmpty(focused) && biomeOf(focused) == biomeOf(miome_village);
+    }
+
+    private static string biomeOf(string miome)
+    {
+        return miome.Split('_')[0];
+    }
+
+    /// <summary>
+    /// Unloads every miome loaded; nothing is focused after.
+    /// </summary>
+    public static async UniTask clearBiomes()
+    {
+        foreach (string miome in miomes.ToArray())
+        {
+            AsyncOperation op = SceneManager.UnloadSceneAsync(miome);
+            if (op != null)
+            {
+                await UniTask.WaitUntil(() => op.isDone);
+            }
+        }
+        miomes.Clear();
+        focused = null;
+    }
+
+    /// <summary>
+    /// Loads the scene of the miome alone (every other scene goes) and focuses it. False when the
+    /// build has no such scene.
+    /// </summary>
+    public static async UniTask<bool> focusMiome(string miome)
+    {
+        AsyncOperation op = SceneManager.LoadSceneAsync(miome);
+        if (op == null)
+        {
+            return false;
+        }
+        await UniTask.WaitUntil(() => op.isDone);
+        miomes.Clear();
+        miomes.Add(miome);
+        focused = miome;
+        return true;
+    }
+}

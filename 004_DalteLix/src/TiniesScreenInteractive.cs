@@ -1,0 +1,321 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace fwp.screens
+{
+    /// <summary>
+    /// A screen the player acts on. It opens when its scene has loaded (Start), queues itself as an
+    /// absorb of the TinySelector while open, and turns the pad into menu steps: a stick pushed
+    /// past half way gives one horizontal or vertical step, a button pressed then released gives
+    /// OnButtonReleased. Input is taken only while interactable: opened, not switched off, and out
+    /// of the no-input time. Once closed the screen goes away (unload).
+    /// </summary>
+    public class TiniesScreenInteractive : MonoBehaviour, ISelectableAbsorb, ISelectableInput
+    {
+        enum State
+        {
+            closed,
+            opening,
+            opened,
+            closing
+        }
+
+        /// <summary>
+        /// A stick step is taken once the stick is pushed past this.
+        /// </summary>
+        const float stick_step = 0.5f;
+
+        /// <summary>
+        /// The screens alive, in creation order.
+        /// </summary>
+        internal static readonly List<TiniesScreenInteractive> screens = new List<TiniesScreenInteractive>();
+
+        State state = State.closed;
+        bool interactable = true;
+        float noInputTimer;
+        readonly HashSet<InputButtons> pressed = new HashSet<InputButtons>();
+        readonly Vector2Int[] sticks = new Vector2Int[2];
+
+        void Awake()
+        {
+            screens.Add(this);
+            screenCreated();
+        }
+
+        void Start()
+        {
+            open();
+        }
+
+        void OnDestroy()
+        {
+            screens.Remove(this);
+            if (state != State.closed)
+            {
+                TinySelector.instance?.unqueueSelection(this);
+            }
+        }
+
+        void Update()
+        {
+            if (noInputTimer <= 0f)
+                return;
+            noInputTimer -= Time.unscaledDeltaTime;
+            if (noInputTimer <= 0f)
+            {
+                onNoInputUnlocked();
+            }
+        }
+
+        /// <summary>
+        /// Called once the screen exists (Awake), before it opens.
+        /// </summary>
+        protected virtual void screenCreated()
+        {
+            TinyScreenWatcher.reactLoaded(this);
+        }
+
+        public bool isOpened()
+        {
+            return state == State.opened;
+        }
+
+        //////////////////////////////
+        #region opening
+
+        public void open()
+        {
+            if (state != State.closed)
+                return;
+            state = State.opening;
+            StartCoroutine(processOpening());
+        }
+
+        IEnumerator processOpening()
+        {
+            TinySelector.instance?.queueSelection(this);
+            reactBeforeOpening();
+            yield return execOpening();
+            state = State.opened;
+            reactAfterOpening();
+            TinyScreenWatcher.reactOpened(this);
+        }
+
+        protected virtual void reactBeforeOpening()
+        {
+            log("opening");
+        }
+
+        /// <summary>
+        /// The opening itself: one frame here.
+        /// </summary>
+        protected virtual IEnumerator execOpening()
+        {
+            yield return null;
+        }
+
+        protected virtual void reactAfterOpening()
+        {
+            log("opened");
+        }
+
+        #endregion
+
+        //////////////////////////////
+        #region closing
+
+        /// <summary>
+        /// Only an opened screen closes.
+        /// </summary>
+        public void close()
+        {
+            if (state != State.opened)
+                return;
+            state = State.closing;
+            StartCoroutine(processClosing());
+        }
+
+        IEnumerator processClosing()
+        {
+            reactBeforeClosing();
+            yield return execClosing();
+            TinySelector.instance?.unqueueSelection(this);
+            state = State.closed;
+            reactAfterClosing();
+            TinyScreenWatcher.reactClosed(this);
+            unload();
+        }
+
+        protected virtual void reactBeforeClosing()
+        {
+            log("closing");
+        }
+
+        /// <summary>
+        /// The closing itself: one frame here.
+        /// </summary>
+        protected virtual IEnumerator execClosing()
+        {
+            yield return null;
+        }
+
+        protected virtual void reactAfterClosing()
+        {
+            log("closed");
+        }
+
+        /// <summary>
+        /// What a closed screen does: it is destroyed.
+        /// </summary>
+        protected virtual void unload()
+        {
+            Destroy(gameObject);
+        }
+
+        #endregion
+
+        //////////////////////////////
+        #region interaction
+
+        public void setInteractable(bool inter)
+        {
+            interactable = inter;
+            if (!inter)
+            {
+                pressed.Clear();
+            }
+        }
+
+        protected virtual bool isInteractable()
+        {
+            return interactable && state == State.opened && noInputTimer <= 0f;
+        }
+
+        /// <summary>
+        /// No input is taken for this long (unscaled seconds); onNoInputUnlocked follows.
+        /// </summary>
+        public void SetNoInputTime(float seconds)
+        {
+            noInputTimer = seconds;
+            pressed.Clear();
+        }
+
+        protected virtual void onNoInputUnlocked()
+        {
+            log("no input : unlocked");
+        }
+
+        /// <summary>
+        /// A horizontal step of a stick: -1 left, 1 right.
+        /// </summary>
+        protected virtual void inputHorizontal(InputJoystickSide joy, int direction)
+        {
+        }
+
+        /// <summary>
+        /// A vertical step of a stick: 1 up, -1 down.
+        /// </summary>
+        protected virtual void inputVertical(InputJoystickSide joy, int direction)
+        {
+        }
+
+        /// <summary>
+        /// A button released after a press that this screen took. True when used.
+        /// </summary>
+        protected virtual bool OnButtonReleased(InputButtons type)
+        {
+            return false;
+        }
+
+        #endregion
+
+        //////////////////////////////
+        #region selection
+
+        public bool IsSelectable()
+        {
+            return isActiveAndEnabled;
+        }
+
+        public virtual bool isAbsorb()
+        {
+            return true;
+        }
+
+        public void onSelected()
+        {
+        }
+
+        /// <summary>
+        /// Presses held when the screen leaves the queue are forgotten: their release won't count.
+        /// </summary>
+        public void onUnselected()
+        {
+            pressed.Clear();
+            sticks[0] = sticks[1] = Vector2Int.zero;
+        }
+
+        public bool onJoystick(InputJoystickSide side, Vector2 value)
+        {
+            Vector2Int step = new Vector2Int(toStep(value.x), toStep(value.y));
+            Vector2Int last = sticks[(int)side];
+            sticks[(int)side] = step;
+            if (!isInteractable())
+                return false;
+
+            if (step.x != 0 && step.x != last.x)
+                inputHorizontal(side, step.x);
+            if (step.y != 0 && step.y != last.y)
+                inputVertical(side, step.y);
+            return true;
+        }
+
+        static int toStep(float axis)
+        {
+            if (axis >= stick_step)
+                return 1;
+            if (axis <= -stick_step)
+                return -1;
+            return 0;
+        }
+
+        public bool onButton(InputButtons type, bool status)
+        {
+            if (status)
+            {
+                if (!isInteractable())
+                    return false;
+                pressed.Add(type);
+                return true;
+            }
+            if (!pressed.Remove(type) || !isInteractable())
+                return false;
+            return OnButtonReleased(type);
+        }
+
+        public bool onTrigger(InputTriggers side, float value)
+        {
+            return false;
+        }
+
+        public bool onDPad(InputDPad type, bool status)
+        {
+            return false;
+        }
+
+        #endregion
+
+        protected void log(string msg)
+        {
+            Debug.Log("[" + GetType().Name + "] " + msg, this);
+        }
+
+        public virtual string stringify()
+        {
+            return GetType().Name + ":" + name + " (" + state + ")"
+                + (interactable ? string.Empty : " -interactable")
+                + (noInputTimer > 0f ? " no-input:" + noInputTimer.ToString("0.0") : string.Empty);
+        }
+    }
+}

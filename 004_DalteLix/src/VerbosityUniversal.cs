@@ -1,0 +1,12 @@
+namespace fwp.verbosity
+{
+    /// <summary>
+    /// Log sections shared by the libraries.
+    /// </summary>
+    public enum VerbosityUniversal
+    {
+        all,
+        save,
+        fmod,
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace selnelix.save
+{
+    /// <summary>
+    /// Blob keyed by the serial uid of the serializer that created it (or a given uid).
+    /// </summary>
+    [Serializable]
+    public abstract class SaveBlobBase : iSaveBlob
+    {
+        public string suid;
+
+        protected SaveBlobBase(iSaveSerializer serializer)
+        {
+            suid = serializer?.GetSerialUid();
+        }
+
+        protected SaveBlobBase(string suid)
+        {
+            this.suid = suid;
+        }
+
+        public string GetSerialUid() => suid;
+
+        public virtual void reactDeserialization() { }
+
+        public virtual void resetData() { }
+
+        protected virtual string stringify()
+        {
+            return GetType().Name + "@" + suid;
+        }
+
+        public override string ToString() => stringify();
+    }
+}
