@@ -114,6 +114,7 @@ namespace Tests
 			var cp = new GameObject("cp_7").AddComponent<OisterCheckpoint>();
 			SaveMgr.saveCheckpoint(cp, "entered");
 			Assert.True(Logged("cp#cp_7:entered"));
+			Assert.True(EngineLoop.RunUntil(() => !SaveMgr.IsSaving, 600));
 		}
 
 		[Fact]
