@@ -32,6 +32,14 @@ public class EncyclopedicData : SaveBlobBase
         return created;
     }
 
+    /// <summary>
+    /// The kind-specific data when it is a T, else null (nothing created).
+    /// </summary>
+    public T getSpecificBlob<T>() where T : DataSpecific
+    {
+        return specific as T;
+    }
+
     protected override string stringify()
     {
         return base.stringify() + " x" + quantity

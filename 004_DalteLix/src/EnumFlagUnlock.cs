@@ -2,7 +2,8 @@ using System;
 
 /// <summary>
 /// Unlock state of every value of an enum, kept as bits: a [Flags] enum uses its own bits, any
-/// other enum one bit per value. onUnlocked fires when a value becomes unlocked.
+/// other enum one bit per value (none for a negative one). onUnlocked fires when a value becomes
+/// unlocked.
 /// </summary>
 [Serializable]
 public class EnumFlagUnlock<T> where T : struct, Enum
@@ -15,8 +16,9 @@ public class EnumFlagUnlock<T> where T : struct, Enum
 
     protected static ulong bit(T value)
     {
-        ulong v = Convert.ToUInt64(value);
-        return isFlags ? v : 1UL << (int)v;
+        long v = Convert.ToInt64(value);
+        if (v < 0) return 0;
+        return isFlags ? (ulong)v : 1UL << (int)v;
     }
 
     public bool isUnlock(T value)

@@ -7,7 +7,8 @@ namespace fwp.industries
 {
     /// <summary>
     /// Makes objects of one kind from the templates found in Resources under its folder
-    /// ("folder/uid"), keeps the live ones, and reuses recycled ones before making new ones.
+    /// ("folder/uid", the copy named uid), keeps the live ones, and reuses recycled ones before
+    /// making new ones.
     /// </summary>
     public abstract class FactoryBase<T> : IFactory where T : class, iFactoryObject
     {
@@ -86,6 +87,7 @@ namespace fwp.industries
                 return null;
             }
             GameObject copy = Object.Instantiate(template);
+            copy.name = uid;
             var elmt = copy.GetComponent<T>();
             if (elmt == null)
             {

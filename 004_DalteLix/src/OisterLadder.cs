@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Ladder the construction stands at a bottom point, up to a top it keeps in the save.
 /// </summary>
-public class OisterLadder : OisterBase, iTiniesSavable
+public class OisterLadder : OisterBase, iTiniesSavable, IFactoryRandomPoolObject
 {
     /// <summary>
     /// The visual of the ladder: its top pivot, set relative to the ladder's root.
@@ -23,6 +23,11 @@ public class OisterLadder : OisterBase, iTiniesSavable
     LadderVisual visual = new LadderVisual();
 
     LadderSaveData save => SaveBlob as LadderSaveData;
+
+    /// <summary>
+    /// The variant path it was made for (the scaffold factory names it so).
+    /// </summary>
+    public string GetCandidateName() => name;
 
     /// <summary>
     /// Made by the construction: a new serial in the village the first time it is asked.

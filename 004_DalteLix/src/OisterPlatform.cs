@@ -4,7 +4,7 @@ using UnityEngine;
 /// Platform the construction lays between two points: it spans them (with its padding at both
 /// ends when asked) and keeps them in the save.
 /// </summary>
-public class OisterPlatform : OisterBase, iTiniesSavable
+public class OisterPlatform : OisterBase, iTiniesSavable, IFactoryRandomPoolObject
 {
     [Tooltip("extra length at each end")]
     [SerializeField]
@@ -15,6 +15,11 @@ public class OisterPlatform : OisterBase, iTiniesSavable
     bool padded;
 
     PlatformSaveData save => SaveBlob as PlatformSaveData;
+
+    /// <summary>
+    /// The variant path it was made for (the scaffold factory names it so).
+    /// </summary>
+    public string GetCandidateName() => name;
 
     /// <summary>
     /// Made by the construction: a new serial in the village the first time it is asked.

@@ -60,6 +60,7 @@ public class OverlayVideo : TiniesOverlay
                 continue;
             }
             yield return execVideo(video);
+            SaveViewEvents.PostCine?.sendPostcard(video.AnimaticUid, true);
             TiniesAchievements.Instance?.on_animatic(video);
         }
         onQueueEmptied?.Invoke();

@@ -48,19 +48,19 @@ public class PostOffice : SaveBlobBase
     }
 
     /// <summary>
-    /// Posts this key once; the save is marked dirty only when it is new.
+    /// Posts this key once; with dirty the save is marked dirty when it is new.
     /// </summary>
-    void post(string uid)
+    public void sendPostcard(string uid, bool dirty)
     {
         if (postcards.Contains(uid)) return;
         postcards.Add(uid);
         Terbosity.flow("post", suid + " +" + uid);
-        SaveMgr.SaveActive?.setDirty("postcard:" + uid);
+        if (dirty) SaveMgr.SaveActive?.setDirty("postcard:" + uid);
     }
 
     public void onDiscoveredIdentity(TinyIdentity id)
     {
-        post(id.sub);
+        sendPostcard(id.sub, true);
     }
 
     /// <summary>
@@ -68,12 +68,12 @@ public class PostOffice : SaveBlobBase
     /// </summary>
     public void onPickupSubPart(TinyIdentity id, int sub)
     {
-        post(id.sub + "-" + sub);
+        sendPostcard(id.sub + "-" + sub, true);
     }
 
     public void onConstructedBuilding(SignatureBuilding sign)
     {
-        post(sign.IdentitySub);
+        sendPostcard(sign.IdentitySub, true);
     }
 
     protected override string stringify()

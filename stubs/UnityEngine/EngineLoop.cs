@@ -123,6 +123,8 @@ namespace UnityEngine
 			var f = FindField(target.GetType(), field) ?? throw new MissingFieldException(target.GetType().Name, field);
 			f.SetValue(target, value);
 		}
+		/// <summary>The editor's OnValidate message to an asset, as when its fields are edited in the inspector.</summary>
+		public static void Validate(ScriptableObject asset) => asset.Invoke("OnValidate");
 		public static T Get<T>(object target, string field)
 		{
 			var f = FindField(target.GetType(), field) ?? throw new MissingFieldException(target.GetType().Name, field);

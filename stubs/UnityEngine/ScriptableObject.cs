@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine (ScriptableObject), written for this project: a data asset that
-// receives Awake and OnEnable when created, OnDisable and OnDestroy when destroyed.
+// receives Awake and OnEnable when created, OnDisable and OnDestroy when destroyed (OnValidate when
+// the host says its fields were edited).
 using System;
 
 namespace UnityEngine
@@ -24,7 +25,7 @@ namespace UnityEngine
 			Invoke("OnDestroy");
 			base.DestroyNow();
 		}
-		void Invoke(string message)
+		internal void Invoke(string message)
 		{
 			for (var t = GetType(); t != null && t != typeof(ScriptableObject); t = t.BaseType) {
 				var m = t.GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);

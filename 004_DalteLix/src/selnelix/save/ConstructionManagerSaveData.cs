@@ -25,7 +25,7 @@ namespace selnelix.save
             foreach (var data in save.getCoupleInstances<EncyclopedicData>()) {
                 string uid = data.GetSerialUid();
                 if (uid == null || !uid.StartsWith(encyclo)) continue;
-                if (!data.fetchSpecificBlob<SignatureBuildable.BuildableSaveData>().constructed) continue;
+                if (data.getSpecificBlob<SignatureBuildable.BuildableSaveData>()?.constructed != true) continue;
                 string id = uid.Substring(encyclo.Length);
                 int sep = id.IndexOf(SaveQuery._serial_iid_separator);
                 if (sep < 0) continue;
