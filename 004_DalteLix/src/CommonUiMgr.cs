@@ -9,6 +9,7 @@ public class CommonUiMgr : SingletonMono<CommonUiMgr>
 {
     public UiConfirmationWindow newGameConfirmWindow;
     public UiSaveFeedback saveFeedback;
+    public UiDiscoveryFeedback discoveryFeedback;
 
     /// <summary>
     /// Raised by onReevalUi: what the UI shows is to be worked out again.

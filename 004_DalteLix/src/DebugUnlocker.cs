@@ -1,5 +1,4 @@
 using System;
-using ab.fwp.halpers;
 using UnityEngine;
 
 /// <summary>

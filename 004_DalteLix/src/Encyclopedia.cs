@@ -44,6 +44,16 @@ public class Encyclopedia : SaveBlobBase
         sign.doUnlockDependencies();
     }
 
+    /// <summary>
+    /// Adds a page for an identity alone (its signature is looked up when asked).
+    /// </summary>
+    public void AddItemByIdendity(TinyIdentity id)
+    {
+        if (Contains(id)) return;
+        pages.Add(new EncyclopedicPage(id));
+        SaveMgr.SaveActive?.setDirty("encyclo:" + id);
+    }
+
     public bool Contains(SignatureEncyclopedia sign)
     {
         if (sign == null) return false;

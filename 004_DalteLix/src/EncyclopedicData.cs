@@ -17,6 +17,12 @@ public class EncyclopedicData : SaveBlobBase
 
     DataSpecific specific;
 
+    /// <summary>
+    /// How a hint of the map shows this identity (collected is told by the encyclopedia).
+    /// </summary>
+    public MapHint.IconState HintState => seen ? MapHint.IconState.seen
+        : revealed ? MapHint.IconState.revealed : MapHint.IconState.hidden;
+
     public EncyclopedicData(TinyIdentity id) : base(SaveQuery.genEncycloDataGUID(id))
     {
     }

@@ -18,6 +18,11 @@ public class EncyclopedicPage
         signature = sign;
     }
 
+    public EncyclopedicPage(TinyIdentity id)
+    {
+        identity = id;
+    }
+
     /// <summary>
     /// Null while no guardian is loaded, or when its library has no such identity.
     /// </summary>

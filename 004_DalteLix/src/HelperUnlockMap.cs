@@ -13,7 +13,7 @@ public static class HelperUnlockMap
         }
 
         // Null means the caller skips the unlock.
-        if (!book.HasPages && book.Pages.Length > 2) { Debug.LogWarning("not enough pages ?"); return null; }
+        if (!book.HasPages) { Debug.LogWarning("not enough pages ?"); return null; }
         return book;
     }
 

@@ -1,4 +1,3 @@
-using fwp.appearance;
 using TMPro;
 using UnityEngine;
 

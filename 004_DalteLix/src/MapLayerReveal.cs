@@ -50,7 +50,7 @@ public class MapLayerReveal : IconsMapLayer
 		{
 			foreach (var hint in hints)
 			{
-				if (null != hint && hint.gameObject.activeSelf)
+				if (null != hint && hint.gameObject.activeInHierarchy)
 				{
 					hint.evalPresence();
 				}

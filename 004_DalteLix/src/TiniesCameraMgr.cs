@@ -10,6 +10,18 @@ public class TiniesCameraMgr : MonoBehaviour
 
     public CinemachineBrain Brain => GetComponentInChildren<CinemachineBrain>();
 
+    /// <summary>
+    /// While the map shows, the eye holds still: its brain stops following.
+    /// </summary>
+    public void onMapActivity(bool mapOpened)
+    {
+        var brain = Brain;
+        if (brain != null)
+        {
+            brain.enabled = !mapOpened;
+        }
+    }
+
     private void Awake()
     {
         eye = this;

@@ -22,6 +22,8 @@ public class WrapperAppearanceVisual : WrapperAppearance
     /// </summary>
     public Transform ActiveStatePivot => activeState;
 
+    public bool HasStates => states.Count > 0;
+
     /// <summary>
     /// Gathers the visual; returns null when the owner has no visual pivot.
     /// </summary>

@@ -9,6 +9,20 @@ namespace selnelix.save
     public abstract class SaveBlobBase : iSaveBlob
     {
         public string suid;
+        [NonSerialized] bool dirty;
+
+        /// <summary>
+        /// Set when the blob changed: the active save is then dirty too.
+        /// </summary>
+        public bool IsDirty
+        {
+            get => dirty;
+            set
+            {
+                dirty = value;
+                if (value) DalteLix.Phyla.SaveMgr.SaveActive?.setDirty("blob:" + suid);
+            }
+        }
 
         protected SaveBlobBase(iSaveSerializer serializer)
         {

@@ -11,6 +11,13 @@ namespace selnelix.save
         public string uid;
         public iSaveBlob IBlob;
 
+        /// <summary>
+        /// The live object that gives this blob, when one is registered.
+        /// </summary>
+        [NonSerialized] public iSaveSerializer ISerializer;
+
+        public bool HasSerializerInstance => ISerializer != null;
+
         public SaveCouple(string uid, iSaveBlob blob)
         {
             this.uid = uid;

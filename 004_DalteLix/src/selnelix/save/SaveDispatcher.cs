@@ -147,6 +147,10 @@ namespace selnelix.save
                 serializers.Add(serializer);
             }
             injectBlob(serializer.serialize());
+            var couple = getCouple(serializer.GetSerialUid());
+            if (couple != null) {
+                couple.ISerializer = serializer;
+            }
         }
 
         public UniTask<bool> gather() => gather(null, false);
