@@ -1,3 +1,4 @@
+using fwp.verbosity;
 using UnityEngine;
 
 namespace Example
@@ -12,6 +13,8 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			int frames = args.Length > 0 && int.TryParse(args[0], out var n) ? n : 60 * 60;
+			// the screens' own logs
+			Verbosity.toggle(TerbositySection.menuing);
 			Scenes.Register();
 			EngineLoop.Start();
 			EngineLoop.Run(frames);

@@ -47,6 +47,26 @@ namespace Example
 			return clip;
 		}
 
+		/// <summary>
+		/// One layer of states in order, each lasting its seconds (the first is the default): the
+		/// first of the parameters (all of one type) leads from the first state to the second, and
+		/// each later state follows the one before at its end.
+		/// </summary>
+		public static Ctrl Chain(AnimatorControllerParameterType type, string[] parameters, params (string name, float seconds)[] states)
+		{
+			var c = new Ctrl();
+			foreach (var p in parameters) c.parameterList.Add(new AnimatorControllerParameter { name = p, type = type });
+			var layer = new Ctrl.Layer { defaultState = states[0].name };
+			foreach (var (name, seconds) in states) layer.states.Add(new Ctrl.State { name = name, motion = new AnimationClip { name = name, length = seconds } });
+			for (int i = 1; i < states.Length; i++) {
+				var t = new Ctrl.Transition { from = states[i - 1].name, to = states[i].name, hasExitTime = i > 1 };
+				if (i == 1) t.conditions.Add(new Ctrl.Condition { parameter = parameters[0], mode = Ctrl.ConditionMode.If });
+				layer.transitions.Add(t);
+			}
+			c.layers.Add(layer);
+			return c;
+		}
+
 		/// <summary>Two states and a bool: off → on while the bool is set, back when cleared.</summary>
 		public static Ctrl Toggle(string boolName, string off, string on, AnimationClip offClip, AnimationClip onClip, float seconds)
 		{

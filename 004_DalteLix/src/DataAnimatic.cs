@@ -6,12 +6,9 @@ using UnityEngine;
 /// the save.
 /// </summary>
 [CreateAssetMenu(menuName = "Merlies/Animatics/animatic", order = 1)]
-public class DataAnimatic : TiniesScriptable
+public class DataAnimatic : DataVideo
 {
-    [SerializeField]
-    private string uid;
-
-    public string AnimaticUid => uid;
+    public string AnimaticUid => VideoUid;
 
     public bool IsPlayed
     {

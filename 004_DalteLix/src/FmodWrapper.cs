@@ -84,6 +84,29 @@ public class FmodWrapper : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Plays an emitter of the scenes rather than a global one; context tells the log who asked.
+    /// </summary>
+    public void playSpecificEmitter(StudioEventEmitter emitter, string context)
+    {
+        if (emitter == null)
+        {
+            Debug.LogWarning("fmod : no emitter to play " + context, this);
+            return;
+        }
+        emitter.Play();
+    }
+
+    public void stopSpecificEmitter(StudioEventEmitter emitter, string context)
+    {
+        if (emitter == null)
+        {
+            Debug.LogWarning("fmod : no emitter to stop " + context, this);
+            return;
+        }
+        emitter.Stop();
+    }
+
     private StudioEventEmitter getGlobalEmitter(string uid)
     {
         if (emitters.TryGetValue(uid, out var emitter) && emitter != null)

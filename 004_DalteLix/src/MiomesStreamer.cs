@@ -42,12 +42,12 @@ public static class MiomesStreamer
     }
 
     /// <summary>
-    /// Loads the scene of the miome alone (every other scene goes) and focuses it. False when the
-    /// build has no such scene.
+    /// Loads the scene of the miome beside the scenes loaded (the menus stay) and focuses it. False
+    /// when the build has no such scene.
     /// </summary>
     public static async UniTask<bool> focusMiome(string miome)
     {
-        AsyncOperation op = SceneManager.LoadSceneAsync(miome);
+        AsyncOperation op = SceneManager.LoadSceneAsync(miome, LoadSceneMode.Additive);
         if (op == null)
         {
             return false;

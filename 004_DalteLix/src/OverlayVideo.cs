@@ -4,12 +4,11 @@ using System.Collections.Generic;
 using System.IO;
 using UI.Runtime;
 using UnityEngine;
-using UnityEngine.Video;
 
 /// <summary>
-/// Overlay that plays the queued animatics one after another, each from
-/// StreamingAssets/videos/(animatic uid).mp4. South or start skips the one playing. Once the
-/// queue is empty, onQueueEmptied is raised and the overlay closes.
+/// Overlay that plays the queued videos one after another, each from
+/// StreamingAssets/videos/(video uid).mp4. South or start skips the one playing. Once the queue
+/// is empty, onQueueEmptied is raised and the overlay closes.
 /// </summary>
 public class OverlayVideo : TiniesOverlay
 {
@@ -17,26 +16,30 @@ public class OverlayVideo : TiniesOverlay
     public const string video_extension = ".mp4";
 
     [SerializeField]
-    private VideoPlayer player;
+    private MultiplatformVideoPlayer player;
 
-    private readonly Queue<DataAnimatic> queue = new Queue<DataAnimatic>();
-    private bool skipped;
+    private readonly Queue<DataVideo> queue = new Queue<DataVideo>();
 
     public event Action onQueueEmptied;
 
-    public void queueVideo(DataAnimatic video)
+    public MultiplatformVideoPlayer VideoPlayer => player;
+
+    public void queueVideo(DataVideo video)
     {
         if (video == null)
         {
-            Debug.LogWarning("video overlay : no animatic to queue", this);
+            Debug.LogWarning("video overlay : no video to queue", this);
             return;
         }
         queue.Enqueue(video);
     }
 
-    public static string getVideoPath(DataAnimatic video)
+    /// <summary>
+    /// The file of the video, under StreamingAssets.
+    /// </summary>
+    public static string getVideoPath(DataVideo video)
     {
-        return Path.Combine(Application.streamingAssetsPath, video_folder, video.AnimaticUid + video_extension);
+        return Path.Combine(video_folder, video.VideoUid + video_extension);
     }
 
     protected override void reactAfterOpening()
@@ -49,44 +52,33 @@ public class OverlayVideo : TiniesOverlay
     {
         if (player == null)
         {
-            player = GetComponentInChildren<VideoPlayer>(true);
+            player = GetComponentInChildren<MultiplatformVideoPlayer>(true);
         }
         while (queue.Count > 0)
         {
             var video = queue.Dequeue();
             if (player == null)
             {
-                Debug.LogWarning("video overlay : no player for " + video.AnimaticUid, this);
+                Debug.LogWarning("video overlay : no player for " + video.VideoUid, this);
                 continue;
             }
-            yield return execVideo(video);
-            TiniesAchievements.Instance?.on_animatic(video);
+            log("playing " + getVideoPath(video));
+            yield return player.execPlayer(new MultiplatformVideoPlayer.VideoData { path = getVideoPath(video) });
+            if (video is DataAnimatic animatic)
+            {
+                TiniesAchievements.Instance?.on_animatic(animatic);
+            }
         }
         onQueueEmptied?.Invoke();
         close();
-    }
-
-    private IEnumerator execVideo(DataAnimatic video)
-    {
-        skipped = false;
-        player.source = VideoSource.Url;
-        player.url = getVideoPath(video);
-        log("playing " + player.url);
-        player.Play();
-        yield return new WaitUntil(() => skipped || player.isPrepared);
-        yield return new WaitUntil(() => skipped || !player.isPlaying);
-        player.Stop();
-        if (skipped)
-        {
-            log("skipped " + video.AnimaticUid);
-        }
     }
 
     protected override bool OnButtonReleased(InputButtons type)
     {
         if (type == InputButtons.PAD_SOUTH || type == InputButtons.START)
         {
-            skipped = true;
+            log("skipped");
+            player?.doVideoSkip();
             return true;
         }
         return base.OnButtonReleased(type);

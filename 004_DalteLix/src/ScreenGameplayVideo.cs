@@ -4,12 +4,9 @@ using UnityEngine.Video;
 using Cysharp.Threading.Tasks;
 using DalteLix.UIComponent;
 using DalteLix.Animotion;
-using Library.Hephae;
 using TMPro;
 using DalteLix.Anify;
 using fwp.screens;
-using fwp.localization;
-using fwp.localization.assets;
 using fwp.settings;
 
 public class ScreenGameplayVideo : TiniesScreenInteractive, IUIComponentMediator {

@@ -1,24 +1,18 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using fwp.screens;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace UI.Runtime
 {
     /// <summary>
-    /// A screen opened over the game, from its own scene loaded beside the others. Once closed,
-    /// its scene is unloaded.
+    /// A screen opened over the game. The loaded scenes hold each overlay switched off, under the
+    /// name "overlay_" + its TiniesOverlays value; opening it makes a live copy, which is destroyed
+    /// once closed.
     /// </summary>
     public class TiniesOverlay : TiniesScreenInteractive
     {
-        const string scene_prefix = "overlay_";
-
-        /// <summary>
-        /// Callbacks waiting for the overlay of a scene being loaded, by scene name.
-        /// </summary>
-        static readonly Dictionary<string, List<Action<TiniesOverlay>>> pending = new Dictionary<string, List<Action<TiniesOverlay>>>();
+        const string name_prefix = "overlay_";
 
         /// <summary>
         /// The first screen alive of type T (an overlay or any other screen), null when none.
@@ -29,62 +23,37 @@ namespace UI.Runtime
         }
 
         /// <summary>
-        /// Opens the overlay: onCreated gets it as soon as it exists, before it opens (so it can
-        /// be fed), or at once when it is already there. Its scene is loaded when needed.
+        /// Opens the overlay: onCreated gets it before it opens (so it can be fed). The live one
+        /// is reused while there is one.
         /// </summary>
         public static void openOverlay<T>(TiniesOverlays overlay, Action<T> onCreated) where T : TiniesOverlay
         {
-            string scene = scene_prefix + overlay;
-            Action<TiniesOverlay> callback = ovl =>
+            string uid = name_prefix + overlay;
+            var ovl = screens.OfType<TiniesOverlay>().FirstOrDefault(o => o != null && o.name == uid);
+            if (ovl == null)
             {
-                if (ovl is T typed)
-                    onCreated?.Invoke(typed);
-                else
-                    Debug.LogError($"overlay {scene} is a {ovl.GetType().Name}, not a {typeof(T).Name}", ovl);
-            };
-
-            var present = screens.OfType<TiniesOverlay>().FirstOrDefault(o => o != null && o.gameObject.scene.name == scene);
-            if (present != null)
-            {
-                callback(present);
-                present.open();
-                return;
+                var held = FindObjectsByType<TiniesOverlay>(FindObjectsInactive.Include, FindObjectsSortMode.None)
+                    .FirstOrDefault(o => o.name == uid && !o.gameObject.activeSelf);
+                if (held == null)
+                {
+                    Debug.LogError("overlay " + uid + " : none in the loaded scenes");
+                    return;
+                }
+                ovl = Instantiate(held, held.transform.parent);
+                ovl.name = uid;
+                ovl.gameObject.SetActive(true);
             }
 
-            if (pending.TryGetValue(scene, out var waiting))
-            {
-                waiting.Add(callback);
-                return;
-            }
-            pending[scene] = new List<Action<TiniesOverlay>> { callback };
-            if (SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive) == null)
-            {
-                // no such scene in the build (already logged): nobody will come
-                pending.Remove(scene);
-            }
-        }
-
-        protected override void screenCreated()
-        {
-            base.screenCreated();
-            string scene = gameObject.scene.name;
-            if (scene == null || !pending.TryGetValue(scene, out var waiting))
-                return;
-            pending.Remove(scene);
-            foreach (var callback in waiting)
-            {
-                callback(this);
-            }
+            if (ovl is T typed)
+                onCreated?.Invoke(typed);
+            else
+                Debug.LogError($"overlay {uid} is a {ovl.GetType().Name}, not a {typeof(T).Name}", ovl);
+            ovl.open();
         }
 
         protected override void unload()
         {
-            if (gameObject.scene.name != null && gameObject.scene.name.StartsWith(scene_prefix))
-            {
-                SceneManager.UnloadSceneAsync(gameObject.scene);
-                return;
-            }
-            base.unload();
+            Destroy(gameObject);
         }
     }
 }

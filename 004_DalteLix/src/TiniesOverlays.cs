@@ -1,5 +1,5 @@
 /// <summary>
-/// The overlays that TiniesOverlay.openOverlay opens, each in a scene of its own named
+/// The overlays that TiniesOverlay.openOverlay opens, each held by a loaded scene under the name
 /// "overlay_" + the value.
 /// </summary>
 public enum TiniesOverlays

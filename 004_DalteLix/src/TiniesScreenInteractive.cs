@@ -5,11 +5,13 @@ using UnityEngine;
 namespace fwp.screens
 {
     /// <summary>
-    /// A screen the player acts on. It opens when its scene has loaded (Start), queues itself as an
-    /// absorb of the TinySelector while open, and turns the pad into menu steps: a stick pushed
-    /// past half way gives one horizontal or vertical step, a button pressed then released gives
-    /// OnButtonReleased. Input is taken only while interactable: opened, not switched off, and out
-    /// of the no-input time. Once closed the screen goes away (unload).
+    /// A screen the player acts on, held by a loaded scene. It opens when called (open), queues
+    /// itself as an absorb of the TinySelector while open, and turns the pad into menu steps: a
+    /// stick pushed past half way gives one horizontal or vertical step, a button pressed then
+    /// released gives OnButtonReleased. Input is taken only while interactable: opened, not
+    /// switched off, and out of the no-input time. An animator on its object plays the opened and
+    /// closed states of generateAnimatedParams. Once closed the screen goes away (unload: its
+    /// object is switched off until it opens again).
     /// </summary>
     public class TiniesScreenInteractive : MonoBehaviour, ISelectableAbsorb, ISelectableInput
     {
@@ -31,21 +33,23 @@ namespace fwp.screens
         /// </summary>
         internal static readonly List<TiniesScreenInteractive> screens = new List<TiniesScreenInteractive>();
 
+        [SerializeField]
+        bool verbose;
+
         State state = State.closed;
         bool interactable = true;
         float noInputTimer;
         readonly HashSet<InputButtons> pressed = new HashSet<InputButtons>();
         readonly Vector2Int[] sticks = new Vector2Int[2];
+        ScreenAnimated animated;
+
+        public virtual bool isVerbose => verbose;
 
         void Awake()
         {
             screens.Add(this);
+            animated = new ScreenAnimated(GetComponent<Animator>(), generateAnimatedParams());
             screenCreated();
-        }
-
-        void Start()
-        {
-            open();
         }
 
         void OnDestroy()
@@ -59,12 +63,17 @@ namespace fwp.screens
 
         void Update()
         {
-            if (noInputTimer <= 0f)
-                return;
-            noInputTimer -= Time.unscaledDeltaTime;
-            if (noInputTimer <= 0f)
+            if (noInputTimer > 0f)
             {
-                onNoInputUnlocked();
+                noInputTimer -= Time.unscaledDeltaTime;
+                if (noInputTimer <= 0f)
+                {
+                    onNoInputUnlocked();
+                }
+            }
+            if (state == State.opened)
+            {
+                updateVisible();
             }
         }
 
@@ -73,7 +82,26 @@ namespace fwp.screens
         /// </summary>
         protected virtual void screenCreated()
         {
-            TinyScreenWatcher.reactLoaded(this);
+        }
+
+        /// <summary>
+        /// Each frame while the screen is opened.
+        /// </summary>
+        protected virtual void updateVisible()
+        {
+        }
+
+        protected virtual ScreenAnimated.Parameters generateAnimatedParams()
+        {
+            return new ScreenAnimated.Parameters();
+        }
+
+        /// <summary>
+        /// A debug build.
+        /// </summary>
+        protected bool isDebugContext()
+        {
+            return TiniesStatics.IsDebug;
         }
 
         public bool isOpened()
@@ -89,6 +117,7 @@ namespace fwp.screens
             if (state != State.closed)
                 return;
             state = State.opening;
+            gameObject.SetActive(true);
             StartCoroutine(processOpening());
         }
 
@@ -108,11 +137,12 @@ namespace fwp.screens
         }
 
         /// <summary>
-        /// The opening itself: one frame here.
+        /// The opening itself: one frame, then the opened state of the animator.
         /// </summary>
         protected virtual IEnumerator execOpening()
         {
             yield return null;
+            yield return animated.open();
         }
 
         protected virtual void reactAfterOpening()
@@ -153,11 +183,12 @@ namespace fwp.screens
         }
 
         /// <summary>
-        /// The closing itself: one frame here.
+        /// The closing itself: one frame, then the closed state of the animator.
         /// </summary>
         protected virtual IEnumerator execClosing()
         {
             yield return null;
+            yield return animated.close();
         }
 
         protected virtual void reactAfterClosing()
@@ -166,11 +197,11 @@ namespace fwp.screens
         }
 
         /// <summary>
-        /// What a closed screen does: it is destroyed.
+        /// What a closed screen does: its object is switched off.
         /// </summary>
         protected virtual void unload()
         {
-            Destroy(gameObject);
+            gameObject.SetActive(false);
         }
 
         #endregion
@@ -306,9 +337,17 @@ namespace fwp.screens
 
         #endregion
 
-        protected void log(string msg)
+        protected void log(string msg, Object context = null)
         {
-            Debug.Log("[" + GetType().Name + "] " + msg, this);
+            if (isVerbose)
+            {
+                Debug.Log("[" + GetType().Name + "] " + msg, context ?? this);
+            }
+        }
+
+        protected void logw(string msg)
+        {
+            Debug.LogWarning("[" + GetType().Name + "] " + msg, this);
         }
 
         public virtual string stringify()

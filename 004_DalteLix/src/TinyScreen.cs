@@ -1,8 +1,8 @@
 namespace fwp.screens
 {
     /// <summary>
-    /// The screens that TinyScreenWatcher calls, each in a scene of its own named
-    /// "screen_" + the value (TinyScreenWatcher.getSceneName).
+    /// The screens that TinyScreenWatcher calls, each held by a loaded scene under the name
+    /// "screen_" + the value (TinyScreenWatcher.getScreenName).
     /// </summary>
     public enum TinyScreen
     {

@@ -1,33 +1,30 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace fwp.screens
 {
     /// <summary>
-    /// Calls a screen by its TinyScreen: a screen of that scene already there is opened again,
-    /// otherwise its scene is loaded alone (the screen opens itself once loaded). The caller is
-    /// told when the screen is loaded, opened and closed (each callback may be null).
+    /// Calls a screen by its TinyScreen: the screen of that name ("screen_" + the value) that a
+    /// loaded scene holds opens (a closed one included: its object is off). The caller is told when
+    /// the screen is found, opened and closed (each callback may be null).
     /// </summary>
     public static class TinyScreenWatcher
     {
-        const string scene_prefix = "screen_";
+        const string screen_prefix = "screen_";
 
         class Call
         {
-            public string scene;
             public TiniesScreenInteractive screen;
-            public Action<TiniesScreenInteractive> onLoaded;
             public Action<TiniesScreenInteractive> onOpened;
             public Action<TiniesScreenInteractive> onClosed;
         }
 
         static readonly List<Call> calls = new List<Call>();
 
-        public static string getSceneName(TinyScreen screen)
+        public static string getScreenName(TinyScreen screen)
         {
-            return scene_prefix + screen;
+            return screen_prefix + screen;
         }
 
         public static void callScreen(TinyScreen screen,
@@ -36,47 +33,22 @@ namespace fwp.screens
             Action<TiniesScreenInteractive> onClosed)
         {
             // calls whose screen was destroyed without closing are over
-            calls.RemoveAll(c => (object)c.screen != null && c.screen == null);
+            calls.RemoveAll(c => c.screen == null);
 
-            var call = new Call
-            {
-                scene = getSceneName(screen),
-                onLoaded = onLoaded,
-                onOpened = onOpened,
-                onClosed = onClosed
-            };
-            calls.Add(call);
-
-            var present = TiniesScreenInteractive.screens.Find(s => s != null && s.gameObject.scene.name == call.scene);
+            string uid = getScreenName(screen);
+            var present = TiniesScreenInteractive.screens.Find(s => s != null && s.name == uid);
             if (present == null)
             {
-                Debug.Log("screens : loading " + call.scene);
-                if (SceneManager.LoadSceneAsync(call.scene) == null)
-                {
-                    // no such scene in the build (already logged)
-                    calls.Remove(call);
-                }
+                Debug.LogError("screens : no " + uid + " in the loaded scenes");
                 return;
             }
 
-            call.screen = present;
+            calls.Add(new Call { screen = present, onOpened = onOpened, onClosed = onClosed });
             onLoaded?.Invoke(present);
             if (present.isOpened())
                 onOpened?.Invoke(present);
             else
                 present.open();
-        }
-
-        internal static void reactLoaded(TiniesScreenInteractive screen)
-        {
-            string scene = screen.gameObject.scene.name;
-            foreach (var call in calls.ToArray())
-            {
-                if (call.screen != null || call.scene != scene)
-                    continue;
-                call.screen = screen;
-                call.onLoaded?.Invoke(screen);
-            }
         }
 
         internal static void reactOpened(TiniesScreenInteractive screen)

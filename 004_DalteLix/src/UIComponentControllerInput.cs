@@ -1,15 +1,34 @@
 using UnityEngine;
 
 /// <summary>
-/// An input hint of a screen (shown in its footer): the pad button that triggers that input.
+/// An input hint of a screen (shown in its footer): the pad button, or the direction of the cross,
+/// that triggers that input. A locked input is shown but does nothing.
 /// </summary>
 public class UIComponentControllerInput : DalteLix.UIComponent.UIComponent
 {
     [SerializeField]
     private InputButtons button;
+    [SerializeField, Tooltip("a direction of the cross rather than a button")]
+    private bool onDPad;
+    [SerializeField]
+    private InputDPad dpad;
+
+    private bool locked;
+
+    public bool IsLocked => locked;
+
+    public void SetLocked(bool locked)
+    {
+        this.locked = locked;
+    }
 
     public bool matchInput(InputButtons input)
     {
-        return input == button;
+        return !onDPad && input == button;
+    }
+
+    public bool matchInput(InputDPad input)
+    {
+        return onDPad && input == dpad;
     }
 }

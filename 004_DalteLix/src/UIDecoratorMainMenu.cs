@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
@@ -73,6 +74,7 @@ public class UIDecoratorMainMenu : UIOverlaySubscreen, IUIDecoratorUpdatable {
 		
 		if (this.hoveredMood != null) {
 			this.hoveredMood.ToggleGrid(false);
+			this.hoveredMood = null;
 		}
 
 	}

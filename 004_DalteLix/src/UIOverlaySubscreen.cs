@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// A panel of a screen or an overlay that takes the pad while selected: its owner hands it the
 /// input (processInput…, processButtonRelease) and it reports whether it used it. The south
-/// button validates, the east one closes: the panel hides and tells its mediator "SubClose".
+/// button validates, the east one closes: the panel hides and tells its mediator its close event
+/// ("SubClose").
 /// While selected, its input hints (GetInputs) are shown.
 /// </summary>
 public class UIOverlaySubscreen : UIComponent
@@ -17,6 +18,11 @@ public class UIOverlaySubscreen : UIComponent
     private UIComponentControllerInput[] inputs;
 
     private readonly List<UIComponentControllerInput> shownInputs = new List<UIComponentControllerInput>();
+
+    protected virtual bool isVerbose()
+    {
+        return false;
+    }
 
     public override void Select()
     {
@@ -89,6 +95,15 @@ public class UIOverlaySubscreen : UIComponent
     }
 
     /// <summary>
+    /// A direction of the cross pressed (status true) or released; true when used. The base uses
+    /// none.
+    /// </summary>
+    public virtual bool processDpad(InputDPad dpad, bool status)
+    {
+        return false;
+    }
+
+    /// <summary>
     /// A released button, taken only when the panel can take input; true when used.
     /// </summary>
     public bool processButtonRelease(InputButtons button)
@@ -123,10 +138,18 @@ public class UIOverlaySubscreen : UIComponent
         return true;
     }
 
+    /// <summary>
+    /// What the mediator is told when the panel closes.
+    /// </summary>
+    protected virtual string GetCloseEvent()
+    {
+        return notif_subclose;
+    }
+
     public void doClose()
     {
         Deselect();
         DisappearInstantly();
-        SendNotification(notif_subclose);
+        SendNotification(GetCloseEvent());
     }
 }

@@ -35,7 +35,7 @@ namespace UnityEngine
 
 		public int GetInstanceID() => instanceId;
 
-		public override string ToString() => IsAlive(this) ? _name + " (" + GetType().FullName + ")" : "null";
+		public override string ToString() => IsAlive(this) ? (this is Component c ? c.name : _name) + " (" + GetType().FullName + ")" : "null";
 		public override int GetHashCode() => instanceId;
 		public override bool Equals(object other) => ReferenceEquals(this, other) || (other == null && !IsAlive(this));
 

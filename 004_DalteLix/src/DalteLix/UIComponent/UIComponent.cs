@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 
@@ -5,7 +6,8 @@ namespace DalteLix.UIComponent
 {
     /// <summary>
     /// A piece of UI: it appears and disappears (Appear fades a CanvasGroup of the object in), it
-    /// can be selected, and it tells its mediator what happened to it.
+    /// can be selected, and it tells its mediator what happened to it. Its children (AddChild) are
+    /// set back and shown with it.
     /// </summary>
     public class UIComponent : MonoBehaviour
     {
@@ -14,6 +16,7 @@ namespace DalteLix.UIComponent
 
         private IUIComponentMediator mediator;
         private bool selected;
+        private readonly List<UIComponent> children = new List<UIComponent>();
 
         public bool Selected => selected;
 
@@ -22,8 +25,20 @@ namespace DalteLix.UIComponent
         /// </summary>
         public virtual void Init()
         {
+            foreach (var child in children)
+            {
+                child.Init();
+            }
             selected = false;
             DisappearInstantly();
+        }
+
+        protected void AddChild(UIComponent child)
+        {
+            if (!children.Contains(child))
+            {
+                children.Add(child);
+            }
         }
 
         public virtual void SetMediator(IUIComponentMediator mediator)
@@ -53,6 +68,10 @@ namespace DalteLix.UIComponent
             if (group != null)
             {
                 group.alpha = 1f;
+            }
+            foreach (var child in children)
+            {
+                child.AppearInstantly();
             }
         }
 

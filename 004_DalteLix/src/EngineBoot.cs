@@ -1,0 +1,26 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The booter of the first scene of the game: once the scene has started, the engine's startup,
+/// then the game's own boot. Booting until both are done.
+/// </summary>
+public abstract class EngineBoot : MonoBehaviour
+{
+    public static bool IsBooting { get; private set; }
+
+    private IEnumerator Start()
+    {
+        IsBooting = true;
+        EngineStartup.startup();
+        yield return execBoot();
+        IsBooting = false;
+    }
+
+    protected abstract IEnumerator execBoot();
+
+    private void OnDestroy()
+    {
+        IsBooting = false;
+    }
+}
