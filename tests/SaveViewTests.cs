@@ -138,14 +138,9 @@ namespace Tests
 		public void PlayedAnimaticsArePostedInTheCinePostOffice()
 		{
 			SaveMgr.runtimeBoot();
-			var intro = ScriptableObject.CreateInstance<DataAnimatic>();
-			EngineLoop.Set(intro, "uid", "intro");
-			OverlayVideo overlay = null;
-			EngineLoop.Load(() => {
-				overlay = new GameObject("video").AddComponent<OverlayVideo>();
-				overlay.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
-				overlay.queueVideo(intro);
-			});
+			var intro = Example.Scenes.Video<DataAnimatic>("intro", 0.5f);
+			EngineLoop.Load(() => Example.Scenes.VideoOverlay());
+			UI.Runtime.TiniesOverlay.openOverlay<OverlayVideo>(TiniesOverlays.video, o => o.queueVideo(intro));
 			Assert.False(intro.IsPlayed);
 			Assert.True(EngineLoop.RunUntil(() => intro.IsPlayed, 300));
 		}

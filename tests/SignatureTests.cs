@@ -66,9 +66,10 @@ namespace Tests
 			Directory.CreateDirectory(dir);
 			File.WriteAllText(Path.Combine(dir, "ui.tsv"), "uid\tfr\ten\nui_cook\tCuisinier\tCook\n");
 			new fwp.localizator.SheetsMind();
+			TiniesLanguages.SetIso(fwp.localizator.IsoLanguages.en, false);
 			var ui = new SignatureUi { icons = new Sprite[] { null, NewSprite("pile") } };
 			EngineLoop.Set(ui, "displayName", "ui_cook");
-			Assert.Contains(ui.DisplayNameLocalized, new[] { "Cook", "Cuisinier" });
+			Assert.Equal("Cook", ui.DisplayNameLocalized);
 			Assert.True(ui.IsElement("ui_cook"));
 			Assert.Equal("pile", ui.getDefaultIcon().name);
 			ui.iconFocus = NewSprite("focus");
