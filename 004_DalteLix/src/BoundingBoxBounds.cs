@@ -41,6 +41,15 @@ public class BoundingBoxBounds : MonoBehaviour
     }
 
     /// <summary>
+    /// The two boxes share some space, depth left aside.
+    /// </summary>
+    public bool overlaps(BoundingBoxBounds other)
+    {
+        Bounds a = bbWorld, b = other.bbWorld;
+        return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+    }
+
+    /// <summary>
     /// The half-line from origin along direction crosses the box, depth left aside.
     /// </summary>
     public bool intersectRay(Vector2 origin, Vector2 direction)

@@ -28,6 +28,8 @@ public class BrainBase : TiniesPresence
     /// </summary>
     public T GetCapacityOfType<T>() where T : class => GetComponentInChildren<T>(true);
 
+    public T GetConcreteCapacityOfType<T>() where T : class => GetCapacityOfType<T>();
+
     public bool HasCapacityOfType<T>() where T : class => GetCapacityOfType<T>() != null;
 
     /// <summary>

@@ -5,9 +5,10 @@ using UnityEngine;
 /// A tiny: a critter of a signature (its job), made by the tiny factory, that the player can
 /// select and control. While materialized it is in the facebook, where others find it by job.
 /// </summary>
-public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, iTiniesFacebook
+public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, iTiniesFacebook, ITriggerReactor
 {
     public SignatureTiny signature;
+    public BoundingBoxBounds bbox;
 
     public override string GetCandidateName() => signature.IdentitySub;
 
@@ -38,5 +39,30 @@ public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, 
     {
         base.reactMaterialize();
         TinyFacebook.sub(this);
+        bbox?.setUsable(true);
+        // listened while dematerialized too: the areas it overlaps see it leave (not usable)
+        FindAnyObjectByType<TriggersChecker>()?.listen(this, typeof(OisterAreaTinyTracker));
+    }
+
+    protected override void reactDematerialize()
+    {
+        base.reactDematerialize();
+        bbox?.setUsable(false);
+    }
+
+    // trigger areas (TriggersChecker)
+
+    public BoundingBoxBounds getBbox() => bbox;
+
+    public bool IsUsable() => isMaterialized();
+
+    public void TriggerEnter(ITriggerArea area)
+    {
+        if (isVerbose()) Debug.Log(getStamp() + " enters " + area, this);
+    }
+
+    public void TriggerExit(ITriggerArea area)
+    {
+        if (isVerbose()) Debug.Log(getStamp() + " leaves " + area, this);
     }
 }

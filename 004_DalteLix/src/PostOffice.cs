@@ -36,6 +36,14 @@ public class PostOffice : SaveBlobBase
         return SaveViewEvents.fetchPost(poUID);
     }
 
+    /// <summary>
+    /// The post office of this name already in the active save; null when there is none.
+    /// </summary>
+    public static PostOffice fetchMiomePost(string poUID)
+    {
+        return SaveMgr.SaveActive?.getCoupleInstance<PostOffice>(filterUid(poUID));
+    }
+
     public override void reactDeserialization()
     {
         base.reactDeserialization();

@@ -1,5 +1,4 @@
 using System;
-using DalteLix.Encyclopedia;
 using DalteLix.Tico;
 using UnityEngine;
 using static TicondUIHelp;

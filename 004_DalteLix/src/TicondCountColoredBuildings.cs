@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using DalteLix.Encyclopedia;
 using DalteLix.Tico;
 using UnityEngine;
 

@@ -1,7 +1,9 @@
+using System;
 using DalteLix.Tico;
 using UnityEngine;
 
 
+[Serializable]
 public class TicondEncycloUnlock :Ticond
 {
    public SignatureEncyclopedia signature;

@@ -1,5 +1,4 @@
 using System;
-using DalteLix.Encyclopedia;
 using DalteLix.Tico;
 using UnityEngine;
 
@@ -23,7 +22,7 @@ public class TicondLifletChecks : Ticond
                 bool has = Encyclopedia.Instance.Contains(typed);
                 if (foundAll && !has){
                     TiniesAchievements.log("liflet.all? missing:"+typed.Identity);
-                    continue; 
+                    return false;
                 }
                  // Without foundAll, the first owned encyclopedia page satisfies. None owned is
                  // unmet.

@@ -1,5 +1,4 @@
 using System;
-using DalteLix.Builder;
 using DalteLix.Singleton;
 using UnityEngine;
 

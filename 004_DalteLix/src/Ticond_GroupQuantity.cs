@@ -1,7 +1,4 @@
 using System;
-using DalteLix.Encyclopedia;
-using DalteLix.Instance;
-using DalteLix.SocialCircus;
 using DalteLix.Tico;
 using UnityEngine;
 using static TicondUIHelp;

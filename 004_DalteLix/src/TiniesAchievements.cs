@@ -219,5 +219,6 @@ public class TiniesAchievements : MonoBehaviour
 		{
 			msg = "{" + tar + "} " + msg;
 		}
+		Debug.Log("[tinies.achievements] " + msg, tar);
 	}
 }

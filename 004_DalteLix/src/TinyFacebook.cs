@@ -48,5 +48,13 @@ namespace fwp.industries.facebook
         {
             return fetchGroup<T>().AsReadOnly();
         }
+
+        /// <summary>
+        /// The live group of that type; null when none subscribed as it yet.
+        /// </summary>
+        public static IReadOnlyList<object> getGroupByType(Type type)
+        {
+            return groups.TryGetValue(type, out var group) ? (IReadOnlyList<object>)group : null;
+        }
     }
 }

@@ -11,6 +11,16 @@ public class TriggersChecker : TiniesAtom {
 	List<TriggersComparator> comparators = new List<TriggersComparator> ();
 	List<TriggersComparator> comparatorsFixed = new List<TriggersComparator> ();
 
+    public bool Verbosity => isVerbose();
+
+    void Update() {
+        updateTriggers();
+    }
+
+    void FixedUpdate() {
+        updateTriggersFixed();
+    }
+
     public void clean() {
         for (int i = 0; i < comparators.Count; i++) {
             comparators[i].clean();

@@ -26,6 +26,7 @@ namespace UnityEngine
 		public GameObject gameObject => _gameObject;
 		public Transform transform => _gameObject?.transform;
 		public new string name { get => _gameObject.name; set => _gameObject.name = value; }
+		public override string ToString() => IsAlive(this) ? name + " (" + GetType().FullName + ")" : "null";
 		public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
 		public bool CompareTag(string t) => _gameObject.CompareTag(t);
 
