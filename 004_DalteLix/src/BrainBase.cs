@@ -5,7 +5,7 @@ using UnityEngine;
 /// A critter of the world: it carries capacities (its Kappa components), stands somewhere, may
 /// be left to physics or driven by something else, and may be playable (taken by the player).
 /// </summary>
-public class BrainBase : TiniesPresence
+public class BrainBase : TiniesPresence, ISelectable, iZoneCrosser
 {
     const float ground_search_distance = 50f;
 
@@ -29,6 +29,25 @@ public class BrainBase : TiniesPresence
     public T GetCapacityOfType<T>() where T : class => GetComponentInChildren<T>(true);
 
     public bool HasCapacityOfType<T>() where T : class => GetCapacityOfType<T>() != null;
+
+    /// <summary>
+    /// The capacity component that is a T; null when it has none.
+    /// </summary>
+    public T GetConcreteCapacityOfType<T>() where T : Component => GetCapacityOfType<T>();
+
+    // what the selector may queue: a critter says when it can be taken
+
+    public virtual bool IsSelectable() => false;
+
+    public bool isAbsorb() => false;
+
+    public virtual void onSelected()
+    {
+    }
+
+    public virtual void onUnselected()
+    {
+    }
 
     /// <summary>
     /// Selected by the player (in the selector's queue).
@@ -67,6 +86,21 @@ public class BrainBase : TiniesPresence
         {
             body.velocity = Vector2.zero;
         }
+    }
+
+    /// <summary>
+    /// The pad input stays locked until release holds.
+    /// </summary>
+    public void LockUntil(System.Func<bool> release)
+    {
+        StartCoroutine(execLockUntil(release));
+    }
+
+    System.Collections.IEnumerator execLockUntil(System.Func<bool> release)
+    {
+        fwp.buzz.Buzz.instance.setLock(this, true);
+        yield return new WaitUntil(release);
+        fwp.buzz.Buzz.instance.setLock(this, false);
     }
 
     public void spawnAt(Vector3 spawnPosition)

@@ -14,11 +14,9 @@ public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, 
     /// <summary>
     /// Only a playable tiny that is there takes the player's input.
     /// </summary>
-    public bool IsSelectable() => IsPlayable && isMaterialized();
+    public override bool IsSelectable() => IsPlayable && isMaterialized();
 
-    public bool isAbsorb() => false;
-
-    public void onSelected()
+    public override void onSelected()
     {
         if (isVerbose())
         {
@@ -26,7 +24,7 @@ public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, 
         }
     }
 
-    public void onUnselected()
+    public override void onUnselected()
     {
         if (isVerbose())
         {

@@ -10,6 +10,8 @@ public class CommonUiMgr : SingletonMono<CommonUiMgr>
     public UiConfirmationWindow newGameConfirmWindow;
     public UiSaveFeedback saveFeedback;
     public UiDiscoveryFeedback discoveryFeedback;
+    public UiHintCardboards hints;
+    public UiFossilRadar fossilRadar;
 
     /// <summary>
     /// Raised by onReevalUi: what the UI shows is to be worked out again.

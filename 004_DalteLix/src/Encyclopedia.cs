@@ -82,6 +82,14 @@ public class Encyclopedia : SaveBlobBase
         return pages.Count(p => p.Signature is T);
     }
 
+    /// <summary>
+    /// The signatures of the pages that are a T, in page order.
+    /// </summary>
+    public List<T> GetSignatures<T>() where T : SignatureEncyclopedia
+    {
+        return pages.Select(p => p.Signature).OfType<T>().ToList();
+    }
+
     public IEnumerable<EncyclopedicPage> GetPagesOfMetaType(MetaType meta)
     {
         return pages.Where(p => p.identity.meta == meta);

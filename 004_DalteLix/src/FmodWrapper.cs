@@ -75,6 +75,24 @@ public class FmodWrapper : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Plays an emitter of the scene (a local one); uid names it in the warning when there is none.
+    /// </summary>
+    public void playSpecificEmitter(StudioEventEmitter emitter, string uid)
+    {
+        if (emitter == null)
+        {
+            Debug.LogWarning("fmod : no emitter " + uid, this);
+            return;
+        }
+        emitter.Play();
+    }
+
+    public static void sfx_jingles_village_feature()
+    {
+        Instance.playGlobalEmitter("jingles_village_feature");
+    }
+
     public void stopGlobalEmitter(string uid)
     {
         var emitter = getGlobalEmitter(uid);

@@ -26,6 +26,19 @@ public class GuardianData : MonoBehaviour
 
     public Animatics animatics;
 
+    [Header("cooking")]
+    public Kitchens kitchens;
+
+    [Serializable]
+    public struct Kitchens
+    {
+        public SignatureKitchen cook;
+        public SignatureKitchen juicer;
+        public SignatureKitchen kebab;
+    }
+
+    public static SignatureLibrary Library => Instance.library;
+
     [Serializable]
     public struct Animatics
     {

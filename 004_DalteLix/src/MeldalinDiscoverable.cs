@@ -252,7 +252,7 @@ public abstract class MeldalinDiscoverable : MeldalinTouchable, iTiniesSavable, 
                     ret += "[NOT UNLOCKED]";
                     var etroudi = SaveViewEncyclopedia.GetData(signature.Identity);
                     if(null == etroudi) ret += "no encyclo data for : "+signature.Identity;
-                    else ret += "encyclo.data : "+etroudi.stringify();
+                    else ret += "encyclo.data : "+etroudi;
                 }
             }
         } 

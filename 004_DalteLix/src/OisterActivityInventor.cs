@@ -108,7 +108,7 @@ public class OisterActivityInventor : OisterActivityBuilding
         Landlord.Appearance.SetBool("doing", value: true);
         yield return new WaitForSeconds(3f);
         Landlord.Appearance.SetBool("doing", value: false);
-        SaveViewEvents.setPowerUpgUnlock(power, set: true);
+        SaveViewEvents.setPowerUpgUnlock(power);
         CommonUiMgr.instance.discoveryFeedback.callPowerUpgrade(power);
 
         yield return new WaitForSeconds(5f);

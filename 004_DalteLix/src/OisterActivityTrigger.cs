@@ -6,9 +6,9 @@ using UnityEngine;
 
 /// <summary>
 /// Touchable that runs an activity when a tiny interacts with it. Before a run the activity piles
-/// its interruptions (evalInterruptions) and its override dialogs (evalOverrides): an interruption
-/// wins, then an override, and only with neither does the activity itself (execTriggerActivity)
-/// run. ActivityEnded tells what was run.
+/// its interruptions (evalInterruptions) and its override dialogs (evalOverrides): an override
+/// dialog is said even when interrupted, an interruption stops the activity, and only with neither
+/// does the activity itself (execTriggerActivity) run. ActivityEnded tells what was run.
 /// </summary>
 public abstract class OisterActivityTrigger : OisterTouchable
 {
@@ -77,15 +77,23 @@ public abstract class OisterActivityTrigger : OisterTouchable
     protected virtual bool isAvailable() => IsFindable() && AreTicondsSatisfied();
 
     /// <summary>
-    /// Piles the interruptions again, then the overrides, then re-evaluates the expression.
+    /// Prewarms, piles the interruptions again, then the overrides, then re-evaluates the expression.
     /// </summary>
     protected void refreshInteractivity()
     {
+        PrewarmInteractivityCheck();
         interruptions.Clear();
         evalInterruptions();
         overrides.Clear();
         evalOverrides();
         ReevalExpressivity();
+    }
+
+    /// <summary>
+    /// What the evaluations below read, worked out once before them.
+    /// </summary>
+    protected virtual void PrewarmInteractivityCheck()
+    {
     }
 
     protected virtual void evalInterruptions()
@@ -96,9 +104,9 @@ public abstract class OisterActivityTrigger : OisterTouchable
         }
     }
 
-    protected void pileInterruption(string uid, bool interrupted)
+    protected void pileInterruption(string uid, bool flag)
     {
-        if (interrupted)
+        if (flag)
         {
             interruptions.Add(new ActionInterruption(uid));
         }
@@ -133,13 +141,13 @@ public abstract class OisterActivityTrigger : OisterTouchable
         refreshInteractivity();
 
         ActivityAction act = null;
-        if (interruptions.Count > 0)
-        {
-            act = interruptions[0];
-        }
-        else if (overrides.Count > 0)
+        if (overrides.Count > 0)
         {
             act = overrides[0];
+        }
+        else if (interruptions.Count > 0)
+        {
+            act = interruptions[0];
         }
 
         string blocker = GetActivityCinematicBlockerUid();

@@ -14,8 +14,31 @@ public class OisterTouchable : OisterBase
 
     public void SetFindable(bool findable)
     {
+        bool changed = findable != _findable;
         _findable = findable;
+        if (changed)
+        {
+            ReactFindableStateChange();
+        }
         ReevalExpressivity();
+    }
+
+    /// <summary>
+    /// Findable just changed.
+    /// </summary>
+    protected virtual void ReactFindableStateChange()
+    {
+    }
+
+    /// <summary>
+    /// The selected tiny came near (found) or went away (unfound).
+    /// </summary>
+    protected virtual void FoundBySelection(BrainBase brain)
+    {
+    }
+
+    protected virtual void UnfoundBySelection(BrainBase brain)
+    {
     }
 
     /// <summary>
@@ -92,6 +115,11 @@ public class OisterTouchable : OisterBase
     protected void sanityAppendState(string label, bool state)
     {
         _sanity += stringifyFormatStatus(state, label);
+    }
+
+    protected void sanityAppend(string issue)
+    {
+        _sanity += "\n" + issue;
     }
 
     public override string stringify()

@@ -163,6 +163,7 @@ public class OverlayCooking : OverlayMediator
         if (eventName == cooking_kitchen_updated)
         {
             uiRecipies.RefreshTiniesGrid();
+            RefreshIngredients();
             uiIngredients.PresetIngredients();
             // refresh who can be cooked in new kitchen
             return;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Library.Hephae;
 using DalteLix.Anify;
 using selnelix.save;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
 using fwp.localizator;
 using UnityEngine;
 
@@ -36,6 +37,22 @@ public class TiniesDialogMgr
         {
             next();
         }
+    }
+
+    public bool IsAnyDialogLive => current != null;
+
+    /// <summary>
+    /// The same, played with its parameters: the caller is told delayAfter seconds after its end.
+    /// </summary>
+    public void callDialogByUid(string uid, DataDialogParameters parameters, Action onEnd)
+    {
+        callDialogByUid(uid, () => endAfter(parameters.delayAfter, onEnd).Forget());
+    }
+
+    private static async UniTaskVoid endAfter(float delay, Action onEnd)
+    {
+        await UniTask.Delay(TimeSpan.FromSeconds(delay));
+        onEnd?.Invoke();
     }
 
     /// <summary>

@@ -5,5 +5,7 @@
 public enum TiniesOverlays
 {
     video,
-    credits
+    credits,
+    cooking,
+    codex
 }

@@ -57,8 +57,22 @@ namespace fwp.screens
             }
         }
 
+        void OnValidate()
+        {
+            validate();
+        }
+
+        /// <summary>
+        /// Fills what the screen finds around it, from the editor.
+        /// </summary>
+        protected virtual void validate()
+        {
+        }
+
         void Update()
         {
+            if (isInteractable())
+                updateInteractable();
             if (noInputTimer <= 0f)
                 return;
             noInputTimer -= Time.unscaledDeltaTime;
@@ -207,6 +221,13 @@ namespace fwp.screens
         }
 
         /// <summary>
+        /// Each frame while interactable.
+        /// </summary>
+        protected virtual void updateInteractable()
+        {
+        }
+
+        /// <summary>
         /// A horizontal step of a stick: -1 left, 1 right.
         /// </summary>
         protected virtual void inputHorizontal(InputJoystickSide joy, int direction)
@@ -309,6 +330,11 @@ namespace fwp.screens
         protected void log(string msg)
         {
             Debug.Log("[" + GetType().Name + "] " + msg, this);
+        }
+
+        protected void logw(string msg)
+        {
+            Debug.LogWarning("[" + GetType().Name + "] " + msg, this);
         }
 
         public virtual string stringify()

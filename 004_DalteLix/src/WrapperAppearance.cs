@@ -80,6 +80,30 @@ public class WrapperAppearance
         animator.SetBool(param, value);
     }
 
+    public void SetTrigger(string param)
+    {
+        if (animator == null)
+        {
+            return;
+        }
+        log("trigger " + param);
+        animator.SetTrigger(param);
+    }
+
+    /// <summary>
+    /// Mirrors the visual (it faces left) or puts it back.
+    /// </summary>
+    public void FlipVisual(bool flip)
+    {
+        if (pivot == null)
+        {
+            return;
+        }
+        var scale = pivot.localScale;
+        scale.x = Mathf.Abs(scale.x) * (flip ? -1f : 1f);
+        pivot.localScale = scale;
+    }
+
     /// <summary>
     /// Shifts every renderer from its own order by the given one, so parts keep their layering:
     /// -1 draws the whole owner one step behind its place.

@@ -10,6 +10,11 @@ public class WrapperAppearanceVisual : WrapperAppearance
 {
     public const string state_prefix = "state_";
 
+    /// <summary>
+    /// The limbs that fade, when the owner has some.
+    /// </summary>
+    public AppearanceLimbsSprites limbs;
+
     readonly List<Transform> states = new List<Transform>();
     Transform activeState;
 

@@ -14,6 +14,8 @@ namespace UnityEngine.InputSystem
 		public InputDevice() : base(null, null) { name = GetType().Name; }
 
 		public int deviceId { get; internal set; }
+		/// <summary>When input of the device last came (Time.realtimeSinceStartup of that update).</summary>
+		public double lastUpdateTime { get; internal set; }
 		public bool added { get; internal set; }
 
 		public virtual void MakeCurrent() { }

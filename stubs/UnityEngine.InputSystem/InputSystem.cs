@@ -80,8 +80,11 @@ namespace UnityEngine.InputSystem
 		{
 			updateCount++;
 			foreach (var device in s_devices.ToArray())
-				// The gamepad used last becomes the current one.
-				if (device.ApplyQueued() && device is Gamepad) device.MakeCurrent();
+				if (device.ApplyQueued()) {
+					device.lastUpdateTime = Time.realtimeSinceStartupAsDouble;
+					// The gamepad used last becomes the current one.
+					if (device is Gamepad) device.MakeCurrent();
+				}
 			foreach (var op in rebinds.ToArray()) op.OnUpdate();
 			foreach (var action in enabledActions.ToArray())
 				if (action.enabled) action.OnUpdate();

@@ -86,5 +86,11 @@ namespace DalteLix.UIComponent
                 group.alpha = Mathf.Clamp01(elapsed / appearDuration);
             }
         }
+
+        public UniTask Disappear()
+        {
+            DisappearInstantly();
+            return UniTask.CompletedTask;
+        }
     }
 }
