@@ -5,7 +5,7 @@ using UnityEngine;
 /// A critter of the world: it carries capacities (its Kappa components), stands somewhere, may
 /// be left to physics or driven by something else, and may be playable (taken by the player).
 /// </summary>
-public class BrainBase : TiniesPresence
+public class BrainBase : TiniesPresence, ISelectable, iZoneCrosser
 {
     const float ground_search_distance = 50f;
 
@@ -31,6 +31,21 @@ public class BrainBase : TiniesPresence
     public T GetConcreteCapacityOfType<T>() where T : class => GetCapacityOfType<T>();
 
     public bool HasCapacityOfType<T>() where T : class => GetCapacityOfType<T>() != null;
+
+
+    // what the selector may queue: a critter says when it can be taken
+
+    public virtual bool IsSelectable() => false;
+
+    public bool isAbsorb() => false;
+
+    public virtual void onSelected()
+    {
+    }
+
+    public virtual void onUnselected()
+    {
+    }
 
     /// <summary>
     /// Selected by the player (in the selector's queue).
@@ -69,6 +84,21 @@ public class BrainBase : TiniesPresence
         {
             body.velocity = Vector2.zero;
         }
+    }
+
+    /// <summary>
+    /// The pad input stays locked until release holds.
+    /// </summary>
+    public void LockUntil(System.Func<bool> release)
+    {
+        StartCoroutine(execLockUntil(release));
+    }
+
+    System.Collections.IEnumerator execLockUntil(System.Func<bool> release)
+    {
+        fwp.buzz.Buzz.instance.setLock(this, true);
+        yield return new WaitUntil(release);
+        fwp.buzz.Buzz.instance.setLock(this, false);
     }
 
     public void spawnAt(Vector3 spawnPosition)

@@ -15,11 +15,9 @@ public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, 
     /// <summary>
     /// Only a playable tiny that is there takes the player's input.
     /// </summary>
-    public bool IsSelectable() => IsPlayable && isMaterialized();
+    public override bool IsSelectable() => IsPlayable && isMaterialized();
 
-    public bool isAbsorb() => false;
-
-    public void onSelected()
+    public override void onSelected()
     {
         if (isVerbose())
         {
@@ -27,7 +25,7 @@ public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, 
         }
     }
 
-    public void onUnselected()
+    public override void onUnselected()
     {
         if (isVerbose())
         {

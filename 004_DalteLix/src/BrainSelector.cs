@@ -1,22 +1,31 @@
 using System;
 
 /// <summary>
-/// Points at a critter: the tiny the player has selected, or a given one.
+/// Picks a brain: the tiny the player has selected, or a given one.
 /// </summary>
 [Serializable]
 public class BrainSelector
 {
-    public enum SelectorType { Selected, ByReference }
+    public enum SelectorType
+    {
+        Selected,
+        ByReference
+    }
 
     public SelectorType selector;
     public BrainBase reference;
 
+    /// <summary>
+    /// Null when nothing is selected (or no reference is given).
+    /// </summary>
     public BrainBase Get()
     {
-        if (selector == SelectorType.ByReference)
+        switch (selector)
         {
-            return reference;
+            case SelectorType.ByReference:
+                return reference;
+            default:
+                return TinySelector.instance != null ? TinySelector.instance.getCurrentTiny() : null;
         }
-        return TinySelector.instance?.getCurrentTiny();
     }
 }

@@ -75,6 +75,14 @@ public class FmodWrapper : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Plays an emitter of the scene (a local one); uid names it in the warning when there is none.
+    /// </summary>
+    public static void sfx_jingles_village_feature()
+    {
+        Instance.playGlobalEmitter("jingles_village_feature");
+    }
+
     public void stopGlobalEmitter(string uid)
     {
         var emitter = getGlobalEmitter(uid);

@@ -61,8 +61,22 @@ namespace fwp.screens
             }
         }
 
+        void OnValidate()
+        {
+            validate();
+        }
+
+        /// <summary>
+        /// Fills what the screen finds around it, from the editor.
+        /// </summary>
+        protected virtual void validate()
+        {
+        }
+
         void Update()
         {
+            if (isInteractable())
+                updateInteractable();
             if (noInputTimer > 0f)
             {
                 noInputTimer -= Time.unscaledDeltaTime;
@@ -235,6 +249,13 @@ namespace fwp.screens
         protected virtual void onNoInputUnlocked()
         {
             log("no input : unlocked");
+        }
+
+        /// <summary>
+        /// Each frame while interactable.
+        /// </summary>
+        protected virtual void updateInteractable()
+        {
         }
 
         /// <summary>
