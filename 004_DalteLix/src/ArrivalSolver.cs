@@ -4,7 +4,6 @@ using fwp.industries;
 using System.Collections;
 using System.Collections.Generic;
 using DalteLix.Fader;
-using Splines = DalteLix.Splines;
 using DataSheetUsage = DalteLix.Chronos.DataSheetUsage;
 using UnityEngine.Playables;
 using System;

@@ -41,6 +41,24 @@ public class BoundingBoxBounds : MonoBehaviour
     }
 
     /// <summary>
+    /// The boxes overlap, depth left aside.
+    /// </summary>
+    public bool overlaps(BoundingBoxBounds other)
+    {
+        return overlaps(other.transform, other.bbWorld);
+    }
+
+    /// <summary>
+    /// The box overlaps world bounds held by another object, depth left aside.
+    /// </summary>
+    public bool overlaps(Transform owner, Bounds world)
+    {
+        var b = bbWorld;
+        return b.min.x <= world.max.x && b.max.x >= world.min.x
+            && b.min.y <= world.max.y && b.max.y >= world.min.y;
+    }
+
+    /// <summary>
     /// The half-line from origin along direction crosses the box, depth left aside.
     /// </summary>
     public bool intersectRay(Vector2 origin, Vector2 direction)

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using ab.fests.gargantuan.action;
 using UnityEngine;
 
@@ -11,6 +13,12 @@ public class BrainBase : TiniesPresence
 
     bool playable = true;
     bool physicsActive = true;
+    MastaController _controller;
+
+    /// <summary>
+    /// The input state of the critter (on a rope…).
+    /// </summary>
+    public MastaController controller => _controller ??= new MastaController(this);
 
     protected bool IsPlayable => playable;
 
@@ -29,6 +37,35 @@ public class BrainBase : TiniesPresence
     public T GetCapacityOfType<T>() where T : class => GetComponentInChildren<T>(true);
 
     public bool HasCapacityOfType<T>() where T : class => GetCapacityOfType<T>() != null;
+
+    public T GetConcreteCapacityOfType<T>() where T : Component => GetCapacityOfType<T>();
+
+    protected override void update()
+    {
+        base.update();
+        controller.update();
+    }
+
+    /// <summary>
+    /// Fires the animator trigger, then calls onOver once the state it leads to (on that layer)
+    /// has played; at once when the critter has no animator.
+    /// </summary>
+    public void LockUntilAnimationIsOver(string trigger, string state, int layer, Action onOver)
+    {
+        StartCoroutine(execAnimationLock(trigger, state, layer, onOver));
+    }
+
+    IEnumerator execAnimationLock(string trigger, string state, int layer, Action onOver)
+    {
+        var animator = Appearance?.getAnimator();
+        if (animator != null)
+        {
+            animator.SetTrigger(trigger);
+            yield return new WaitUntil(() => animator.GetCurrentAnimatorStateInfo(layer).IsName(state));
+            yield return new WaitWhile(() => animator.GetCurrentAnimatorStateInfo(layer).IsName(state));
+        }
+        onOver?.Invoke();
+    }
 
     /// <summary>
     /// Selected by the player (in the selector's queue).

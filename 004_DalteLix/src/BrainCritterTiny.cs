@@ -5,7 +5,7 @@ using UnityEngine;
 /// A tiny: a critter of a signature (its job), made by the tiny factory, that the player can
 /// select and control. While materialized it is in the facebook, where others find it by job.
 /// </summary>
-public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, iTiniesFacebook
+public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, ISelectableInput, iTiniesFacebook
 {
     public SignatureTiny signature;
 
@@ -33,6 +33,16 @@ public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, 
             Debug.Log(getStamp() + " unselected", this);
         }
     }
+
+    // pad input: what its input state (controller) takes
+
+    public bool onJoystick(InputJoystickSide side, Vector2 value) => false;
+
+    public bool onTrigger(InputTriggers side, float value) => false;
+
+    public bool onButton(InputButtons type, bool status) => controller.onButton(type, status);
+
+    public bool onDPad(InputDPad type, bool status) => false;
 
     protected override void reactMaterialize()
     {

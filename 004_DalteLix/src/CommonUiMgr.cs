@@ -10,6 +10,7 @@ public class CommonUiMgr : SingletonMono<CommonUiMgr>
     public UiConfirmationWindow newGameConfirmWindow;
     public UiSaveFeedback saveFeedback;
     public UiDiscoveryFeedback discoveryFeedback;
+    public UiHintCardboards hints;
 
     /// <summary>
     /// Raised by onReevalUi: what the UI shows is to be worked out again.

@@ -13,6 +13,11 @@ public class ConstructionPresetPosition : MonoBehaviour
     OisterBuildable occupant;
 
     /// <summary>
+    /// A buildable stands here.
+    /// </summary>
+    public bool IsFilled => occupant != null;
+
+    /// <summary>
     /// Rank of the place among the slots of its meta type.
     /// </summary>
     public int Index { get; set; }
@@ -25,6 +30,23 @@ public class ConstructionPresetPosition : MonoBehaviour
         occupant = buildable;
         buildable.transform.position = transform.position;
         buildable.reactSlotPlacement(this);
+    }
+
+    /// <summary>
+    /// The buildable shows here as a ghost, allowed while the place is free.
+    /// </summary>
+    public void ghostTo(OisterBuildable buildable)
+    {
+        buildable.transform.position = transform.position;
+        buildable.setStateGhosting(!IsFilled);
+    }
+
+    /// <summary>
+    /// The ghost leaves the place: the place keeps nothing of it (the buildable moves on or is
+    /// unfocused by the menu).
+    /// </summary>
+    public void clear()
+    {
     }
 
     /// <summary>

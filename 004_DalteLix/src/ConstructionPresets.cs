@@ -61,6 +61,49 @@ public class ConstructionPresets : TiniesAtom
     }
 
     /// <summary>
+    /// The first free slot of a meta type; null when none is.
+    /// </summary>
+    public ConstructionPresetPosition getFirst(MetaType meta)
+    {
+        var slots = getSlots(meta);
+        if (slots == null)
+        {
+            return null;
+        }
+        foreach (var slot in slots)
+        {
+            if (!slot.IsFilled)
+            {
+                return slot;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The next free slot from current in that direction (round the slots); current when no other
+    /// is free.
+    /// </summary>
+    public ConstructionPresetPosition getNextAvailable(MetaType meta, int direction, ConstructionPresetPosition current)
+    {
+        var slots = getSlots(meta);
+        if (slots == null)
+        {
+            return current;
+        }
+        int start = System.Array.IndexOf(slots, current);
+        for (int i = 1; i <= slots.Length; i++)
+        {
+            var slot = slots[((start + direction * i) % slots.Length + slots.Length) % slots.Length];
+            if (!slot.IsFilled)
+            {
+                return slot;
+            }
+        }
+        return current;
+    }
+
+    /// <summary>
     /// Slot index of a meta type; null when out of range.
     /// </summary>
     public ConstructionPresetPosition get(MetaType meta, int index)

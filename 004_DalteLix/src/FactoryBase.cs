@@ -69,6 +69,15 @@ namespace fwp.industries
         }
 
         /// <summary>
+        /// An object made elsewhere (placed in its scene) becomes a live one of this factory.
+        /// </summary>
+        public void inject(T elmt)
+        {
+            pool.Remove(elmt);
+            if (!actives.Contains(elmt)) actives.Add(elmt);
+        }
+
+        /// <summary>
         /// Forgets an object that is being destroyed.
         /// </summary>
         public void destroy(T elmt)

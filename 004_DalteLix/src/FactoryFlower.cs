@@ -3,7 +3,7 @@ using fwp.industries;
 /// <summary>
 /// Flowers of the village, by sub.
 /// </summary>
-public class FactoryFlower : FactoryBase<OisterBuildable>
+public class FactoryFlower : FactoryBase<OisterFlower>
 {
     protected override string getFolder()
     {

@@ -3,7 +3,7 @@ using fwp.industries;
 /// <summary>
 /// Ornaments, by variant path (sub-NN).
 /// </summary>
-public class FactoryOrnament : FactoryBase<IFactoryRandomPoolObject>
+public class FactoryOrnament : FactoryBase<OisterOrnament>
 {
     protected override string getFolder()
     {

@@ -3,7 +3,7 @@ using fwp.industries;
 /// <summary>
 /// Sculptures of the village, by sub.
 /// </summary>
-public class FactorySculpture : FactoryBase<OisterBuildable>
+public class FactorySculpture : FactoryBase<OisterSculpture>
 {
     protected override string getFolder()
     {

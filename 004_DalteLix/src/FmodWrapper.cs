@@ -26,6 +26,17 @@ public class FmodWrapper : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The music layers of the village events.
+    /// </summary>
+    public enum VollageEvents
+    {
+        None,
+        CO10,
+    }
+
+    private VollageEvents villageEvent;
+
     private readonly Dictionary<string, StudioEventEmitter> emitters = new Dictionary<string, StudioEventEmitter>();
 
     private void Awake()
@@ -64,6 +75,14 @@ public class FmodWrapper : MonoBehaviour
                 emitter.Stop();
             }
         }
+    }
+
+    /// <summary>
+    /// The village music plays the layer of that event (None: the village's own).
+    /// </summary>
+    public void SetVillageEvent(VollageEvents ev)
+    {
+        villageEvent = ev;
     }
 
     public void playGlobalEmitter(string uid)

@@ -43,6 +43,8 @@ public class GuardianData : MonoBehaviour
         if (Instance == this) Instance = null;
     }
 
+    public static SignatureLibrary Library => Instance.library;
+
     public static DataLanternUnlocks getLanternRules()
     {
         return Instance.lanternRules;

@@ -319,8 +319,8 @@ public abstract class OisterActivityBuilding : OisterActivityTrigger
             landlord.GetCapacityOfType<KappaVillageInfo>().setLandlord(null);
         }
 
-        _landlord = null;
         onLordPresence?.Invoke(false);
+        _landlord = null;
         refreshInteractivity();
         OisterActivityTrigger.eventEvalInteract(false);
         return landlord;

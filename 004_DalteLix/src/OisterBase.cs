@@ -1,7 +1,16 @@
 /// <summary>
 /// Base of the objects of the world that tinies deal with (buildables, touchables, ornaments…):
-/// miome objects found by their serial uid.
+/// miome objects found by their serial uid, updated each frame while there (oisterUpdate).
 /// </summary>
 public class OisterBase : TiniesMiomeObject
 {
+    protected override void update()
+    {
+        base.update();
+        oisterUpdate();
+    }
+
+    protected virtual void oisterUpdate()
+    {
+    }
 }

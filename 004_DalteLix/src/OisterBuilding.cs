@@ -118,6 +118,11 @@ public class OisterBuilding : OisterBuildable, iTiniesSavable, selnelix.save.iSa
     /// Returns the first pivot whose name contains nm, in array order. Returns null with a warning
     /// when none matches.
     /// </summary>
+    /// <summary>
+    /// Where a tiny arriving at the building stands: the pivot named "crawler".
+    /// </summary>
+    public Transform getCrawlerPivot() { return getSpecificPivot("crawler"); }
+
     public Transform getSpecificPivot( string nm) {
         foreach( var p in pivots) {
             if ( p.name.Contains(nm)) { return p; }

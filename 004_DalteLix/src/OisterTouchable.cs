@@ -19,6 +19,24 @@ public class OisterTouchable : OisterBase
     }
 
     /// <summary>
+    /// The actions the object offers a tiny now (see SolveInteractableInput).
+    /// </summary>
+    protected readonly InteractableInput interaction = new InteractableInput();
+
+    /// <summary>
+    /// Works out the actions offered; overrides set theirs on interaction.
+    /// </summary>
+    protected virtual InteractableInput SolveInteractableInput() => interaction;
+
+    /// <summary>
+    /// The state changed: the offered actions are worked out again.
+    /// </summary>
+    public void ReevalIInput()
+    {
+        SolveInteractableInput();
+    }
+
+    /// <summary>
     /// A tiny starts the interaction named action with this object.
     /// </summary>
     public virtual void StartInteraction(BrainBase brain, string action)

@@ -42,6 +42,14 @@ public class PostOffice : SaveBlobBase
         postcards ??= new List<string>();
     }
 
+    /// <summary>
+    /// The postcards as events, in the order they were posted.
+    /// </summary>
+    public Postie.PostalEvent[] getHistory()
+    {
+        return postcards.ConvertAll(uid => new Postie.PostalEvent(uid)).ToArray();
+    }
+
     public bool hasPostcard(string uid)
     {
         return postcards.Contains(uid);

@@ -19,6 +19,13 @@ public abstract class TiniesAtom : MonoBehaviour
     protected virtual bool isVerbose() => verbose;
 
     /// <summary>
+    /// The verbose flag of this component alone.
+    /// </summary>
+    public bool Verbosity { get => verbose; set => verbose = value; }
+
+    public bool IsLocalVerbose => verbose;
+
+    /// <summary>
     /// Editor guides only help while editing: they take no part in the runtime build.
     /// </summary>
     protected virtual bool isGuide() => false;
@@ -119,6 +126,15 @@ public abstract class TiniesAtom : MonoBehaviour
     }
 
     protected virtual void drawGizSelec()
+    {
+    }
+
+    void OnDrawGizmos()
+    {
+        drawGiz();
+    }
+
+    protected virtual void drawGiz()
     {
     }
 

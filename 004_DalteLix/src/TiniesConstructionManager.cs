@@ -88,7 +88,7 @@ public class TiniesConstructionManager : TiniesMiomeObject
     {
         base.reactDematerialize();
 
-        WipePreExistingBuildables();
+        StartCoroutine(WipePreExistingBuildables());
         // ToList snapshots the group so the loop is not enumerating a collection that
         // dematerialize may change.
         foreach (OisterBuildable fb in TinyFacebook.getGroup<OisterBuildable>().ToList())

@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// Presence that belongs to a miome: its serial names it as MIOME@SUFFIX (the miome of its scene
-/// when it has no serial). Before it is ready, a savable one gets its blob back from the active
-/// save, which keeps it up to date from then on; once ready it is linked to its miome.
+/// when it has no serial). Before it is ready, a savable one gets back the blob the active save
+/// holds for it (if any), and the save keeps it up to date from then on; once ready it is linked
+/// to its miome.
 /// </summary>
 public class TiniesMiomeObject : TiniesPresence
 {
@@ -43,7 +44,11 @@ public class TiniesMiomeObject : TiniesPresence
         }
         if (this is iSaveSerializer serializer && SaveMgr.HasSave)
         {
-            deserialize(SaveMgr.SaveActive.getCoupleInstance(GetSerialUid()));
+            var blob = SaveMgr.SaveActive.getCoupleInstance(GetSerialUid());
+            if (blob != null)
+            {
+                deserialize(blob);
+            }
             SaveMgr.SaveActive.injectSerializer(serializer);
         }
     }

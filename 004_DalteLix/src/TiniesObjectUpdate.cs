@@ -1,5 +1,6 @@
 /// <summary>
-/// TiniesObject that updates every frame once ready, while CanUpdate allows it.
+/// TiniesObject that updates every frame (and every physics step) once ready, while CanUpdate
+/// allows it.
 /// </summary>
 public abstract class TiniesObjectUpdate : TiniesObject
 {
@@ -11,9 +12,21 @@ public abstract class TiniesObjectUpdate : TiniesObject
         }
     }
 
+    void FixedUpdate()
+    {
+        if (CanUpdate())
+        {
+            updatefixed();
+        }
+    }
+
     protected virtual bool CanUpdate() => IsReadyDelayed;
 
     protected virtual void update()
+    {
+    }
+
+    protected virtual void updatefixed()
     {
     }
 }

@@ -180,6 +180,7 @@ public abstract class UICanvasConstruction : UIOverlaySubscreen {
 			var signatures = book.getSignatures();
 			if(signatures == null) {
 				Debug.LogError("signatures[] null from book of meta ?");
+				return;
 			}
 
 			// Unlocked against known signatures. For example, 3 unlocked out of 8 signatures shows

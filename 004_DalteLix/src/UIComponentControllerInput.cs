@@ -8,8 +8,18 @@ public class UIComponentControllerInput : DalteLix.UIComponent.UIComponent
     [SerializeField]
     private InputButtons button;
 
+    private bool locked;
+
+    /// <summary>
+    /// A locked input shows but its button does nothing now.
+    /// </summary>
+    public void SetLocked(bool flag)
+    {
+        locked = flag;
+    }
+
     public bool matchInput(InputButtons input)
     {
-        return input == button;
+        return !locked && input == button;
     }
 }

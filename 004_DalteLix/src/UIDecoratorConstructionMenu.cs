@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Diagnostics;
-using DalteLix.Maths;
 using Cinemachine;
 using fwp.screens;
 using DalteLix.Singleton;

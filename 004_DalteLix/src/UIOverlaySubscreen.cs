@@ -13,6 +13,23 @@ public class UIOverlaySubscreen : UIComponent
 {
     public const string notif_subclose = "SubClose";
 
+    /// <summary>
+    /// The input bar of the footer.
+    /// </summary>
+    [Serializable]
+    public class Footer
+    {
+        public UIComponentControllerInputBar bar;
+    }
+
+    [SerializeField]
+    protected Footer footer = new Footer();
+
+    /// <summary>
+    /// The overlay this panel belongs to.
+    /// </summary>
+    public TiniesOverlay Overlay => GetComponentInParent<TiniesOverlay>(true);
+
     [SerializeField, Tooltip("input hints shown while selected")]
     private UIComponentControllerInput[] inputs;
 

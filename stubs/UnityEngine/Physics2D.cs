@@ -30,6 +30,8 @@ namespace UnityEngine
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
+		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+
 		static IEnumerable<Collider2D> Colliders(Func<Collider2D, bool> pass) =>
 			Object.FindObjectsByType<Collider2D>(FindObjectsSortMode.InstanceID).Where(pass);
 		static Func<Collider2D, bool> Mask(int layerMask) => c => (layerMask & (1 << c.gameObject.layer)) != 0;

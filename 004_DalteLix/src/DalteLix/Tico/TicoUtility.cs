@@ -15,5 +15,17 @@ namespace DalteLix.Tico
             }
             return true;
         }
+
+        /// <summary>
+        /// Runs every outcome in order; empty slots are skipped.
+        /// </summary>
+        public static void ExecuteAll(Ticout[] ticouts)
+        {
+            if (ticouts == null) return;
+            foreach (var ticout in ticouts)
+            {
+                ticout?.Execute();
+            }
+        }
     }
 }

@@ -45,6 +45,11 @@ namespace selnelix.save
             return GetType().Name + "@" + suid;
         }
 
+        /// <summary>
+        /// The blob as text (worked out again on each call, whatever refresh says).
+        /// </summary>
+        public string stringify(bool refresh) => stringify();
+
         public override string ToString() => stringify();
     }
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// Village minigame played as a QTE.
+/// </summary>
+public abstract class OisterMinigameVillageQte : OisterMinigameVillage
+{
+}
