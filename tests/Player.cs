@@ -22,7 +22,22 @@ namespace Tests
 			Environment.SetEnvironmentVariable("UNITY_LOG_QUIET", "1");
 			EngineLoop.Reset();
 			EngineLoop.Boot();
+			ForgetRunState();
 			EngineLoop.LogReceived += OnLog;
+		}
+
+		/// <summary>
+		/// What a new run of the program starts without: a dialog left open by the test before and
+		/// the pad listeners it held.
+		/// </summary>
+		static void ForgetRunState()
+		{
+			const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
+			typeof(TiniesDialogMgr).GetField("instance", statics).SetValue(null, null);
+			foreach (var f in typeof(TiniesInput).GetFields(statics)) {
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+				else if (f.GetValue(null) is Array state) Array.Clear(state);
+			}
 		}
 
 		void OnLog(LogType type, string text, UnityEngine.Object context) => logs.Add((type, text, context));

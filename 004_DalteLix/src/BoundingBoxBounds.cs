@@ -41,12 +41,21 @@ public class BoundingBoxBounds : MonoBehaviour
     }
 
     /// <summary>
-    /// The two boxes share some space, depth left aside.
+    /// The boxes overlap, depth left aside.
     /// </summary>
     public bool overlaps(BoundingBoxBounds other)
     {
-        Bounds a = bbWorld, b = other.bbWorld;
-        return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+        return overlaps(other.transform, other.bbWorld);
+    }
+
+    /// <summary>
+    /// The box overlaps world bounds held by another object, depth left aside.
+    /// </summary>
+    public bool overlaps(Transform owner, Bounds world)
+    {
+        var b = bbWorld;
+        return b.min.x <= world.max.x && b.max.x >= world.min.x
+            && b.min.y <= world.max.y && b.max.y >= world.min.y;
     }
 
     /// <summary>

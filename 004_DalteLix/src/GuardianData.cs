@@ -56,6 +56,7 @@ public class GuardianData : MonoBehaviour
         if (Instance == this) Instance = null;
     }
 
+
     public static DataLanternUnlocks getLanternRules()
     {
         return Instance.lanternRules;

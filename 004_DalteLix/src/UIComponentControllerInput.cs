@@ -17,14 +17,17 @@ public class UIComponentControllerInput : DalteLix.UIComponent.UIComponent
 
     public bool IsLocked => locked;
 
-    public void SetLocked(bool locked)
+    /// <summary>
+    /// A locked input shows but its button does nothing now.
+    /// </summary>
+    public void SetLocked(bool flag)
     {
-        this.locked = locked;
+        locked = flag;
     }
 
     public bool matchInput(InputButtons input)
     {
-        return !onDPad && input == button;
+        return !locked && !onDPad && input == button;
     }
 
     public bool matchInput(InputDPad input)

@@ -1,7 +1,8 @@
 /// <summary>
-/// The footer bar of input hints: an input counts only while its hint is shown and not locked.
+/// The footer bar of input hints of a screen: an input counts only while its hint is shown and not
+/// locked.
 /// </summary>
-public static class UIComponentControllerInputBar
+public class UIComponentControllerInputBar : DalteLix.UIComponent.UIComponent
 {
     public static bool IsButton(InputButtons button, UIComponentControllerInput input)
     {

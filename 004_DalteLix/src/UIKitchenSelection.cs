@@ -13,7 +13,7 @@ public class UIKitchenSelection : UIComponent
     public void SetCurrentKitchen(SignatureKitchen kitchen)
     {
         current = kitchen;
-        GetComponentInParent<IUIComponentMediator>(true)?.Notify(this, OverlayCooking.cooking_kitchen_updated);
+        transform.parent?.GetComponentInParent<IUIComponentMediator>(true)?.Notify(this, OverlayCooking.cooking_kitchen_updated);
     }
 
     public void processTriggerBump(bool left, bool right)

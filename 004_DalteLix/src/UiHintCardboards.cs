@@ -20,4 +20,22 @@ public class UiHintCardboards : MonoBehaviour
         Debug.LogWarning("hints : no hint " + uid, this);
         return null;
     }
+
+    /// <summary>
+    /// A hint is on screen.
+    /// </summary>
+    public bool AnyHintVisible
+    {
+        get
+        {
+            foreach (Transform hint in transform)
+            {
+                if (hint.gameObject.activeSelf)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
 }

@@ -6,10 +6,10 @@ namespace DalteLix.UIComponent
 {
     /// <summary>
     /// A piece of UI: it appears and disappears (Appear fades a CanvasGroup of the object in), it
-    /// can be selected, and it tells its mediator what happened to it. Its children (AddChild) are
-    /// set back and shown with it.
+    /// can be selected, and it tells its mediator what happened to it. It mediates its own
+    /// children: what they tell it and it does not handle (reactNotif) goes on to its mediator.
     /// </summary>
-    public class UIComponent : MonoBehaviour
+    public class UIComponent : MonoBehaviour, IUIComponentMediator
     {
         [SerializeField, Tooltip("seconds of the fade of Appear")]
         private float appearDuration = 0.2f;
@@ -20,8 +20,20 @@ namespace DalteLix.UIComponent
 
         public bool Selected => selected;
 
+        protected IEnumerable<UIComponent> Children => children;
+
+        protected virtual bool isVerbose() => false;
+
+        protected void AddChild(UIComponent child)
+        {
+            if (child != null && !children.Contains(child))
+            {
+                children.Add(child);
+            }
+        }
+
         /// <summary>
-        /// Back to the start: hidden and not selected.
+        /// Back to the start: its children too, hidden and not selected.
         /// </summary>
         public virtual void Init()
         {
@@ -33,17 +45,33 @@ namespace DalteLix.UIComponent
             DisappearInstantly();
         }
 
-        protected void AddChild(UIComponent child)
-        {
-            if (!children.Contains(child))
-            {
-                children.Add(child);
-            }
-        }
-
         public virtual void SetMediator(IUIComponentMediator mediator)
         {
             this.mediator = mediator;
+        }
+
+        /// <summary>
+        /// The mediator as a component (it runs the routines that outlive this one's display).
+        /// </summary>
+        protected MonoBehaviour GetMediator()
+        {
+            return mediator as MonoBehaviour;
+        }
+
+        public void Notify(UIComponent sender, string eventName)
+        {
+            if (!reactNotif(sender, eventName))
+            {
+                mediator?.Notify(sender, eventName);
+            }
+        }
+
+        /// <summary>
+        /// What a child told; true when handled here.
+        /// </summary>
+        protected virtual bool reactNotif(UIComponent sender, string eventName)
+        {
+            return false;
         }
 
         protected void SendNotification(string eventName)
