@@ -57,7 +57,7 @@ namespace Example
 
 		/// <summary>
 		/// Scene 1: the booter, what the screens share (fader, sound, common UI with its confirm
-		/// window, pad selector, circle transition, game data), the splash screens, the overlays
+		/// window, pad selector, input map, inactivity tracker, circle transition, game data), the splash screens, the overlays
 		/// (held off: opening one makes a live copy) and the home screen.
 		/// </summary>
 		public static TiniesBooter Home()
@@ -71,6 +71,8 @@ namespace Example
 			EngineLoop.Set(common.newGameConfirmWindow, "txt_prompt", Child<TextMeshProUGUI>(common.newGameConfirmWindow, "prompt"));
 			common.newGameConfirmWindow.gameObject.SetActive(false);
 			Make<TinySelector>("selector");
+			Make<TiniesInputMap>("input map");
+			Make<TrackerInactivity>("inactivity").gameObject.AddComponent<SndInactivity>();
 			var circle = Make<CircleFadeTransition>("circle transition");
 			EngineLoop.Set(circle, "mask", Child<Image>(circle, "mask"));
 			var data = Make<GuardianData>("guardian data");

@@ -65,6 +65,7 @@ namespace Tests
 			var dir = Path.Combine(Application.streamingAssetsPath, "localization");
 			Directory.CreateDirectory(dir);
 			File.WriteAllText(Path.Combine(dir, "ui.tsv"), "uid\tfr\ten\nui_cook\tCuisinier\tCook\n");
+			TiniesLocalizatorMinds.Presence();
 			new fwp.localizator.SheetsMind();
 			TiniesLanguages.SetIso(fwp.localizator.IsoLanguages.en, false);
 			var ui = new SignatureUi { icons = new Sprite[] { null, NewSprite("pile") } };

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Linq;
+using ab.fests.gargantuan.action;
 using DalteLix.PubSub;
 using DalteLix.Singleton;
 using UnityEngine;
@@ -48,7 +49,7 @@ public class AutoSelectionSwitcher : TiniesObject
         var nextSelected = GetNearestAlive(deathPos);
 
         // With nobody alive, the selection is left as it is.
-        if (nextSelected != null) TinySelector.instance.setControllableSelection(nextSelected);
+        if (nextSelected != null) TinySelector.instance.setControllableSelection((ISelectableControllable)nextSelected);
 
         switchSelectionCoroutine = null;
     }

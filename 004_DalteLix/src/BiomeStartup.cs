@@ -37,6 +37,10 @@ public static class BiomeStartup
                 return;
             }
             Terbosity.flow("biome.startup", "started @ " + conn.Destination);
+            if (BiomeHandle.isRegionMiome(conn.Destination))
+            {
+                FmodWrapper.Instance.Biomes?.onEnterBiome(conn);
+            }
         }
         finally
         {

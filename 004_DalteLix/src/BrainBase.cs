@@ -10,9 +10,19 @@ public class BrainBase : TiniesPresence
     const float ground_search_distance = 50f;
 
     bool playable = true;
+    bool selectable = true;
     bool physicsActive = true;
+    EphemeralObject ephemeral;
 
-    protected bool IsPlayable => playable;
+    /// <summary>
+    /// Playable, and not kept from selection (a lost member is).
+    /// </summary>
+    protected bool IsPlayable => playable && selectable;
+
+    /// <summary>
+    /// Dematerializes the critter after a while left unselected, once flagged.
+    /// </summary>
+    public EphemeralObject Ephemeral => ephemeral ??= new EphemeralObject(this);
 
     /// <summary>
     /// Where the critter stands (its depth is kept).
@@ -27,6 +37,8 @@ public class BrainBase : TiniesPresence
     /// The first capacity of the critter that is a T; null when it has none.
     /// </summary>
     public T GetCapacityOfType<T>() where T : class => GetComponentInChildren<T>(true);
+
+    public T GetConcreteCapacityOfType<T>() where T : class => GetCapacityOfType<T>();
 
     public bool HasCapacityOfType<T>() where T : class => GetCapacityOfType<T>() != null;
 
@@ -54,6 +66,11 @@ public class BrainBase : TiniesPresence
         {
             TinySelector.instance.unqueueSelection((ISelectable)this);
         }
+    }
+
+    public void SetSelectable(bool flag)
+    {
+        selectable = flag;
     }
 
     /// <summary>

@@ -7,4 +7,9 @@ public static class BrainUtility
     {
         brain.SetPlayable(playable);
     }
+
+    public static void Kill(BrainBase brain)
+    {
+        brain.GetConcreteCapacityOfType<KappaToDie>()?.Die();
+    }
 }

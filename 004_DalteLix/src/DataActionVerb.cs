@@ -9,10 +9,8 @@ using UnityEngine;
 public class DataActionVerb : TiniesScriptable
 {
     [Serializable]
-    public class VerbInput
+    public class VerbInput : InteractableInputSelector
     {
-        public InputButtons button;
-
         public bool isInput(InputButtons type)
         {
             return type == button;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using FMODUnity;
+using selnelix.save;
 using UnityEngine;
 
 /// <summary>
@@ -24,6 +25,37 @@ public class FmodWrapper : MonoBehaviour
             }
             return instance;
         }
+    }
+
+    public struct MusicParams
+    {
+        public FMODBiome biomeName;
+        public FMODBiomeState biomeState;
+    }
+
+    public FmodTrackerGlobalParameter mute_music = new("mute_music"), fmBiomes = new("biome"), fmBiomePhases = new("biome_phase"),
+        isTinyMoving = new("is_tiny_moving"), mute_ambience = new("mute_ambience"), ambience = new("ambience"),
+        happiness_progress = new("happiness_progress"), biome_change_by_foot = new("biome_change_by_foot"),
+        giga_presence = new("giga_presence"), umbrella = new("umbrella"), is_sliding = new("is_sliding"),
+        is_diving = new("is_diving"), is_underground = new("is_underground"), is_grappling = new("is_grappling"),
+        redcar = new("redcar"), fridge = new("fridge");
+
+    public FmodTrackerGlobalParameter[] globalSpecials = new FmodTrackerGlobalParameter[0];
+    public string musicParamCircus = "circus";
+
+    /// <summary>
+    /// The music emitter: the global emitter "music", null when the scenes hold none.
+    /// </summary>
+    public StudioEventEmitter musicEmitter => emitters.TryGetValue("music", out var emitter) && emitter != null ? emitter : null;
+
+    /// <summary>
+    /// The music phases of the biomes, kept in the active save; null without one.
+    /// </summary>
+    public SndBiomes Biomes => SaveDispatcher.Fetch<SndBiomes>();
+
+    public void setIsTinyMoving(int moving)
+    {
+        isTinyMoving.setValue(moving);
     }
 
     private readonly Dictionary<string, StudioEventEmitter> emitters = new Dictionary<string, StudioEventEmitter>();

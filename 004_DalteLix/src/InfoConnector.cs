@@ -11,6 +11,22 @@ public class InfoConnector
 
     public string Destination => destination;
 
+    /// <summary>
+    /// The biome of the destination (the part of its uid before '_').
+    /// </summary>
+    public string Biome => string.IsNullOrEmpty(destination) ? string.Empty : destination.Split('_')[0];
+
+    /// <summary>
+    /// The sound of the travel: a biome other than prologue sets the music biome there.
+    /// </summary>
+    public Sound sound = new Sound();
+
+    [Serializable]
+    public class Sound
+    {
+        public FMODBiome biome;
+    }
+
     public InfoConnector()
     {
     }
@@ -18,6 +34,11 @@ public class InfoConnector
     public InfoConnector(string destination)
     {
         this.destination = destination;
+    }
+
+    public void setupMiomeSignature(string uid)
+    {
+        destination = uid;
     }
 
     public virtual string stringify()

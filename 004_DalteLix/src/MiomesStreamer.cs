@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
@@ -57,5 +58,44 @@ public static class MiomesStreamer
         miomes.Add(miome);
         focused = miome;
         return true;
+    }
+
+    /// <summary>
+    /// The miome loaded, null when it is not.
+    /// </summary>
+    public static MiomeHandle getMiomeHandleByMiomeUid(string uid)
+    {
+        return miomes.Contains(uid) ? new MiomeHandle(uid) : null;
+    }
+
+    /// <summary>
+    /// Loads the connector's miome beside the others (once), then gives its handle.
+    /// </summary>
+    public static void streamConnector(InfoConnector conn, Action<MiomeHandle> onStreamed)
+    {
+        execStream(conn.Destination, onStreamed).Forget();
+    }
+
+    private static async UniTaskVoid execStream(string miome, Action<MiomeHandle> onStreamed)
+    {
+        if (!miomes.Contains(miome))
+        {
+            AsyncOperation op = SceneManager.LoadSceneAsync(miome, LoadSceneMode.Additive);
+            if (op == null)
+            {
+                return;
+            }
+            miomes.Add(miome);
+            await UniTask.WaitUntil(() => op.isDone);
+        }
+        onStreamed?.Invoke(getMiomeHandleByMiomeUid(miome));
+    }
+
+    public static void unstreamConnector(InfoConnector conn)
+    {
+        if (miomes.Remove(conn.Destination))
+        {
+            SceneManager.UnloadSceneAsync(conn.Destination);
+        }
     }
 }

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FMOD.Studio;
-using FWP.App;
-using FWP.Localization;
-using FWP.Save;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static SdStatics;
@@ -179,8 +176,8 @@ public class SndBiomes : iTinyBlob
         biomeRef.phase = checkOverridePhase(biome,phase);
         if (biomeRef.isBiome(active))
         {
-            fmBiomePhases.setValue(phase.ToString());
-            DebugFmod.logEmitterEvent("biome:["+biome.ToString()+"] phase:["+phase.ToString()+"]", musicEmitter);
+            fmBiomePhases.setValue(biomeRef.phase.ToString());
+            DebugFmod.logEmitterEvent("biome:["+biome.ToString()+"] phase:["+biomeRef.phase.ToString()+"]", musicEmitter);
         }
     }
     

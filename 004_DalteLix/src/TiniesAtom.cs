@@ -139,6 +139,11 @@ public abstract class TiniesAtom : MonoBehaviour
         return "\n" + (state ? "[+] " : "[-] ") + label;
     }
 
+    /// <summary>
+    /// What the component is, in a few words, for the editor.
+    /// </summary>
+    public virtual string Summary() => string.Empty;
+
     public virtual string stringifyOneLiner() => GetType().Name + ":" + name;
 
     public virtual string stringify()

@@ -121,9 +121,13 @@ public static class TiniesInput
         readDPad(InputDPad.DPAD_EAST, pad != null && pad.dpad.right.isPressed || key(kb, Key.Semicolon));
     }
 
+    /// <summary>
+    /// The key standing in for k: the one its rebindable slot uses now, else k itself.
+    /// </summary>
     static bool key(Keyboard kb, Key k)
     {
-        return kb != null && kb[k].isPressed;
+        var rebound = TiniesInputMap.instance != null ? TiniesInputMap.instance.rebinder.lookup(k) : Key.None;
+        return kb != null && kb[rebound != Key.None ? rebound : k].isPressed;
     }
 
     static Vector2 keys(Keyboard kb, Key up, Key left, Key down, Key right)

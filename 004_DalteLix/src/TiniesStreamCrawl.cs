@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using DalteLix.Singleton;
+using UnityEngine;
 
 /// <summary>
-/// The crawlers going through the streamed miomes of the game scene (none in the menus).
+/// The crawlers going through the streamed miomes of the game scene (none in the menus). A crawler
+/// subscribed enters the stream zones under it; each frame the zones pass their crawlers on to
+/// their neighbours and stream or unstream their miome.
 /// </summary>
 public class TiniesStreamCrawl : SingletonMono<TiniesStreamCrawl>
 {
@@ -14,10 +17,27 @@ public class TiniesStreamCrawl : SingletonMono<TiniesStreamCrawl>
         {
             crawlers.Add(crawler);
         }
+        foreach (var poly in FindObjectsByType<ZopoPolyStream>(FindObjectsSortMode.None))
+        {
+            poly.solvePolyGroupOverlap(crawlers);
+        }
     }
 
     public void unsub(iStreamCrawler crawler)
     {
         crawlers.Remove(crawler);
+        foreach (var poly in FindObjectsByType<ZopoPolyStream>(FindObjectsSortMode.None))
+        {
+            poly.unsub(crawler);
+        }
+    }
+
+    void Update()
+    {
+        foreach (var poly in FindObjectsByType<ZopoPolyStream>(FindObjectsSortMode.None))
+        {
+            poly.updateDelayed();
+            poly.updateStream();
+        }
     }
 }

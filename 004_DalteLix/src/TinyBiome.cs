@@ -5,4 +5,6 @@ public enum TinyBiome
 {
     none,
     village,
+    desert,
+    canopy,
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using DalteLix.Singleton;
 
@@ -13,4 +14,21 @@ public class TinyTeam : List<BrainCritterTiny>
     {
         Singleton<TinyTeam>.instance.Clear();
     }
+
+    public event Action<BrainCritterTiny> teamMemberRemoved;
+
+    /// <summary>
+    /// The member leaves the team; those following the team are told.
+    /// </summary>
+    public void RemoveMember(BrainCritterTiny member)
+    {
+        if (Remove(member)) teamMemberRemoved?.Invoke(member);
+    }
+
+    /// <summary>
+    /// A member without the capacity to die counts as alive.
+    /// </summary>
+    public bool AreAllMembersDead() => TrueForAll(member => member.GetConcreteCapacityOfType<KappaToDie>()?.IsDead() ?? false);
+
+    public BrainCritterTiny GetFirstSelectableMember() => Find(member => member.IsSelectable());
 }

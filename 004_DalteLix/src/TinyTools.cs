@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Reflection;
-using DalteLix.Builder;
-using DalteLix.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DalteLix.Instance;
-using DalteLix.Instance.Triggers;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.InputSystem;

@@ -1,4 +1,3 @@
-using DalteLix.Babel;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,10 @@
+namespace DalteLix.PubSub
+{
+    /// <summary>
+    /// A critter died.
+    /// </summary>
+    public struct BrainDeathEvent
+    {
+        public BrainBase deadBrain;
+    }
+}

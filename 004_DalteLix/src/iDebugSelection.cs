@@ -1,0 +1,7 @@
+/// <summary>
+/// Something the debug selection panel can describe.
+/// </summary>
+public interface iDebugSelection
+{
+    string stringify();
+}
