@@ -27,13 +27,15 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// What a new run of the program starts without: a dialog left open by the test before and
-		/// the pad listeners it held.
+		/// What a new run of the program starts without: a dialog left open by the test before, the
+		/// pad listeners it held, the team and the message subscribers of its objects.
 		/// </summary>
 		static void ForgetRunState()
 		{
 			const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic;
 			typeof(TiniesDialogMgr).GetField("instance", statics).SetValue(null, null);
+			typeof(DalteLix.Singleton.Singleton<TinyTeam>).GetField("_instance", statics).SetValue(null, null);
+			typeof(DalteLix.Singleton.Singleton<DalteLix.PubSub.MessageBroker>).GetField("_instance", statics).SetValue(null, null);
 			foreach (var f in typeof(TiniesInput).GetFields(statics)) {
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 				else if (f.GetValue(null) is Array state) Array.Clear(state);

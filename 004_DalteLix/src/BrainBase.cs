@@ -12,6 +12,7 @@ public class BrainBase : TiniesPresence, ISelectable, iZoneCrosser
     const float ground_search_distance = 50f;
 
     bool playable = true;
+    bool selectable = true;
     bool physicsActive = true;
     MastaController _controller;
 
@@ -19,8 +20,17 @@ public class BrainBase : TiniesPresence, ISelectable, iZoneCrosser
     /// The input state of the critter (on a rope…).
     /// </summary>
     public MastaController controller => _controller ??= new MastaController(this);
+    EphemeralObject ephemeral;
 
-    protected bool IsPlayable => playable;
+    /// <summary>
+    /// Playable, and not kept from selection (a lost member is).
+    /// </summary>
+    protected bool IsPlayable => playable && selectable;
+
+    /// <summary>
+    /// Dematerializes the critter after a while left unselected, once flagged.
+    /// </summary>
+    public EphemeralObject Ephemeral => ephemeral ??= new EphemeralObject(this);
 
     /// <summary>
     /// Where the critter stands (its depth is kept).
@@ -106,6 +116,11 @@ public class BrainBase : TiniesPresence, ISelectable, iZoneCrosser
         {
             TinySelector.instance.unqueueSelection((ISelectable)this);
         }
+    }
+
+    public void SetSelectable(bool flag)
+    {
+        selectable = flag;
     }
 
     /// <summary>

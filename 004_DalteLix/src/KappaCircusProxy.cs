@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Capacity of a critter: the circus (group of critters) it leads or belongs to.
+/// Capacity of a critter: the circus (group of critters) it leads, the members that follow it.
 /// </summary>
 public class KappaCircusProxy : MonoBehaviour
 {
@@ -10,6 +10,13 @@ public class KappaCircusProxy : MonoBehaviour
     List<CircusMember> members = new List<CircusMember>();
 
     public List<CircusMember> GetMembers() => members;
+
+    public void Add(BrainBase member)
+    {
+        if (!Contains(member)) members.Add(new CircusMember { brain = member });
+    }
+
+    public bool Contains(BrainBase member) => members.Exists(m => m.brain == member);
 
     public int Count() => members.Count;
 }

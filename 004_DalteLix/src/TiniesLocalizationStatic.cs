@@ -1,21 +1,27 @@
-using TMPro;
+using fwp.localizator;
 using UnityEngine;
 
 /// <summary>
-/// A text of the scene in the player's language: the localization of its uid.
+/// A fixed text of the scene, localized by its uid when enabled and again at each language change.
 /// </summary>
-public class TiniesLocalizationStatic : MonoBehaviour
+public abstract class TiniesLocalizationStatic : MonoBehaviour, iLanguageChangeReact
 {
-    [SerializeField] string uid;
+    [SerializeField] private string uid;
 
     public string Content => TiniesLocalizationQuery.extractLocalization(uid);
 
-    /// <summary>
-    /// Writes the text into the text of its object.
-    /// </summary>
-    public virtual void onLocalization()
+    void OnEnable()
     {
-        var txt = GetComponent<TMP_Text>();
-        if (txt != null) txt.SetText(Content);
+        TiniesLanguages.subReact(this, true);
+        onLocalization();
     }
+
+    void OnDisable()
+    {
+        TiniesLanguages.subReact(this, false);
+    }
+
+    public void onLanguageChange(string lang) => onLocalization();
+
+    public abstract void onLocalization();
 }

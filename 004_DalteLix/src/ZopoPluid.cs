@@ -1,18 +1,34 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A body of water.
+/// A water zone: its polygon's top is the surface line, and it keeps the zone crossers in it
+/// (checked each frame by their position).
 /// </summary>
+[RequireComponent(typeof(PolygonCollider2D))]
 public class ZopoPluid : MonoBehaviour
 {
-    /// <summary>
-    /// The surface of the water: its collider bounds the water.
-    /// </summary>
-    [System.Serializable]
-    public class Surface
-    {
-        public PolygonCollider2D polygonCollider2D;
-    }
+    public List<iZoneCrosser> candidates = new List<iZoneCrosser>();
 
-    public Surface surface = new Surface();
+    /// <summary>
+    /// The visual of its surface.
+    /// </summary>
+    public FluidSurfaceVisual surface;
+
+    Bounds Zone => GetComponent<PolygonCollider2D>().bounds;
+
+    public float surfaceY => Zone.max.y;
+    public float surfaceXLeft => Zone.min.x;
+    public float surfaceXRight => Zone.max.x;
+
+    void Update()
+    {
+        var zone = GetComponent<PolygonCollider2D>();
+        candidates.Clear();
+        foreach (var mono in FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.None))
+        {
+            if (mono is iZoneCrosser crosser && zone.OverlapPoint(mono.transform.position))
+                candidates.Add(crosser);
+        }
+    }
 }
