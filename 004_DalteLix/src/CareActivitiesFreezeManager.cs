@@ -1,7 +1,9 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Freezes the cares of the village while an event runs.
+/// Freezes the cares on show while an event runs (see CareActivitiesShowManager), and unfreezes
+/// them after.
 /// </summary>
 public class CareActivitiesFreezeManager : MonoBehaviour
 {
@@ -10,5 +12,21 @@ public class CareActivitiesFreezeManager : MonoBehaviour
     void Awake()
     {
         Instance = this;
+    }
+
+    public void FreezeActivities()
+    {
+        foreach (var care in CareActivitiesShowManager.Instance.Shown.ToArray())
+        {
+            care.Freeze();
+        }
+    }
+
+    public void UnFreezeActivities()
+    {
+        foreach (var care in CareActivitiesShowManager.Instance.Shown.ToArray())
+        {
+            care.UnFreeze();
+        }
     }
 }

@@ -1,8 +1,12 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Runs the village events: when a narrative tunnel of the arrival ends, the first village event
-/// whose conditions hold becomes available; an event that ends is made unavailable.
+/// The show of the village cares. When a narrative tunnel of the arrival ends, the chores go
+/// through the village cycle (the soiled cleanable zones show), then the first village event whose
+/// conditions hold becomes available; an event that ends is stopped and made unavailable. The cares
+/// tell it when they become available or not (Subscribe…): those are the cares on show.
 /// </summary>
 public class CareActivitiesShowManager : MonoBehaviour
 {
@@ -24,18 +28,34 @@ public class CareActivitiesShowManager : MonoBehaviour
     [SerializeField, ReadOnly]
     VillageNarrativeTunnel lastTunnel;
 
+    readonly List<VillageCareObject> shown = new List<VillageCareObject>();
+
+    public IReadOnlyList<VillageCareObject> Shown => shown;
+
     void Awake()
     {
         Instance = this;
     }
 
     /// <summary>
-    /// The village event made available after that tunnel; null when none can run.
+    /// The village event made available after that tunnel; null when none can run. The facebook
+    /// keeps the cares of a village left before: those are gone.
     /// </summary>
     public CareActivityVillageEvent onVillageNarrativeTunnelEnded(VillageNarrativeTunnel tunnel)
     {
         lastTunnel = tunnel;
-        foreach (var ev in TinyFacebook.getGroup<CareActivityVillageEvent>())
+        foreach (var chore in TinyFacebook.getGroup<CareActivityChores>().Where(c => c != null).ToArray())
+        {
+            chore.InitializeSoiling();
+        }
+        foreach (var zone in TinyFacebook.getGroup<VillageCareObject>().OfType<VillageCleanableZone>().Where(z => z != null).ToArray())
+        {
+            if (zone.IsVillageActive())
+            {
+                zone.MakeAvailable();
+            }
+        }
+        foreach (var ev in TinyFacebook.getGroup<CareActivityVillageEvent>().Where(e => e != null))
         {
             if (ev.TryToMakeAvailableThisEvent())
             {
@@ -47,6 +67,26 @@ public class CareActivitiesShowManager : MonoBehaviour
 
     public void StopActivity(VillageCareActivity activity)
     {
+        activity.OnActivityStop();
         activity.MakeUnavailable();
+    }
+
+    public void SubscribeHelpable(CareActivityHelp help, bool sub) => subscribe(help, sub);
+
+    public void SubscribePlayable(CareActivityPlay play, bool sub) => subscribe(play, sub);
+
+    public void SubscribeVillageQuest(CareActivityVillageQuest quest, bool sub) => subscribe(quest, sub);
+
+    public void SubscribeCleanableZone(VillageCleanableZone zone, bool sub) => subscribe(zone, sub);
+
+    public void SubscribeProgressObject(VillageProgressObject progress, bool sub) => subscribe(progress, sub);
+
+    void subscribe(VillageCareObject care, bool sub)
+    {
+        shown.Remove(care);
+        if (sub)
+        {
+            shown.Add(care);
+        }
     }
 }

@@ -65,8 +65,6 @@ public class CareActivity_CleanPantry : CareActivityChores
     public override void MakeAvailable()
     {
         base.MakeAvailable();
-
-        InitializeSoiling();
     }
 
     public override void MakeUnavailable()

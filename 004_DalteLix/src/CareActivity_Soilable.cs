@@ -36,8 +36,7 @@ public class CareActivity_Soilable : CareActivityChores
     [ContextMenu("Force to Re-Initialize")]
     public void ForceInit() 
     {
-        // Calls Initialize directly, bypassing the once-only guard used by MakeAvailable.
-        this.Initialize();
+        this.InitializeSoiling();
     }
 
     [ContextMenu("Force to Re-Initialize with a new Cycle")]
@@ -46,7 +45,7 @@ public class CareActivity_Soilable : CareActivityChores
         var itfObject = GlobalVillageFeatures.Instance;
         // The global cycle is advanced first, so IsNewCycle can pass during initialization.
         itfObject.incrTimeCycleStep();
-        this.Initialize();
+        this.InitializeSoiling();
     }
 
     protected override void validateDataInEditor()
@@ -92,8 +91,6 @@ public class CareActivity_Soilable : CareActivityChores
 
         if(building.activity != null)
             building.activity.SetSoiled(true);
-
-        InitializeSoiling();
     }
 
     public override void MakeUnavailable()

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// What an item of a carousel shows: an icon on a background, unlocked or not.
+/// What an item of a carousel shows: an icon on a background, unlocked or not, selected or not
+/// (debug names it in logs).
 /// </summary>
 public class CarousselItemContent
 {
@@ -9,6 +10,8 @@ public class CarousselItemContent
     public Color iconColor;
     public Color backgroundColor;
     public bool unlocked;
+    public bool selected;
+    public string debug;
 
     public CarousselItemContent(Sprite icon, Color iconColor, Color backgroundColor, bool unlocked)
     {

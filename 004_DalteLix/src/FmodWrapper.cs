@@ -155,6 +155,8 @@ public class FmodWrapper : MonoBehaviour
         emitter.Play();
     }
 
+    public void playEmitterSFX(StudioEventEmitter emitter, string context) => playSpecificEmitter(emitter, context);
+
     public void stopSpecificEmitter(StudioEventEmitter emitter, string context)
     {
         if (emitter == null)

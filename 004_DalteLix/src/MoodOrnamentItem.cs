@@ -76,7 +76,7 @@ public class MoodOrnamentItem : TiniesVillageObject {
     private void Hide() {
         // ? stop the looping animotions
         foreach(ClipAnimotionController anim in item_anim) {
-            if(anim == null || !anim.enabled || anim.IsPlaying())
+            if(anim == null || !anim.enabled || !anim.IsPlaying())
                 continue;
             anim.Reset();
         }

@@ -13,4 +13,9 @@ public class OisterBase : TiniesMiomeObject
     protected virtual void oisterUpdate()
     {
     }
+
+    /// <summary>
+    /// Crawls through the streamed miomes now (those that stream crawlers say so).
+    /// </summary>
+    public virtual bool isCrawling() => false;
 }

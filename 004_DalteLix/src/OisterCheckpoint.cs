@@ -1,3 +1,7 @@
+using System.Collections;
+using Cinemachine;
+using UnityEngine;
+
 /// <summary>
 /// Place of the world where a tiny saves the game.
 /// </summary>
@@ -7,5 +11,15 @@ public class OisterCheckpoint : OisterTouchable
     {
         base.StartInteraction(brain, action);
         SaveMgr.saveCheckpoint(this, action);
+    }
+
+    /// <summary>
+    /// The save camera frames the place while the save is written, then lets go.
+    /// </summary>
+    public static IEnumerator execWaitSave(CinemachineVirtualCamera vcam)
+    {
+        vcam.gameObject.SetActive(true);
+        yield return new WaitWhile(() => SaveMgr.IsSaving);
+        vcam.gameObject.SetActive(false);
     }
 }

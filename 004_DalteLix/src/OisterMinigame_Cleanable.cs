@@ -114,6 +114,9 @@ public class OisterMinigame_Cleanable : OisterMinigameVillageQte, ISelectableAbs
 
     protected override void LaunchQTE()
     {
+        seq_qte = GetSequentialQTEController();
+        seq_qte.onSubSuccess = OnSubSuccess;
+        seq_qte.onSubFailure = OnSubFailure;
         base.LaunchQTE();
     }
 

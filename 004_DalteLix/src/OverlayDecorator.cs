@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The decorator of the village: its main menu (the free cursor) opens the construction menu
-/// ("ConstructionMenu"); a menu that closes gives the hand back to the main menu. The pad goes to
-/// the menu shown.
+/// ("ConstructionMenu") or the mood menu of the zone under the cursor ("MoodMenu"); a menu that
+/// closes gives the hand back to the main menu. The pad goes to the menu shown.
 /// </summary>
 public class OverlayDecorator : TiniesOverlay, IUIComponentMediator
 {
@@ -12,6 +12,8 @@ public class OverlayDecorator : TiniesOverlay, IUIComponentMediator
     UIOverlaySubscreen mainMenu;
     [SerializeField]
     UIDecoratorConstructionMenu constructionMenu;
+    [SerializeField]
+    UIDecoratorMoodMenu moodMenu;
 
     UIOverlaySubscreen active;
 
@@ -43,6 +45,11 @@ public class OverlayDecorator : TiniesOverlay, IUIComponentMediator
         {
             case "ConstructionMenu":
                 show(constructionMenu);
+                break;
+            case "MoodMenu":
+                moodMenu.Init();
+                moodMenu.SetMediator(this);
+                show(moodMenu);
                 break;
             case UIOverlaySubscreen.notif_subclose:
                 show(mainMenu);

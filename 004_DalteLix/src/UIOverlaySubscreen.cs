@@ -15,12 +15,14 @@ public class UIOverlaySubscreen : UIComponent
     public const string notif_subclose = "SubClose";
 
     /// <summary>
-    /// The input bar of the footer.
+    /// The input bar of the footer, and its close and valid hints.
     /// </summary>
     [Serializable]
     public class Footer
     {
         public UIComponentControllerInputBar bar;
+        public UIComponentControllerInput close;
+        public UIComponentControllerInput valid;
     }
 
     [SerializeField]

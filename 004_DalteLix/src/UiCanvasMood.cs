@@ -31,6 +31,7 @@ public class UICanvasMood : UIOverlaySubscreen {
 	public override void Init() {
 		AddChild(caroussel);
 		base.Init();
+		caroussel.SetMediator(this);
 	}
 
 	public override void Select() {

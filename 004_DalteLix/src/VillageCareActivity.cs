@@ -11,6 +11,18 @@ public abstract class VillageCareActivity : VillageCareObject
     protected OisterTouchable trigger;
 
     /// <summary>
+    /// A tiny interacting with the trigger (an activable tiny) starts the care.
+    /// </summary>
+    protected override void build()
+    {
+        base.build();
+        if (trigger is OisterCareActivableTiny activable)
+        {
+            activable.onInteraction += _ => Activation();
+        }
+    }
+
+    /// <summary>
     /// Unlocked in the save: a care saved as an unlockable waits for its unlock, the others are.
     /// </summary>
     public bool IsUnlock()

@@ -46,6 +46,11 @@ public abstract class VillageCareObject : TiniesVillageObject
     {
     }
 
+    /// <summary>
+    /// Joins the facebook group of the cares of the village.
+    /// </summary>
+    protected void sub() => TinyFacebook.sub(this);
+
     public virtual bool IsVillageActive() 
     {
         return isVillageActive;

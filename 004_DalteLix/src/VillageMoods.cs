@@ -90,8 +90,8 @@ public class VillageMoods : TiniesVillageObject, iTiniesSavable, iTiniesFacebook
 
         base.serialize();
         for (int i = 0; i < zones.Length; i++) {
-            if (zones[i] == null)
-                zones[i] = new VillageZoneMood();
+            if (save.zones[i] == null)
+                save.zones[i] = new ZoneOrnamentsSaveData();
         }
         return save;
     }
