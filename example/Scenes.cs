@@ -58,7 +58,7 @@ namespace Example
 		/// <summary>
 		/// Scene 1: the booter, what the screens share (fader, sound, common UI with its confirm
 		/// window, pad selector, input map, inactivity tracker, circle transition, game data), the splash screens, the overlays
-		/// (held off: opening one makes a live copy) and the home screen.
+		/// (held off: opening one makes a live copy), the home screen and, in debug builds, the debug overlay.
 		/// </summary>
 		public static TiniesBooter Home()
 		{
@@ -66,6 +66,7 @@ namespace Example
 			var fmod = Make<FmodWrapper>("fmod");
 			Emitter(fmod, "homescreen_open");
 			Emitter(fmod, "homescreen_close");
+			Emitter(fmod, "music");
 			var common = Make<CommonUiMgr>("common ui");
 			common.newGameConfirmWindow = Child<UiConfirmationWindow>(common, "confirm");
 			EngineLoop.Set(common.newGameConfirmWindow, "txt_prompt", Child<TextMeshProUGUI>(common.newGameConfirmWindow, "prompt"));
@@ -90,9 +91,25 @@ namespace Example
 			credits.gameObject.SetActive(false);
 
 			HomeScreen();
+			if (Debug.isDebugBuild) Debugor();
 			var booter = Make<TiniesBooter>("boot");
 			EngineLoop.Set(booter, "splashscreens", Splash());
 			return booter;
+		}
+
+		/// <summary>
+		/// The debug overlay of debug builds: its tabs are its children, in this order (F3 and F5 are
+		/// shared, the later tab wins), and the pad viewer the inputs tab reads.
+		/// </summary>
+		public static TiniesDebugorView Debugor()
+		{
+			var view = Make<TiniesDebugorView>("debugor");
+			foreach (var tab in new[] { typeof(DebugScreenHelpMapping), typeof(DbgorTabInputViewer), typeof(DebugFmod), typeof(DebugBenchmarkLog),
+				typeof(DebugUserSettings), typeof(DebugTiniesStream), typeof(DebugTiniesSanity), typeof(DebugSelectionInfo), typeof(DebugTiniesEvents),
+				typeof(DebugTiniesSave), typeof(DebugFpsCounter), typeof(DebugAddResourcesOnRuntime), typeof(AppQuit) })
+				new GameObject(tab.Name).AddComponent(tab).transform.SetParent(view.transform, false);
+			Child<InputViewer>(view, "input viewer");
+			return view;
 		}
 
 		/// <summary>The video overlay, held off until opened.</summary>

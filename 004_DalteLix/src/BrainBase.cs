@@ -162,6 +162,15 @@ public class BrainBase : TiniesPresence, ISelectable, iZoneCrosser
     }
 
     /// <summary>
+    /// Spawns there (its depth kept), then down on the ground below when there is one.
+    /// </summary>
+    public void spawnAtSafe(Vector2 spawnPosition)
+    {
+        spawnAt(new Vector3(spawnPosition.x, spawnPosition.y, transform.position.z));
+        spawnOnGround();
+    }
+
+    /// <summary>
     /// Drops the critter on the ground or platform below it, when there is one.
     /// </summary>
     public void spawnOnGround()

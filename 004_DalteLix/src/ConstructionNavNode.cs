@@ -32,6 +32,8 @@ public class ConstructionNavNode
         items.Add(new Item { id = id, uid = uid, type = type, isRoot = isRoot });
     }
 
+    internal IReadOnlyList<ConstructionNavNode> Neighbours => neighbours;
+
     internal void Link(ConstructionNavNode other)
     {
         if (other == this || neighbours.Contains(other))

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using debugor;
 
@@ -36,6 +37,15 @@ public class DebugSelectionInfo : DebugLayer
         optiInLog(25f);
 
         bufferDyn = logs.addBuffer("dyn");
+    }
+
+    protected override void reactVisible()
+    {
+        base.reactVisible();
+        // The object named objectName, its first component that describes itself (of the type
+        // named typeFilter when given).
+        selection = GameObject.Find(objectName)?.GetComponents<Component>().OfType<iDebugSelection>()
+            .FirstOrDefault(s => string.IsNullOrEmpty(typeFilter) || s.GetType().Name == typeFilter);
     }
 
     protected override DebugGuiLog solveOutput(DebugGuiLog gui)

@@ -25,6 +25,7 @@ public class DebugTiniesEvents : DebugLayer
         var statics = optiInLog(30f).Statics;
         // Keeps up to 20 event lines.
         statics.setMaxLogs(20);
+        instance = this;
     }
 
     public void addEvent(string line)

@@ -1,5 +1,4 @@
 using debugor;
-using fwp.appendix;
 using fwp.scenes;
 using DalteLix.Kappa;
 using UnityEngine;

@@ -13,4 +13,6 @@ public static class GameplayFeatureExtensions
         }
         return GameplayFeaturePower.none;
     }
+
+    public static bool IsUnlocked(this GameplayFeaturePower power) => SaveViewEvents.isPowerUnlocked(power);
 }

@@ -18,6 +18,7 @@ public class GuardianData : MonoBehaviour
     [Tooltip("tinies that can live in a building")]
     public LifletSignatures landlords;
     public DataLanternUnlocks lanternRules;
+    public LifletSignatures unlock_vill_kitchen, unlock_vill_moods, unlock_vill_flowers;
 
     [Header("new game")]
     public SpawnPreset spawnNewGame;

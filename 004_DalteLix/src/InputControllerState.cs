@@ -68,6 +68,13 @@ public class InputControllerState
         }
     }
 
+    public string stringify()
+    {
+        return $"sticks L:{joystick_left} R:{joystick_right}\ntriggers L:{trigger_left} R:{trigger_right}"
+            + $"\npad N:{pad_north} W:{pad_west} E:{pad_east} S:{pad_south}\nbumpers L:{bumper_left} R:{bumper_right}"
+            + $"\nstart:{start} select:{select}\ndpad N:{dpad_north} W:{dpad_west} E:{dpad_east} S:{dpad_south}";
+    }
+
     /// <summary>
     /// Both sticks back at rest; buttons and triggers keep their state.
     /// </summary>

@@ -1,12 +1,16 @@
+using fwp.scenes;
+
 /// <summary>
-/// A miome loaded by the streamer.
+/// A miome loaded by the streamer, with the scenes of its layers.
 /// </summary>
 public class MiomeHandle : BiomeHandle
 {
-    public readonly string uid;
+    public readonly string miomeUid;
+    public readonly TiniesScenesProfil profil;
 
     public MiomeHandle(string uid)
     {
-        this.uid = uid;
+        miomeUid = uid;
+        profil = new TiniesScenesProfil(uid);
     }
 }

@@ -91,6 +91,15 @@ public static class MiomesStreamer
         onStreamed?.Invoke(getMiomeHandleByMiomeUid(miome));
     }
 
+    public static void travelToVillage() => BiomeStartup.callStartup(InfoConnectorArrival.ToVillage);
+
+    public static void debugTravelToMiome(string miome) => BiomeStartup.callStartup(new InfoConnector(miome));
+
+    public static string stringify()
+    {
+        return "miomes x" + miomes.Count + " focused:" + (focused ?? "-") + (miomes.Count > 0 ? "\n " + string.Join("\n ", miomes) : string.Empty);
+    }
+
     public static void unstreamConnector(InfoConnector conn)
     {
         if (miomes.Remove(conn.Destination))

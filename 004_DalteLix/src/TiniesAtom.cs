@@ -4,7 +4,7 @@ using UnityEngine;
 /// Smallest game component: builds itself on Awake, validates its references from the editor,
 /// tells its state as text and reacts to its destruction. No setup chain (see TiniesObject).
 /// </summary>
-public abstract class TiniesAtom : MonoBehaviour
+public abstract class TiniesAtom : MonoBehaviour, iDebugSelection
 {
     [SerializeField]
     bool verbose;

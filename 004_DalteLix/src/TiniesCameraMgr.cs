@@ -8,6 +8,8 @@ public class TiniesCameraMgr : MonoBehaviour
 {
     public static TiniesCameraMgr eye { get; private set; }
 
+    public Camera uCamera => GetComponentInChildren<Camera>();
+
     public CinemachineBrain Brain => GetComponentInChildren<CinemachineBrain>();
 
     /// <summary>

@@ -37,7 +37,7 @@ public class TiniesConstructionManager : TiniesMiomeObject
     [Header("Camera")]
     public CinemachineVirtualCamera constructionVCam;
 
-    ConstructionNavGraph navGraph;
+    ConstructionNavGraph navGraph = new ConstructionNavGraph();
 
     [Header("zones")]
     public VillageMoods zones_moods;

@@ -51,6 +51,8 @@ namespace UI.Runtime
             ovl.open();
         }
 
+        public static void openOverlay(TiniesOverlays overlay, Action<TiniesOverlay> onCreated) => openOverlay<TiniesOverlay>(overlay, onCreated);
+
         protected override void unload()
         {
             Destroy(gameObject);

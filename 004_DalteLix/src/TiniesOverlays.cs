@@ -7,5 +7,6 @@ public enum TiniesOverlays
     video,
     credits,
     cooking,
-    codex
+    codex,
+    inputController
 }

@@ -32,6 +32,20 @@ public class TiniesStreamCrawl : SingletonMono<TiniesStreamCrawl>
         }
     }
 
+    public bool isActiveCrawler(iStreamCrawler crawler) => crawlers.Contains(crawler);
+
+    /// <summary>
+    /// The stream zone the crawler is in, null when none.
+    /// </summary>
+    public ZopoPolyStream GetCrawlingPoly(iStreamCrawler crawler)
+    {
+        foreach (var poly in FindObjectsByType<ZopoPolyStream>(FindObjectsSortMode.None))
+        {
+            if (poly.contains(crawler)) return poly;
+        }
+        return null;
+    }
+
     void Update()
     {
         foreach (var poly in FindObjectsByType<ZopoPolyStream>(FindObjectsSortMode.None))

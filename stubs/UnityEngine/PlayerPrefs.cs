@@ -34,6 +34,8 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Set(key, value);
 		public static int GetInt(string key, int defaultValue = 0) =>
 			Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out var i) ? i : defaultValue;
+		public static float GetFloat(string key, float defaultValue = 0f) =>
+			Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
 		public static void SetString(string key, string value) => Set(key, value);
 		public static string GetString(string key, string defaultValue = "") =>
 			Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;

@@ -205,6 +205,18 @@ namespace selnelix.save
         }
 
         /// <summary>
+        /// Writes a copy of this save to the file of that name; this save keeps its own file.
+        /// </summary>
+        public bool duplicate(string fileName)
+        {
+            string own = FileName;
+            FileName = fileName;
+            bool written = SaveFileSystem.HasSystem && SaveFileSystem.System.DoSave(this);
+            FileName = own;
+            return written;
+        }
+
+        /// <summary>
         /// Called by the file system once the save was read from its file.
         /// </summary>
         public void reactLoaded()
