@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Cysharp.Threading.Tasks;
 using DalteLix.Map;
 using DalteLix.Phyla;
 using selnelix.save;
@@ -19,6 +20,8 @@ namespace Tests
 		public override void Dispose()
 		{
 			Map.instance = null;
+			var clear = MiomesStreamer.clearBiomes();
+			EngineLoop.RunUntil(() => clear.Status != UniTaskStatus.Pending, 600);
 			typeof(TiniesAchievements).GetProperty(nameof(TiniesAchievements.Instance)).SetValue(null, null);
 			base.Dispose();
 		}
@@ -186,6 +189,41 @@ namespace Tests
 			guardian.lanternRules = ScriptableObject.CreateInstance<DataLanternUnlocks>();
 			guardian.lanternRules.unlockSteps = new DataLanternUnlocks.UnlockStep[2];
 			Assert.True(SaveViewEvents.LanternAllSent);
+		}
+
+		[Fact]
+		public void InTheFocusedVillageTheCountsComeFromItsBuildingsNotTheSave()
+		{
+			var cook = Sign<SignatureTiny>(MetaType.tiny, "job/cook");
+			var kitchen = Sign<SignatureBuilding>(MetaType.building, "kitchen");
+			var library = Sign<SignatureBuilding>(MetaType.building, "library");
+			kitchen.landlord = cook;
+			library.landlord = Sign<SignatureTiny>(MetaType.tiny, "job/sage");
+			Guardian(Book<BookEncyclopedia>(MetaType.building, kitchen, library));
+			SaveMgr.runtimeBoot();
+			Encyclopedia.Instance.AddItem(cook);
+			var built = new List<OisterBuilding>();
+			EngineLoop.RegisterScene(5, "village_common", () => {
+				new GameObject("selector").AddComponent<TinySelector>();
+				foreach (var sign in new[] { kitchen, library }) {
+					var building = new GameObject(sign.name).AddComponent<OisterBuilding>();
+					building.signature = sign;
+					new GameObject("Visual").transform.SetParent(building.transform, false);
+					EngineLoop.Set(building, "bbox", building.gameObject.AddComponent<BoundingBoxBounds>());
+					building.activity = building.gameObject.AddComponent<OisterActivityGeneric>();
+					EngineLoop.Set(building.activity, "building", building);
+					built.Add(building);
+				}
+			});
+			Assert.Equal(0, SaveViewEvents.GetConstructedBuildingsCount());
+			var focus = MiomesStreamer.focusMiome("village_common");
+			Assert.True(EngineLoop.RunUntil(() => focus.Status != UniTaskStatus.Pending && built.TrueForAll(b => b.isMaterialized()), 600));
+
+			Assert.True(MiomesStreamer.isVillageFocused());
+			Assert.Equal(2, SaveViewEvents.GetConstructedBuildingsCount());
+			Assert.Equal(1u, SaveViewEvents.CountLandlordsWithBuilding());
+			Assert.True(SaveViewEvents.isConstructed(library));
+			Assert.False(SaveViewEncyclopedia.getBuildableBlob(library).constructed);
 		}
 
 		[Fact]
