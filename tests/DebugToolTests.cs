@@ -44,13 +44,6 @@ namespace Tests
 			base.Dispose();
 		}
 
-		static T Add<T>(string name, Component parent = null) where T : Component
-		{
-			var go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
-		}
-
 		static void Press(ButtonControl key)
 		{
 			key.Press();

@@ -14,7 +14,6 @@ namespace Tests
 		static Keyboard Keys => Keyboard.current;
 		static Key KeyOf(Pad pad) => TiniesInputMap.instance.rebinder.get(pad).key;
 
-		static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
 
 		static void Press(Key key)
 		{

@@ -46,7 +46,6 @@ namespace Tests
 			return go.transform;
 		}
 
-		static T Add<T>(string name, Transform parent = null) where T : Component => Node(name, parent).gameObject.AddComponent<T>();
 
 		/// <summary>
 		/// The map of the game scene: world to map halves the positions, the map is 1024 wide, so a

@@ -23,13 +23,6 @@ namespace Tests
 			GlobalVillageFeatures.Instance.ornements.unlock(VillageOrnement.variant_01);
 		}
 
-		static T Add<T>(string name, Component parent = null) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent?.transform, false);
-			return go.AddComponent<T>();
-		}
-
 		static T Placed<T>(string name, Component parent = null) where T : TiniesMiomeObject
 		{
 			var o = Add<T>(name, parent);

@@ -46,6 +46,14 @@ namespace Tests
 
 		protected bool Logged(string part) => logs.Exists(l => l.text.Contains(part));
 
+		/// <summary>A new object holding a T, below parent when one is given.</summary>
+		protected static T Add<T>(string name, Component parent = null) where T : Component
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent?.transform, false);
+			return go.AddComponent<T>();
+		}
+
 		public virtual void Dispose()
 		{
 			EngineLoop.LogReceived -= OnLog;

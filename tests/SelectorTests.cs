@@ -17,7 +17,6 @@ namespace Tests
 			EngineLoop.Frame();
 		}
 
-		static T Add<T>(string name) where T : Component => new GameObject(name).AddComponent<T>();
 
 		static void Hold(KeyControl key, bool down)
 		{

@@ -29,13 +29,6 @@ namespace Tests
 			return check.isSatisfied();
 		}
 
-		static T Add<T>(string name, Transform parent = null) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent, false);
-			return go.AddComponent<T>();
-		}
-
 		static string[] Badge(TicondVisual ticond) => ticond.CreateVisual(null).Cast<Transform>().Select(part =>
 			part.GetComponent<TMP_Text>()?.text ?? part.name).ToArray();
 

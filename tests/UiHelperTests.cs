@@ -19,13 +19,6 @@ namespace Tests
 	/// <summary>Revival tokens, localization and the small UI helpers.</summary>
 	public class UiHelperTests : Player
 	{
-		static T Add<T>(string name, Component parent = null) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent?.transform, false);
-			return go.AddComponent<T>();
-		}
-
 		/// <summary>An animator playing its clip controller over a second.</summary>
 		static UniversalAnimator Clip(Component owner)
 		{

@@ -29,7 +29,6 @@ namespace Tests
 			return t;
 		}
 
-		protected static T Add<T>(string name, Transform parent = null) where T : Component => Node(name, parent).gameObject.AddComponent<T>();
 
 		protected static S Buildable<S>(MetaType meta, string sub) where S : SignatureBuildable
 		{

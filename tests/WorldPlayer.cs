@@ -34,7 +34,6 @@ namespace Tests
 			return go.transform;
 		}
 
-		protected static T Add<T>(string name, Transform parent = null) where T : Component => Node(name, parent).gameObject.AddComponent<T>();
 
 		/// <summary>An overlay as the scene holds it: switched off, under the name openOverlay looks for.</summary>
 		protected static void HeldOverlay<T>(TiniesOverlays which, System.Action<T> build = null) where T : UI.Runtime.TiniesOverlay
