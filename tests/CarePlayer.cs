@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Linq;
 using DalteLix.Phyla;
 using fwp.industries.facebook;
@@ -21,15 +20,10 @@ namespace Tests
 
 		protected CarePlayer()
 		{
-			ForgetFacebook();
 			SaveMgr.runtimeBoot();
 			GlobalVillageFeatures.Instance.featsVillage.unlock(GameplayFeatureVillage.villageCare);
 			GlobalVillageFeatures.Instance.villageTimeCycle = 1;
 		}
-
-		/// <summary>The facebook outlives a test: the objects of the one before are gone.</summary>
-		internal static void ForgetFacebook() =>
-			((IDictionary)typeof(TinyFacebook).GetField("groups", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 
 		protected void Village(Action place)
 		{

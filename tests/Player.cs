@@ -28,7 +28,7 @@ namespace Tests
 
 		/// <summary>
 		/// What a new run of the program starts without: a dialog left open by the test before, the
-		/// pad listeners it held, the team and the message subscribers of its objects.
+		/// pad listeners it held, the team, the message subscribers and the facebook groups of its objects.
 		/// </summary>
 		static void ForgetRunState()
 		{
@@ -36,6 +36,7 @@ namespace Tests
 			typeof(TiniesDialogMgr).GetField("instance", statics).SetValue(null, null);
 			typeof(DalteLix.Singleton.Singleton<TinyTeam>).GetField("_instance", statics).SetValue(null, null);
 			typeof(DalteLix.Singleton.Singleton<DalteLix.PubSub.MessageBroker>).GetField("_instance", statics).SetValue(null, null);
+			((System.Collections.IDictionary)typeof(fwp.industries.facebook.TinyFacebook).GetField("groups", statics).GetValue(null)).Clear();
 			foreach (var f in typeof(TiniesInput).GetFields(statics)) {
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 				else if (f.GetValue(null) is Array state) Array.Clear(state);

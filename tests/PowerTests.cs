@@ -9,7 +9,6 @@ namespace Tests
 	{
 		public PowerTests()
 		{
-			CarePlayer.ForgetFacebook();
 			SaveMgr.runtimeBoot();
 		}
 
