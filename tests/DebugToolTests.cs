@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Cinemachine;
-using Cysharp.Threading.Tasks;
 using debugor;
 using DalteLix.Phyla;
 using UI.Runtime;
@@ -34,14 +33,6 @@ namespace Tests
 		class Catcher : DebugLogCatcher
 		{
 			public override string getProjectName() => "tinies";
-		}
-
-		public override void Dispose()
-		{
-			var clear = MiomesStreamer.clearBiomes();
-			EngineLoop.RunUntil(() => clear.Status != UniTaskStatus.Pending, 600);
-			TiniesConstructionManager.instance = null;
-			base.Dispose();
 		}
 
 		static void Press(ButtonControl key)

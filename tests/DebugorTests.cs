@@ -1,5 +1,4 @@
 using System.IO;
-using Cysharp.Threading.Tasks;
 using debugor;
 using DalteLix.Map;
 using DalteLix.Phyla;
@@ -17,14 +16,6 @@ namespace Tests
 	/// <summary>The debug overlay of scene 1 and its tabs, once the boot is over.</summary>
 	public class DebugorTests : HomeScene
 	{
-		public override void Dispose()
-		{
-			var clear = MiomesStreamer.clearBiomes();
-			EngineLoop.RunUntil(() => clear.Status != UniTaskStatus.Pending, 600);
-			Map.instance = null;
-			base.Dispose();
-		}
-
 		static TiniesDebugorView View => Object.FindAnyObjectByType<TiniesDebugorView>(FindObjectsInactive.Include);
 		static T Tab<T>() where T : DebugorTab => Object.FindAnyObjectByType<T>();
 		static DebugorTab Shown => View.getVisibleTab();

@@ -1,5 +1,4 @@
 using Cinemachine;
-using Cysharp.Threading.Tasks;
 using DalteLix.Phyla;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -35,8 +34,6 @@ namespace Tests
 		[Fact]
 		public void AVillageCrawlerStreamsTheMiomeItStandsInUntilItGoesAway()
 		{
-			var clearing = MiomesStreamer.clearBiomes();
-			Assert.True(EngineLoop.RunUntil(() => clearing.Status != UniTaskStatus.Pending, 10));
 			EngineLoop.RegisterScene(3, "village_02", () => { });
 			OisterVillageCrawler crawler = null;
 			EngineLoop.Load(() => {

@@ -359,6 +359,7 @@ namespace Tests
 				guardian.library = ScriptableObject.CreateInstance<SignatureLibrary>();
 				guardian.library.books = new[] { book };
 			});
+			BuildMap();
 			SaveMgr.runtimeBoot();
 
 			HelperUnlockMap.unlockRandomCairns();

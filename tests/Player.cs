@@ -28,7 +28,8 @@ namespace Tests
 
 		/// <summary>
 		/// What a new run of the program starts without: a dialog left open by the test before, the
-		/// pad listeners it held, the team, the message subscribers and the facebook groups of its objects.
+		/// pad listeners it held, the team, the message subscribers and the facebook groups of its objects,
+		/// the singletons of its scenes and the miomes it streamed.
 		/// </summary>
 		static void ForgetRunState()
 		{
@@ -37,6 +38,11 @@ namespace Tests
 			typeof(DalteLix.Singleton.Singleton<TinyTeam>).GetField("_instance", statics).SetValue(null, null);
 			typeof(DalteLix.Singleton.Singleton<DalteLix.PubSub.MessageBroker>).GetField("_instance", statics).SetValue(null, null);
 			((System.Collections.IDictionary)typeof(fwp.industries.facebook.TinyFacebook).GetField("groups", statics).GetValue(null)).Clear();
+			typeof(TiniesAchievements).GetProperty(nameof(TiniesAchievements.Instance)).SetValue(null, null);
+			DalteLix.Map.Map.instance = null;
+			TiniesConstructionManager.instance = null;
+			// no scene is loaded after the reset: the miomes of the test before are forgotten at once
+			Cysharp.Threading.Tasks.UniTaskExtensions.Forget(MiomesStreamer.clearBiomes());
 			foreach (var f in typeof(TiniesInput).GetFields(statics)) {
 				if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 				else if (f.GetValue(null) is Array state) Array.Clear(state);

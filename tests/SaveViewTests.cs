@@ -17,15 +17,6 @@ namespace Tests
 			public override bool isSatisfied() => SaveViewEvents.isPowerUnlocked(GameplayFeaturePower.powerMiner);
 		}
 
-		public override void Dispose()
-		{
-			Map.instance = null;
-			var clear = MiomesStreamer.clearBiomes();
-			EngineLoop.RunUntil(() => clear.Status != UniTaskStatus.Pending, 600);
-			typeof(TiniesAchievements).GetProperty(nameof(TiniesAchievements.Instance)).SetValue(null, null);
-			base.Dispose();
-		}
-
 		/// <summary>Writes the active save with the save system and makes what it reads back the active one.</summary>
 		static void Reload()
 		{

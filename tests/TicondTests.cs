@@ -13,14 +13,6 @@ namespace Tests
 {
 	public class TicondTests : CatalogPlayer
 	{
-		public override void Dispose()
-		{
-			TinyTeam.Init();
-			var clear = MiomesStreamer.clearBiomes();
-			EngineLoop.RunUntil(() => clear.Status != UniTaskStatus.Pending, 600);
-			base.Dispose();
-		}
-
 		/// <summary>The conditions as an achievement holds them.</summary>
 		static bool Holds(params Ticond[] ticonds)
 		{

@@ -22,7 +22,6 @@ namespace Tests
 
 		public override void Dispose()
 		{
-			typeof(TiniesDialogMgr).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			base.Dispose();
 			new SheetsMind();
 		}

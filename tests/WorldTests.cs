@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Cysharp.Threading.Tasks;
 using DalteLix.Map;
 using DalteLix.Phyla;
 using FMODUnity;
@@ -142,8 +141,6 @@ namespace Tests
 		[Fact]
 		public void AZoneStreamsItsMiomeASecondAfterACrawlerEntersAndUnstreamsItFiveSecondsAfterTheLastLeft()
 		{
-			var clearing = MiomesStreamer.clearBiomes();
-			Assert.True(EngineLoop.RunUntil(() => clearing.Status != UniTaskStatus.Pending, 10));
 			EngineLoop.RegisterScene(3, "desert_01", () => { });
 			EngineLoop.RegisterScene(4, "desert_02", () => { });
 			var west = Box<ZopoPolyStream>("desert_01", -5, 5, 5, -5).GetComponent<ZopoPolyStream>();
