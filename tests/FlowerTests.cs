@@ -52,6 +52,7 @@ namespace Tests
 
 			Interactor.StartInteraction(tiny, OisterFlowerInteractor.input_action_pruning);
 			Assert.False(flower.NeedPruning);
+			Assert.Null(Showing("FlowerLeaves"));
 			Assert.Null(noInput.noInputLocker);
 
 			SaveMgr.saveInstant();
@@ -75,6 +76,7 @@ namespace Tests
 
 			flower.setPruned();
 			Assert.False(flower.NeedPruning);
+			Assert.Null(Showing("FlowerLeaves"));
 			for (int i = 0; i < 2; i++)
 				flower.doEvolve();
 			Assert.False(flower.NeedPruning);

@@ -64,7 +64,7 @@ public class WrapperAppearanceVisual : WrapperAppearance
 
     /// <summary>
     /// Shows the state and hides the other ones; a state without visual hides them all. A plain
-    /// child of the visual (not a "state_") is only shown.
+    /// child of the visual (not a "state_") is shown with none of its sub-states.
     /// </summary>
     public void toggleVisualState(string state)
     {
@@ -78,9 +78,13 @@ public class WrapperAppearanceVisual : WrapperAppearance
             }
             activeState = target;
         }
-        else if (!target.gameObject.activeSelf)
+        else
         {
             target.gameObject.SetActive(true);
+            foreach (Transform sub in target)
+            {
+                sub.gameObject.SetActive(false);
+            }
         }
     }
 
@@ -114,6 +118,7 @@ public class WrapperAppearanceVisual : WrapperAppearance
             log("no sub-state " + subState + " in " + state + "/" + category);
             return;
         }
+        group.gameObject.SetActive(true);
         for (int i = 0; i < group.childCount; i++)
         {
             var child = group.GetChild(i);
