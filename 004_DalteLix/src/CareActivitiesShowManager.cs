@@ -4,9 +4,11 @@ using UnityEngine;
 
 /// <summary>
 /// The show of the village cares. When a narrative tunnel of the arrival ends, the chores go
-/// through the village cycle (the soiled cleanable zones show), then the first village event whose
-/// conditions hold becomes available; an event that ends is stopped and made unavailable. The cares
-/// tell it when they become available or not (Subscribe…): those are the cares on show.
+/// through the village cycle (the soiled cleanable zones show), the help and play cares that no event
+/// manages and the progress objects with enough oisifs show, the quests and then the first village
+/// event whose conditions hold become available; an event or quest that ends is stopped and made
+/// unavailable. The cares tell it when they become available or not (Subscribe…): those are the
+/// cares on show.
 /// </summary>
 public class CareActivitiesShowManager : MonoBehaviour
 {
@@ -54,6 +56,18 @@ public class CareActivitiesShowManager : MonoBehaviour
             {
                 zone.MakeAvailable();
             }
+        }
+        foreach (var care in TinyFacebook.getGroup<CareActivityHelp>().Cast<CareActivityAnimated>().Concat(TinyFacebook.getGroup<CareActivityPlay>()).Where(c => c != null && !c.IsManagedbyCareEvent).ToArray())
+        {
+            care.MakeAvailable();
+        }
+        foreach (var progress in TinyFacebook.getGroup<VillageCareObject>().OfType<VillageProgressObject>().Where(p => p != null && p.OisifCount <= SaveViewEvents.CountOisif()).ToArray())
+        {
+            progress.MakeAvailable();
+        }
+        foreach (var quest in TinyFacebook.getGroup<CareActivityVillageQuest>().Where(q => q != null).ToArray())
+        {
+            quest.TryToMakeAvailableThisEvent();
         }
         foreach (var ev in TinyFacebook.getGroup<CareActivityVillageEvent>().Where(e => e != null))
         {

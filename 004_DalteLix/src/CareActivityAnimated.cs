@@ -26,7 +26,7 @@ public abstract class CareActivityAnimated : VillageCareActivity
     public OisterMinigameVillage Minigame => minigame;
     protected OisterMinigameVillageQte minigame_qte => minigame as OisterMinigameVillageQte;
 
-    protected bool IsManagedbyCareEvent => isManagedbyCareEvent;
+    public bool IsManagedbyCareEvent => isManagedbyCareEvent;
 
     protected override void setupLate()
     {

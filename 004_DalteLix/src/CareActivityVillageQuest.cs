@@ -85,6 +85,7 @@ public abstract class CareActivityVillageQuest : CareActivityEvent, iTiniesSavab
     protected virtual void QuestComplete()
     {
         OnActivitySuccess();
+        CareActivitiesShowManager.Instance.StopActivity(this);
     }
 
     public override void OnActivitySuccess()

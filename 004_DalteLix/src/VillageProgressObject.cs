@@ -9,6 +9,8 @@ public abstract class VillageProgressObject : VillageCareActivable
 
     [SerializeField] protected int oisifCount = 1;
 
+    public int OisifCount => oisifCount;
+
 
     protected override void setupInternalEarly()
     {
