@@ -186,7 +186,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheDemoRebootCallsTheHomeBackFromAGame()
+		public void TheDemoRebootCallsBackFromAGameAHomeThatTakesInput()
 		{
 			var home = Boot();
 			Choose("NEWGAME");
@@ -201,6 +201,9 @@ namespace Tests
 			Assert.True(EngineLoop.RunUntil(() => home.isOpened(), 600));
 			Assert.False(VillageLoaded);
 			Assert.True(SaveSlots.hasFile(0));
+			// the home reopened takes the arrows and its entries again
+			Choose("CREDITS");
+			Assert.NotNull(TiniesOverlay.get<OverlayCredits>());
 		}
 
 		[Fact]

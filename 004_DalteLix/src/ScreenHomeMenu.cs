@@ -69,6 +69,8 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
     protected override void reactBeforeOpening()
     {
         base.reactBeforeOpening();
+        _mode = HomeMode.None;
+        setInteractable(inter: true);
 
         SaveMgr.lockSaving(false);
         FmodWrapper.Instance.SetupSilence();
@@ -372,7 +374,7 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
     public async static UniTask callHomeScreen()
     {
         Debug.LogWarning("call.home\tclear context (biome)");
-        // Biomes are cleared and the save is written before the menu scene opens. If saving is
+        // Biomes are cleared and the save is written before the home screen reopens. If saving is
         // locked, the active slot is loaded again.
         await MiomesStreamer.clearBiomes();
         await SaveMgr.saveQuit();
