@@ -79,22 +79,22 @@ namespace Tests
 		{
 			Ready();
 			var tabs = View.GetComponentsInChildren<DebugorTab>();
-			Hold(K.O); Hold(K.L); Hold(K.K);
+			Hold(K.W); Hold(K.S); Hold(K.A);
 			Assert.Null(Shown);
-			Hold(K.Semicolon);
+			Hold(K.D);
 			Assert.Same(tabs[0], Shown);
 			// left still held: back, around to the last
-			Hold(K.Semicolon, false);
+			Hold(K.D, false);
 			Assert.Same(tabs[^1], Shown);
-			Hold(K.K, false); Hold(K.O, false); Hold(K.L, false);
-			Hold(K.Semicolon);
+			Hold(K.A, false); Hold(K.W, false); Hold(K.S, false);
+			Hold(K.D);
 			Assert.Same(tabs[0], Shown);
 			// both held: left wins
-			Hold(K.K);
+			Hold(K.A);
 			Assert.Same(tabs[^1], Shown);
-			Hold(K.O); Hold(K.L);
+			Hold(K.W); Hold(K.S);
 			Assert.Null(Shown);
-			foreach (var k in new[] { K.O, K.L, K.K, K.Semicolon }) Hold(k, false);
+			foreach (var k in new[] { K.W, K.S, K.A, K.D }) Hold(k, false);
 
 			var mouse = Mouse.current;
 			mouse.position.Move(new Vector2(100, 1000));
@@ -114,12 +114,12 @@ namespace Tests
 			Key(K.F1);
 			var mapping = Tab<DebugScreenHelpMapping>();
 			Assert.Contains("dsouth <-> L", Text(mapping));
-			Hold(K.U);
+			Hold(K.Q);
 			Assert.Contains("triggers L:1", Text(mapping, "actives"));
-			Hold(K.U, false);
+			Hold(K.Q, false);
 
 			Show<DbgorTabInputViewer>();
-			Hold(K.U);
+			Hold(K.Q);
 			Assert.Equal(1f, Object.FindAnyObjectByType<InputViewer>().controllerState.trigger_left);
 			// hidden, the sheet stops following the pad
 			Assert.Contains("triggers L:0", Text(mapping, "actives"));

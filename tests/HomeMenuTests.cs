@@ -56,14 +56,14 @@ namespace Tests
 			Choose("NEWGAME");
 			// the slot picker opens on the first free slot
 			Assert.Equal("slot_2", Focused.name);
-			Press(Keys.aKey);
+			Press(Keys.leftArrowKey);
 			Press(Keys.spaceKey);
 			Assert.True(Confirm.isVisible());
 
 			// no input reaches the panels while the confirm window is up
-			Press(Keys.dKey);
+			Press(Keys.rightArrowKey);
 			Assert.Equal("slot_1", Focused.name);
-			Press(Keys.vKey);
+			Press(Keys.xKey);
 			Assert.False(Confirm.isVisible());
 			Assert.True(home.isOpened());
 
@@ -116,23 +116,23 @@ namespace Tests
 			Assert.Equal("header 1", Field<TMPro.TextMeshProUGUI>(views[0], "txt_header").text);
 			Assert.Equal("0", Field<TMPro.TextMeshProUGUI>(views[0], "txt_merlies_count").text);
 			Assert.Equal("-", Field<TMPro.TextMeshProUGUI>(views[1], "txt_artifacts_count").text);
-			Press(Keys.dKey);
-			Press(Keys.dKey);
+			Press(Keys.rightArrowKey);
+			Press(Keys.rightArrowKey);
 			Assert.Equal("slot_3", Focused.name);
 
 			// copy the third onto the free second: at once
-			Press(Keys.xKey);
+			Press(Keys.cKey);
 			Assert.True(Field<Animator>(views[2], "animator").GetBool("copied"));
 			Assert.Equal("slot_2", Focused.name);
-			Press(Keys.xKey);
+			Press(Keys.cKey);
 			Assert.True(SaveSlots.hasFile(1));
 			Assert.False(Field<Animator>(views[2], "animator").GetBool("copied"));
 
 			// onto a slot with a file: once confirmed
 			var guid = SaveSlots.getSave(2).guid;
-			Press(Keys.xKey);
+			Press(Keys.cKey);
 			Assert.Equal("slot_3", Focused.name);
-			Press(Keys.xKey);
+			Press(Keys.cKey);
 			Assert.True(Confirm.isVisible());
 			Assert.Equal(guid, SaveSlots.getSave(2).guid);
 			Press(Keys.spaceKey);
@@ -140,7 +140,7 @@ namespace Tests
 			Assert.NotEqual(guid, SaveSlots.getSave(2).guid);
 
 			// delete: once confirmed
-			Press(Keys.cKey);
+			Press(Keys.vKey);
 			Assert.True(SaveSlots.hasFile(2));
 			Press(Keys.spaceKey);
 			Assert.False(SaveSlots.hasFile(2));
@@ -156,7 +156,7 @@ namespace Tests
 			Choose("SETTINGS");
 			Assert.True(settings.gameObject.activeSelf && settings.Selected);
 			Assert.False(panel.Selected);
-			Press(Keys.vKey);
+			Press(Keys.xKey);
 			Assert.False(settings.gameObject.activeSelf);
 			Assert.True(panel.Selected);
 		}

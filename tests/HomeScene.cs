@@ -53,7 +53,7 @@ namespace Tests
 			var panel = Field<UiSettingsHome>(Home, "subHome");
 			int target = Array.FindIndex(Field<UiSettingsHome.Entry[]>(panel, "entries"), e => e.notification == notification);
 			for (int i = 0; i < 6 && Field<int>(panel, "focused") < target; i++)
-				Press(Keys.sKey);
+				Press(Keys.downArrowKey);
 			Assert.Equal(target, Field<int>(panel, "focused"));
 			Press(Keys.spaceKey);
 		}

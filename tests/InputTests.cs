@@ -80,6 +80,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheGamesPadReadsEachControlFromTheKeyOfItsSlot()
+		{
+			File.WriteAllText(RebindCustom.UserFile, "bNorth=G\ntriggerL=P\n");
+			Add<TiniesInputMap>("input map");
+			Add<TinySelector>("selector");
+			var pad = TinySelector.instance.getRawControls();
+			foreach (var key in new[] { Key.V, Key.Q, Key.X }) Keys[key].Press();
+			EngineLoop.Frame();
+			Assert.Equal((false, 0f, true, false), (pad.pad_north, pad.trigger_left, pad.pad_east, pad.pad_west));
+
+			foreach (var key in new[] { Key.V, Key.Q, Key.X }) Keys[key].Release();
+			Keys.gKey.Press();
+			Keys.pKey.Press();
+			EngineLoop.Frame();
+			Assert.Equal((true, 1f), (pad.pad_north, pad.trigger_left));
+		}
+
+		[Fact]
 		public void ABindingsFileSkipsCommentsAndBadLinesKeepsTheLastOfABindAndReadsDigitsAsKeys()
 		{
 			Shipped("// header\n=X\nbNorth = 3 // three\nbEast=nope\nunknown=K\nbumperL=Tab\nbumperL=enter\nstart=-1\n");

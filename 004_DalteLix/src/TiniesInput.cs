@@ -1,11 +1,13 @@
 using System;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using Pad = RebindHelper.Pad;
 
 /// <summary>
 /// The pad as the game reads it, from the current gamepad with the keyboard standing in for each
-/// control (the layout that DebugScreenHelpMapping shows, keys named by their place on the French
-/// keyboard: ZQSD is the W A S D row). Subscribers are told of changes only: a button pressed
+/// control: the keys of the input map's rebindable slots (the right stick, which has no slot, on
+/// TFGH), else the layout that DebugScreenHelpMapping shows (keys named by their place on the
+/// French keyboard: ZQSD is the W A S D row). Subscribers are told of changes only: a button pressed
 /// then released, a stick moved then back at rest (the release callback), a trigger's new value.
 /// </summary>
 public static class TiniesInput
@@ -98,36 +100,41 @@ public static class TiniesInput
         Keyboard kb = Keyboard.current;
 
         readJoystick(InputJoystickSide.LEFT, pad?.leftStick.ReadValue() ?? Vector2.zero,
-            keys(kb, Key.W, Key.A, Key.S, Key.D) + keys(kb, Key.UpArrow, Key.LeftArrow, Key.DownArrow, Key.RightArrow));
+            (TiniesInputMap.instance != null ? Vector2.zero : keys(kb, Key.W, Key.A, Key.S, Key.D))
+            + keys(kb, slot(Pad.joyLNorth, Key.UpArrow), slot(Pad.joyLWest, Key.LeftArrow), slot(Pad.joyLSouth, Key.DownArrow), slot(Pad.joyLEast, Key.RightArrow)));
         readJoystick(InputJoystickSide.RIGHT, pad?.rightStick.ReadValue() ?? Vector2.zero,
             keys(kb, Key.T, Key.F, Key.G, Key.H));
 
-        readTrigger(InputTriggers.LT, pad?.leftTrigger.ReadValue() ?? 0f, key(kb, Key.U));
-        readTrigger(InputTriggers.RT, pad?.rightTrigger.ReadValue() ?? 0f, key(kb, Key.I));
+        readTrigger(InputTriggers.LT, pad?.leftTrigger.ReadValue() ?? 0f, key(kb, slot(Pad.triggerL, Key.U)));
+        readTrigger(InputTriggers.RT, pad?.rightTrigger.ReadValue() ?? 0f, key(kb, slot(Pad.triggerR, Key.I)));
 
-        readButton(InputButtons.PAD_SOUTH, pad != null && pad.buttonSouth.isPressed || key(kb, Key.Space));
-        readButton(InputButtons.PAD_WEST, pad != null && pad.buttonWest.isPressed || key(kb, Key.X));
-        readButton(InputButtons.PAD_NORTH, pad != null && pad.buttonNorth.isPressed || key(kb, Key.C));
-        readButton(InputButtons.PAD_EAST, pad != null && pad.buttonEast.isPressed || key(kb, Key.V));
-        readButton(InputButtons.BL, pad != null && pad.leftShoulder.isPressed || key(kb, Key.B));
-        readButton(InputButtons.BR, pad != null && pad.rightShoulder.isPressed || key(kb, Key.N));
-        readButton(InputButtons.START, pad != null && pad.startButton.isPressed || key(kb, Key.Enter));
-        readButton(InputButtons.SELECT, pad != null && pad.selectButton.isPressed || key(kb, Key.Backspace));
+        readButton(InputButtons.PAD_SOUTH, pad != null && pad.buttonSouth.isPressed || key(kb, slot(Pad.bSouth, Key.Space)));
+        readButton(InputButtons.PAD_WEST, pad != null && pad.buttonWest.isPressed || key(kb, slot(Pad.bWest, Key.X)));
+        readButton(InputButtons.PAD_NORTH, pad != null && pad.buttonNorth.isPressed || key(kb, slot(Pad.bNorth, Key.C)));
+        readButton(InputButtons.PAD_EAST, pad != null && pad.buttonEast.isPressed || key(kb, slot(Pad.bEast, Key.V)));
+        readButton(InputButtons.BL, pad != null && pad.leftShoulder.isPressed || key(kb, slot(Pad.bumperL, Key.B)));
+        readButton(InputButtons.BR, pad != null && pad.rightShoulder.isPressed || key(kb, slot(Pad.bumperR, Key.N)));
+        readButton(InputButtons.START, pad != null && pad.startButton.isPressed || key(kb, slot(Pad.start, Key.Enter)));
+        readButton(InputButtons.SELECT, pad != null && pad.selectButton.isPressed || key(kb, slot(Pad.back, Key.Backspace)));
 
         // M sits where the semicolon is on the US layout
-        readDPad(InputDPad.DPAD_SOUTH, pad != null && pad.dpad.down.isPressed || key(kb, Key.L));
-        readDPad(InputDPad.DPAD_WEST, pad != null && pad.dpad.left.isPressed || key(kb, Key.K));
-        readDPad(InputDPad.DPAD_NORTH, pad != null && pad.dpad.up.isPressed || key(kb, Key.O));
-        readDPad(InputDPad.DPAD_EAST, pad != null && pad.dpad.right.isPressed || key(kb, Key.Semicolon));
+        readDPad(InputDPad.DPAD_SOUTH, pad != null && pad.dpad.down.isPressed || key(kb, slot(Pad.dSouth, Key.L)));
+        readDPad(InputDPad.DPAD_WEST, pad != null && pad.dpad.left.isPressed || key(kb, slot(Pad.dWest, Key.K)));
+        readDPad(InputDPad.DPAD_NORTH, pad != null && pad.dpad.up.isPressed || key(kb, slot(Pad.dNorth, Key.O)));
+        readDPad(InputDPad.DPAD_EAST, pad != null && pad.dpad.right.isPressed || key(kb, slot(Pad.dEast, Key.Semicolon)));
     }
 
     /// <summary>
-    /// The key standing in for k: the one its rebindable slot uses now, else k itself.
+    /// The key of the pad's slot in the input map's rebinder, else k (no input map).
     /// </summary>
+    static Key slot(Pad p, Key k)
+    {
+        return TiniesInputMap.instance != null ? TiniesInputMap.instance.rebinder.get(p).key : k;
+    }
+
     static bool key(Keyboard kb, Key k)
     {
-        var rebound = TiniesInputMap.instance != null ? TiniesInputMap.instance.rebinder.lookup(k) : Key.None;
-        return kb != null && kb[rebound != Key.None ? rebound : k].isPressed;
+        return kb != null && kb[k].isPressed;
     }
 
     static Vector2 keys(Keyboard kb, Key up, Key left, Key down, Key right)
