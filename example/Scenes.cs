@@ -15,6 +15,8 @@ namespace Example
 	{
 		public static void Register()
 		{
+			// the StreamingAssets folder that the build ships beside the program
+			Application.streamingAssetsPath = Path.Combine(System.AppContext.BaseDirectory, "StreamingAssets");
 			EngineLoop.RegisterScene(0, "precheck", () => Precheck());
 			EngineLoop.RegisterScene(1, "home", () => Home());
 			// the biomes' scenes, by name: the village is empty here
@@ -104,6 +106,8 @@ namespace Example
 		public static TiniesDebugorView Debugor()
 		{
 			var view = Make<TiniesDebugorView>("debugor");
+			// no catalogue preset: the empty list a scene's serialized array holds
+			view.presets = new CatalogPreset[0];
 			foreach (var tab in new[] { typeof(DebugScreenHelpMapping), typeof(DbgorTabInputViewer), typeof(DebugFmod), typeof(DebugBenchmarkLog),
 				typeof(DebugUserSettings), typeof(DebugTiniesStream), typeof(DebugTiniesSanity), typeof(DebugSelectionInfo), typeof(DebugTiniesEvents),
 				typeof(DebugTiniesSave), typeof(DebugFpsCounter), typeof(DebugAddResourcesOnRuntime), typeof(AppQuit) })

@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine (Application, RuntimePlatform, SystemLanguage), written for this
 // project. persistentDataPath and dataPath lie under a folder that the environment variable
-// UNITY_DATA_ROOT can move (default: a "player" folder in the system's temporary folder).
+// UNITY_DATA_ROOT can move (default: a "player" folder in the system's temporary folder);
+// streamingAssetsPath is the folder the host ships (default: StreamingAssets in dataPath).
 using System;
 using System.IO;
 
@@ -27,7 +28,8 @@ namespace UnityEngine
 
 		public static string persistentDataPath => Ensure(Path.Combine(Root, "persistent"));
 		public static string dataPath => Ensure(Path.Combine(Root, "Data"));
-		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+		static string streamingAssets;
+		public static string streamingAssetsPath { get => streamingAssets ?? Path.Combine(dataPath, "StreamingAssets"); set => streamingAssets = value; }
 		public static string temporaryCachePath => Ensure(Path.Combine(Root, "cache"));
 		public static string consoleLogPath => Path.Combine(Root, "Player.log");
 
@@ -79,6 +81,7 @@ namespace UnityEngine
 			quitting = null;
 			wantsToQuit = null;
 			platform = RuntimePlatform.LinuxPlayer;
+			streamingAssets = null;
 		}
 	}
 }
