@@ -41,6 +41,10 @@ namespace fwp.screens
         float noInputTimer;
         readonly HashSet<InputButtons> pressed = new HashSet<InputButtons>();
         readonly Vector2Int[] sticks = new Vector2Int[2];
+        /// <summary>
+        /// Where each stick stands now, as the pad last told this screen.
+        /// </summary>
+        protected readonly Vector2[] joysticks = new Vector2[2];
         ScreenAnimated animated;
 
         public virtual bool isVerbose => verbose;
@@ -280,6 +284,14 @@ namespace fwp.screens
             return false;
         }
 
+        /// <summary>
+        /// A direction of the cross pressed (status true) or released. True when used.
+        /// </summary>
+        protected virtual bool inputDPad(InputDPad type, bool status)
+        {
+            return false;
+        }
+
         #endregion
 
         //////////////////////////////
@@ -306,6 +318,7 @@ namespace fwp.screens
         {
             pressed.Clear();
             sticks[0] = sticks[1] = Vector2Int.zero;
+            joysticks[0] = joysticks[1] = Vector2.zero;
         }
 
         public bool onJoystick(InputJoystickSide side, Vector2 value)
@@ -313,6 +326,7 @@ namespace fwp.screens
             Vector2Int step = new Vector2Int(toStep(value.x), toStep(value.y));
             Vector2Int last = sticks[(int)side];
             sticks[(int)side] = step;
+            joysticks[(int)side] = value;
             if (!isInteractable())
                 return false;
 
@@ -353,7 +367,7 @@ namespace fwp.screens
 
         public bool onDPad(InputDPad type, bool status)
         {
-            return false;
+            return isInteractable() && inputDPad(type, status);
         }
 
         #endregion
