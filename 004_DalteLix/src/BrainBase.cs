@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using ab.fests.gargantuan.action;
+using DalteLix.Singleton;
 using UnityEngine;
 
 /// <summary>
@@ -107,11 +108,12 @@ public class BrainBase : TiniesPresence, ISelectable, iZoneCrosser
     }
 
     /// <summary>
-    /// A critter that is not playable leaves the player's selection.
+    /// A critter that is not playable leaves the player's selection and the team.
     /// </summary>
     public void SetPlayable(bool flag)
     {
         playable = flag;
+        if (!playable) Singleton<TinyTeam>.instance.RemoveMember(this as BrainCritterTiny);
         if (!playable && isSelected())
         {
             TinySelector.instance.unqueueSelection((ISelectable)this);

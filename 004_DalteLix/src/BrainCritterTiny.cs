@@ -1,4 +1,5 @@
 using ab.fests.gargantuan.action;
+using DalteLix.Singleton;
 using UnityEngine;
 
 /// <summary>
@@ -47,6 +48,7 @@ public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, 
     {
         base.reactMaterialize();
         TinyFacebook.sub(this);
+        if (IsPlayable) Singleton<TinyTeam>.instance.AddMember(this);
         bbox?.setUsable(true);
         // listened while dematerialized too: the areas it overlaps see it leave (not usable)
         FindAnyObjectByType<TriggersChecker>()?.listen(this, typeof(OisterAreaTinyTracker));
@@ -55,6 +57,7 @@ public class BrainCritterTiny : BrainFactoryCandidate, ISelectableControllable, 
     protected override void reactDematerialize()
     {
         base.reactDematerialize();
+        Singleton<TinyTeam>.instance.RemoveMember(this);
         bbox?.setUsable(false);
     }
 

@@ -18,6 +18,14 @@ public class TinyTeam : List<BrainCritterTiny>
     public event Action<BrainCritterTiny> teamMemberRemoved;
 
     /// <summary>
+    /// The tiny joins the team, once.
+    /// </summary>
+    public void AddMember(BrainCritterTiny member)
+    {
+        if (!Contains(member)) Add(member);
+    }
+
+    /// <summary>
     /// The member leaves the team; those following the team are told.
     /// </summary>
     public void RemoveMember(BrainCritterTiny member)
