@@ -20,4 +20,16 @@ public class InteractableInput
         if (flag) disabled.Add(action);
         else disabled.Remove(action);
     }
+
+    /// <summary>
+    /// The first action listed and not disabled; "" when there is none.
+    /// </summary>
+    public string getFirstEnabled()
+    {
+        foreach (var action in available)
+        {
+            if (!disabled.Contains(action)) return action;
+        }
+        return string.Empty;
+    }
 }

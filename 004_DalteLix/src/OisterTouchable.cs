@@ -9,6 +9,7 @@ public class OisterTouchable : OisterBase
     bool _findable = true;
     bool _expressing;
     string _sanity = string.Empty;
+    BrainCritterTiny _finder;
 
     public bool IsFindable() => _findable;
 
@@ -39,6 +40,55 @@ public class OisterTouchable : OisterBase
 
     protected virtual void UnfoundBySelection(BrainBase brain)
     {
+    }
+
+    /// <summary>
+    /// Found while findable and its box overlaps the box of the selected tiny.
+    /// </summary>
+    protected override void oisterUpdate()
+    {
+        base.oisterUpdate();
+        var tiny = TinySelector.instance != null ? TinySelector.instance.getCurrentTiny() : null;
+        setFinder(IsFindable() && tiny != null && tiny.bbox != null && isTouching(tiny.bbox) ? tiny : null);
+    }
+
+    /// <summary>
+    /// The interaction box of its buildable, else the box or collider the object holds.
+    /// </summary>
+    bool isTouching(BoundingBoxBounds tinyBox)
+    {
+        var buildable = GetComponentInParent<OisterBuildable>();
+        var box = buildable != null ? buildable.getBbox() : GetComponent<BoundingBoxBounds>();
+        if (box != null) return box.isUsable() && tinyBox.overlaps(box);
+        var collider = GetComponent<Collider2D>();
+        return collider != null && tinyBox.overlaps(collider.transform, collider.bounds);
+    }
+
+    /// <summary>
+    /// Tells the finder that goes and the one that comes; the tiny interacts with the first
+    /// touchable that found it and still does.
+    /// </summary>
+    void setFinder(BrainCritterTiny tiny)
+    {
+        if (tiny != _finder)
+        {
+            if (_finder != null)
+            {
+                if (_finder.found == this) _finder.found = null;
+                UnfoundBySelection(_finder);
+            }
+            _finder = tiny;
+            if (tiny != null) FoundBySelection(tiny);
+        }
+        if (tiny != null && tiny.found == null) tiny.found = this;
+    }
+
+    /// <summary>
+    /// The tiny starts the first action offered and not disabled ("" when none).
+    /// </summary>
+    public void Interact(BrainBase brain)
+    {
+        StartInteraction(brain, SolveInteractableInput().getFirstEnabled());
     }
 
     /// <summary>
@@ -114,6 +164,7 @@ public class OisterTouchable : OisterBase
     protected override void reactDematerialize()
     {
         base.reactDematerialize();
+        setFinder(null);
         if (_expressing)
         {
             _expressing = false;
