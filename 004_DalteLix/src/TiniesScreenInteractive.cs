@@ -40,7 +40,6 @@ namespace fwp.screens
         bool interactable = true;
         float noInputTimer;
         readonly HashSet<InputButtons> pressed = new HashSet<InputButtons>();
-        readonly Vector2Int[] sticks = new Vector2Int[2];
         /// <summary>
         /// Where each stick stands now, as the pad last told this screen.
         /// </summary>
@@ -317,15 +316,13 @@ namespace fwp.screens
         public void onUnselected()
         {
             pressed.Clear();
-            sticks[0] = sticks[1] = Vector2Int.zero;
             joysticks[0] = joysticks[1] = Vector2.zero;
         }
 
         public bool onJoystick(InputJoystickSide side, Vector2 value)
         {
-            Vector2Int step = new Vector2Int(toStep(value.x), toStep(value.y));
-            Vector2Int last = sticks[(int)side];
-            sticks[(int)side] = step;
+            Vector2Int step = toStep(value);
+            Vector2Int last = toStep(joysticks[(int)side]);
             joysticks[(int)side] = value;
             if (!isInteractable())
                 return false;
@@ -336,6 +333,8 @@ namespace fwp.screens
                 inputVertical(side, step.y);
             return true;
         }
+
+        static Vector2Int toStep(Vector2 value) => new Vector2Int(toStep(value.x), toStep(value.y));
 
         static int toStep(float axis)
         {
