@@ -1,6 +1,7 @@
 using DalteLix.Fader;
 using DalteLix.Singleton;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -47,6 +48,33 @@ namespace Tests
 			EngineLoop.RunSeconds(1f);
 			Assert.False(fader.gameObject.activeSelf);
 			Assert.False(fader.IsVisible);
+		}
+
+		[Fact]
+		public void ForcedCoverWakesItsOwnAnimatorAndNoAnimatorStillHidesAndShows()
+		{
+			Fader own = null, bare = null;
+			EngineLoop.Load(() => {
+				// the animator on the fader's own object: switched off with it after Start
+				var go = new GameObject("Fader", typeof(RectTransform), typeof(Image));
+				var animator = go.AddComponent<Animator>();
+				animator.runtimeAnimatorController = Example.Rigs.Toggle("visible", "hidden", "shown", Example.Rigs.AlphaClip("", 0f), Example.Rigs.AlphaClip("", 1f), 0.5f);
+				own = go.AddComponent<Fader>();
+				EngineLoop.Set(own, "animation", Example.Rigs.AnimatorAdapter(animator, "visible", "hidden", "shown"));
+				bare = new GameObject("Bare", typeof(RectTransform), typeof(Image)).AddComponent<Fader>();
+			});
+			EngineLoop.Frame();
+			Assert.False(own.gameObject.activeSelf);
+			own.CoverScreen(true);
+			Assert.True(own.IsOpaque);
+
+			// no animator: Start hides it, a cover shows it and a reveal hides it again
+			Assert.False(bare.gameObject.activeSelf);
+			bare.CoverScreen();
+			Assert.True(bare.gameObject.activeSelf);
+			bare.RevealScreen();
+			EngineLoop.Frame();
+			Assert.False(bare.gameObject.activeSelf);
 		}
 	}
 }

@@ -74,14 +74,14 @@ namespace DalteLix.Fader
 			// Activated before playing so the fade-in is seen from its first frame.
 			gameObject.SetActive(true);
 
-			await animation.PlayAsync(token);
+			if (animation != null) await animation.PlayAsync(token);
 			ClearToken();
 		}
 
 		public async UniTask FadeOut()
 		{
 			var token = GenerateToken();
-			await animation.RewindAsync(token);
+			if (animation != null) await animation.RewindAsync(token);
 			ClearToken();
 
 			// The object may have been destroyed while the rewind was awaited.
@@ -93,8 +93,9 @@ namespace DalteLix.Fader
 		public Fader CoverScreen(bool forceAtEnd = false)
 		{
 			if (forceAtEnd) {
-				animation.SetFull();
+				// Activated first: an inactive animator skips SetFull and starts over from its origin state.
 				gameObject.SetActive(true);
+				animation?.SetFull();
 			}
 			else {
 				FadeIn().Forget();
@@ -105,7 +106,7 @@ namespace DalteLix.Fader
 		public Fader RevealScreen(bool forceAtEnd = false)
 		{
 			if (forceAtEnd) {
-				animation.Reset();
+				animation?.Reset();
 				gameObject.SetActive(false);
 			}
 			else {
