@@ -1,17 +1,20 @@
+using System.Threading;
 using Cinemachine;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 
 public class CinemachineLogger : MonoBehaviour {
     CinemachineBrain _brain;
+    CancellationTokenSource _search;
     private void OnEnable() {
-        OnEnableAsync().Forget();
+        _search = new CancellationTokenSource();
+        OnEnableAsync(_search.Token).Forget();
     }
-    private async UniTaskVoid OnEnableAsync() {
+    private async UniTaskVoid OnEnableAsync(CancellationToken token) {
         // Polls once per frame until a brain exists; the wait is cancelled when this component is
-        // destroyed.
+        // disabled or destroyed.
         while ((_brain = FindFirstObjectByType<CinemachineBrain>()) == null) {
-            await UniTask.Yield(destroyCancellationToken);
+            await UniTask.Yield(token);
         }
         _brain.m_CameraActivatedEvent.AddListener(Log);
     }
@@ -20,6 +23,7 @@ public class CinemachineLogger : MonoBehaviour {
     /// listener per enable.
     /// </summary>
     private void OnDisable() {
+        _search.Cancel();
         if (_brain != null) {
             _brain.m_CameraActivatedEvent.RemoveListener(Log);
         }

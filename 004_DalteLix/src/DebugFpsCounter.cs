@@ -36,10 +36,10 @@ public class DebugFpsCounter : DebugLayer {
 		base.updateTab();
 
 		// Interval ended - update GUI text and start new interval
-        timeleft -= Time.deltaTime;
-		// Each frame adds its rate scaled by timeScale; 30 frames at 1/60 s with timeScale 1 sum
-		// to 1800, averaging 60.
-		accum += Time.timeScale/Time.deltaTime;
+        timeleft -= Time.unscaledDeltaTime;
+		// Each frame adds its real rate, whatever the timeScale; 30 frames at 1/60 s sum to 1800,
+		// averaging 60.
+		accum += 1f/Time.unscaledDeltaTime;
 		++frames;
 
         // The average is published every half second, then the interval restarts.

@@ -385,7 +385,8 @@ public class DebugTiniesSave : DebugLayerTinies
         if (drawButton("map: show fog", true))
         {
             // A copy is kept and redrawn every frame by drawFog. Later fog changes need another
-            // click to show.
+            // click to show. The copy it replaces is destroyed.
+            if (_fog != null) Destroy(_fog);
             _fog = MapFogSerializor.Instance.MapLayer.Fog.edGetTextureCopy();
         }
         if (drawButton("map: fill", true))

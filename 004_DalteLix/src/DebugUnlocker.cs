@@ -163,7 +163,7 @@ public static class DebugUnlocker
         if (GuardianData.Instance != null)
         {
             // At most 99 random draws to find a signature not already in the encyclopedia. It is
-            // added only while the counter is still above zero.
+            // added only when the last draw is not there yet.
             int countDelayHack = 99;
             SignatureEncyclopedia signa = null;
             do
@@ -172,7 +172,7 @@ public static class DebugUnlocker
                 countDelayHack--;
             } while (Encyclopedia.Instance.Contains(signa) && countDelayHack > 0);
 
-            if (countDelayHack > 0)
+            if (!Encyclopedia.Instance.Contains(signa))
             {
                 Debug.LogWarning("unlocking -random- :" + signa, signa);
                 Encyclopedia.Instance.AddItem(signa);

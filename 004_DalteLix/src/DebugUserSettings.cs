@@ -62,6 +62,7 @@ public class DebugUserSettings : DebugLayer
         // 0 disabled
         // 1 enabled
         PlayerPrefs.SetInt(_ppref_god, 0);
+        checkBenchmarkPresence();
     }
 
     protected override void reactVisible()

@@ -72,7 +72,7 @@ public class LostTinyFeedback : PersistentDisplayable, IChronide
         await base.HideAsync();
 
         // The arrow rotation is cleared after hiding so a reused instance starts level.
-        arrowPivot.localEulerAngles = new Vector3(arrowPivot.localRotation.x, arrowPivot.localRotation.y, 0f);
+        arrowPivot.localEulerAngles = new Vector3(arrowPivot.localEulerAngles.x, arrowPivot.localEulerAngles.y, 0f);
     }
 
     protected override void LastPostLateUpdate()
@@ -83,7 +83,7 @@ public class LostTinyFeedback : PersistentDisplayable, IChronide
         // the +x axis.
         var dir = (Vector2)(target.position - transform.position).normalized;
         arrowPivot.localEulerAngles 
-            = new Vector3(arrowPivot.localRotation.x, arrowPivot.localRotation.y,
+            = new Vector3(arrowPivot.localEulerAngles.x, arrowPivot.localEulerAngles.y,
                             Vector2.SignedAngle(Vector2.right, dir));
     }
 }

@@ -350,7 +350,7 @@ public abstract class OisterActivityBuilding : OisterActivityTrigger
         if (feature_disableFeature)
         {
             Debug.LogWarning("[DISABLED FEATURE]\tplaying diasabled dialog (see prefab inspector)");
-            yield return ExecDialog(building.BuildingSignature.dialog_activity.stump_activity_disabled);
+            yield return ExecDialog(GetDisabledDialog());
         }
         else
         {

@@ -269,6 +269,7 @@ public class OisterBuildingSaveData: TaveBlobBase {
     // TINT
 
     void FetchTintables() {
+        tintables = new List<SpriteRenderer>();
         var sprs = GetComponentsInChildren<SpriteRenderer>(true);
         foreach( var s in sprs) {
             if ( !s.transform.name.EndsWith( _tint_suffix)) { continue; }

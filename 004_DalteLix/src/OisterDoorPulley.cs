@@ -34,15 +34,18 @@ public class OisterDoorPulley : OisterAttachmentPoint
         {
             if (brainSwing.Hooked() && circusCount >= NbrTinyToOpenDoor)
             {
-                door.position = Vector3.MoveTowards(door.transform.position, initialPositionDoor+distanceToMoveDoorFullOpen, Time.deltaTime * doorSpeed);
+                doorDestination = initialPositionDoor + distanceToMoveDoorFullOpen;
+                door.position = Vector3.MoveTowards(door.transform.position, doorDestination, Time.deltaTime * doorSpeed);
             }
             else if (brainSwing.Hooked() && circusCount < NbrTinyToOpenDoor)
             {
-                door.position = Vector3.MoveTowards(door.transform.position, initialPositionDoor + distanceToMoveDoorNotFullOpen, Time.deltaTime * doorSpeed);
+                doorDestination = initialPositionDoor + distanceToMoveDoorNotFullOpen;
+                door.position = Vector3.MoveTowards(door.transform.position, doorDestination, Time.deltaTime * doorSpeed);
             }
             else if (!brainSwing.Hooked())
             {
-                door.transform.position = Vector3.MoveTowards(door.transform.position, initialPositionDoor, Time.deltaTime * doorSpeed);
+                doorDestination = initialPositionDoor;
+                door.transform.position = Vector3.MoveTowards(door.transform.position, doorDestination, Time.deltaTime * doorSpeed);
                 // MoveTowards lands exactly on its target, and Vector2 equality tolerates tiny
                 // differences, so this check ends.
                 if ((Vector2)door.transform.position== initialPositionDoor)

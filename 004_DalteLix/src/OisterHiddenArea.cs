@@ -98,6 +98,6 @@ public class OisterHiddenArea : OisterSelectionActor, iReactorAreaTracker {
     public void onAreaExit(OisterAreaTracker area, BrainBase crosser) {
         var count = area.ContainsCount();
         toggle(count);
-        if (fMODEmittersBridge != null && count==0) fMODEmittersBridge.playLocalSfx("emitter_in");
+        if (fMODEmittersBridge != null && crosser.isSelected() && count==0) fMODEmittersBridge.playLocalSfx("emitter_in");
     }
 }

@@ -38,11 +38,11 @@ public class PrecheckSystemSpecs : PrecheckStep
         string weak = string.Empty;
         // Every rule is checked before the verdict, so the message lists all shortfalls. For
         // example, 3072 MB of ram gives " ram 3072MB < 4096MB ;".
-        if (minSystemMemory>0 && SystemInfo.systemMemorySize<minSystemMemory)
+        if (minSystemMemory>0 && SystemInfo.systemMemorySize>0 && SystemInfo.systemMemorySize<minSystemMemory)
         {
             weak += " ram "+SystemInfo.systemMemorySize+"MB < "+minSystemMemory+"MB ;";
         }
-        if (minGraphicsMemory>0 && SystemInfo.graphicsMemorySize<minGraphicsMemory)
+        if (minGraphicsMemory>0 && SystemInfo.graphicsMemorySize>0 && SystemInfo.graphicsMemorySize<minGraphicsMemory)
         {
             weak += " vram "+SystemInfo.graphicsMemorySize+"MB < "+minGraphicsMemory+"MB ;";
         }

@@ -217,7 +217,7 @@ public static class SaveSlots {
         public string buildVersion;
 
         // free slot regardless of any leftover untouched file
-        public bool IsEmpty => !exists && !hasProgress;
+        public bool IsEmpty => !hasProgress;
 
         public override string ToString() {
             return string.Format("slot#{0} exists?{1} active?{2} last?{3} progress?{4} @{5} {6} v{7}"

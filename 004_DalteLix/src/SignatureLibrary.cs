@@ -33,7 +33,7 @@ public class SignatureLibrary : TiniesScriptable
 
     public SignatureEncyclopedia getSignature(MetaType meta, string sub)
     {
-        return getBookByMeta(meta).getMatchingIdentitySub(sub);
+        return getBookByMeta(meta)?.getMatchingIdentitySub(sub);
     }
 
     /// <summary>

@@ -61,9 +61,8 @@ public abstract class DebugLayer : DebugorTab {
 
 	protected override void drawContent() {
 		if (logs != null) {
-			solveOutput(logs);
-			// draw displayed logs
-			logs.drawGui();
+			// draw the logs that the output pass returns
+			solveOutput(logs).drawGui();
 		}
 	}
 

@@ -97,6 +97,15 @@ namespace DalteLix.Map
             Notify();
         }
 
+        private void OnDestroy()
+        {
+            if (renderTextureRevealArea != null)
+            {
+                renderTextureRevealArea.Release();
+                Destroy(renderTextureRevealArea);
+            }
+        }
+
         private int lastWidth = 1;
         private int lastHeight = 1;
 

@@ -185,7 +185,7 @@ namespace TiniesWorld.Map
             {
                 info += "\n" + MapFogSerializor.Instance.stringify();
             }
-            var mapBase = DalteLix.Map.Map.instance.GetLayerOfType<BaseMapLayer>();
+            var mapBase = DalteLix.Map.Map.instance?.GetLayerOfType<BaseMapLayer>();
             if (mapBase != null)
             {
                 info += "\n[MAP.BASE]";

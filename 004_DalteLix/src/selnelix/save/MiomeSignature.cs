@@ -101,7 +101,7 @@ namespace selnelix.save
             }
 
             var ret = string.Empty;
-            if ( !HasSuffix )
+            if ( !HasSuffix || !HasMiome )
             {
                 if ( string.IsNullOrEmpty(miome) )
                 {
