@@ -115,6 +115,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ATrinketKeptOnPickupIsStillSeenButUnpickableWhenLoadedAgain()
+		{
+			var statue = Sign<SignatureTreasure>(MetaType.treasure, "statue");
+			MeldalinTrinket kept = null;
+			void Place(string name) { kept = Placed<MeldalinTrinket>(name, Vector2.zero); EngineLoop.Set(kept, "signature", statue); kept.dontDematOnPickup = true; }
+			World(() => Place("kept"));
+			kept.StartInteraction(picker, "pick");
+			EngineLoop.Run(3);
+			Assert.True(SaveViewEncyclopedia.IsUnlocked(statue) && kept.gameObject.activeSelf);
+
+			EngineLoop.Load(() => Place("kept again"));
+			EngineLoop.Run(3);
+			Assert.True(kept.gameObject.activeSelf && kept.isMaterialized());
+			Assert.False(kept.IsFindable());
+		}
+
+		[Fact]
 		public void DoorsFollowTheirSavedStateAndTheHatchOpensOnlyOnce()
 		{
 			MeldalinDoor door = null, open = null;

@@ -85,7 +85,7 @@ public abstract class MeldalinDiscoverable : MeldalinTouchable, iTiniesSavable, 
         if (null == signature) return false;
         bool pickedUp = IsPickedUp();
         if (pickedUp && !dontDematOnPickup) return false;
-        return !pickedUp;
+        return true;
     }
     protected override void reactMaterialize()
     {
