@@ -14,9 +14,10 @@ namespace Tests
 		[Fact]
 		public void EachEntryKindAnswersItsOwnQuestions()
 		{
+			var kitchen = Sign<SignatureBuilding>(MetaType.building, "kitchen");
+			Assert.False(kitchen.IsConstructed || kitchen.HasSlot);
 			SaveMgr.runtimeBoot();
 			var tiny = Sign<SignatureTiny>(MetaType.tiny, "job/cook");
-			var kitchen = Sign<SignatureBuilding>(MetaType.building, "kitchen");
 			kitchen.unlockedItems.AddRange(new SignatureEncyclopedia[] { null, kitchen, tiny });
 			kitchen.doUnlockDependencies();
 			Assert.True(Encyclopedia.Instance.Contains(tiny));
@@ -27,6 +28,9 @@ namespace Tests
 			Assert.False(kitchen.IsConstructed);
 			SaveViewEncyclopedia.getBuildableBlob(kitchen).constructed = true;
 			Assert.True(kitchen.IsConstructed);
+			Assert.False(kitchen.HasSlot);
+			SaveViewEncyclopedia.getBuildableBlob(kitchen).slot = 0;
+			Assert.True(kitchen.HasSlot);
 
 			var fossil = Sign<SignatureFossil>(MetaType.fossil, "fossil_miner");
 			fossil.power = GameplayFeaturePower.powerMiner;

@@ -25,8 +25,8 @@ public class SignatureBuildable : SignatureEncyclopedia // BUILDABLE
 
     public bool HasSlot
     {
-        // Slot -1 means no slot. Unlike IsConstructed, this expects the blob to exist.
-        get { return SaveViewEncyclopedia.getBuildableBlob(this).slot >= 0; }
+        // Slot -1 means no slot. A missing blob counts as no slot.
+        get { return SaveViewEncyclopedia.GetBuildableSlot(this) >= 0; }
     }
 
     public bool IsCodex
