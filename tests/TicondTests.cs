@@ -266,6 +266,8 @@ namespace Tests
 			Assert.False(Holds(new TicondGroupCount { groupOf = group, comparator = new NumberComparator { reference = 3 } }));
 			group.reference = b;
 			Assert.False(Holds(new TicondGroupContains { groupOf = group, identity = "cook" }));
+			group.reference = null;
+			Assert.False(Holds(new TicondGroupContains { groupOf = group, identity = "cook" }));
 
 			var job = new TicondDisplayJob { identity = "tiny/miner" };
 			Assert.False(Holds(job));

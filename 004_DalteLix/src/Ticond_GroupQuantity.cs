@@ -15,10 +15,10 @@ public class TicondGroupContains : TicondVisual
     public string identity;
     /// <summary>
     /// True as soon as any member with a tiny brain has the job. Members with other brain types are
-    /// skipped. No circus or member list is unmet.
+    /// skipped. No group, circus or member list is unmet.
     /// </summary>
     protected override bool EvalSatisfied(){
-        var circus = groupOf.Get().GetConcreteCapacityOfType<KappaCircusProxy>();
+        var circus = groupOf.Get()?.GetConcreteCapacityOfType<KappaCircusProxy>();
         var members = circus?.GetMembers();
         if (members == null)
             return false;
