@@ -229,8 +229,8 @@ public class FluidSurfaceMesh
         Vector2 rightDown = path[2];
         Vector2 leftDown = path[3];
 
-        // Corners are in polygon-local coordinates, while UpdateSurfaceMesh fills the middle slots
-        // with world positions minus the pivot position.
+        // Corners are in polygon-local coordinates, and UpdateSurfaceMesh fills the middle slots
+        // with the points brought into the pivot's local space.
         this.surfacePointsPos[0] = leftUp;
         this.surfacePointsPos[^1] = rightUp;
 
@@ -242,11 +242,11 @@ public class FluidSurfaceMesh
 
     public void UpdateSurfaceMesh()
     {
-        Vector3 origin = Pivot.position;
+        Transform origin = Pivot;
 
         for (int i = 0; i < surfacePoints.Count; i++)
         {
-            this.surfacePointsPos[1 + i] = surfacePoints[i].PositionWorld() - origin;
+            this.surfacePointsPos[1 + i] = origin.InverseTransformPoint(surfacePoints[i].PositionWorld());
         }
 
         // Upper triangle i joins surface slots i and i+1 to bottom point ceil(i/2), so each bottom
@@ -267,7 +267,7 @@ public class FluidSurfaceMesh
             vertices[this.surfacePosVerticesAmount + i * 3 + 2] = this.bottomPointsPos[i + 0];
         }
 
-        // Outside play mode, the filter's mesh is detached and a new empty mesh is assigned on
+        // Outside play mode, the filter's mesh is destroyed and a new empty mesh is assigned on
         // every call.
         if (!Application.isPlaying) destroyMesh();
         var mesh = this.mesh;
@@ -389,6 +389,8 @@ public class FluidSurfaceMesh
             return;
         }
 
+        // Outside play mode the detached mesh is owned by no one else, so it is destroyed here.
+        if (Application.isPlaying == false) Object.DestroyImmediate(gradMeshFilter.sharedMesh);
         gradMeshFilter.sharedMesh = null;
         releaseRuntimeMesh();
 
