@@ -125,7 +125,7 @@ public class FluidSurfaceVisual : TiniesObjectUpdate
 
         Vector2 leftDown = leftUp; Vector2 rightDown = rightUp; rightDown.y = leftDown.y = leftUp.y - 5;
 
-        Vector2[] path = polyPath;
+        Vector2[] path = new Vector2[ 4 ];
 
         path[ 0 ] = polygonCollider2D.transform.InverseTransformPoint( leftUp );
         path[ 1 ] = polygonCollider2D.transform.InverseTransformPoint( rightUp );
@@ -366,6 +366,6 @@ public class FluidSurfaceVisual : TiniesObjectUpdate
         public Vector2 top;
     }
 
-    public override string stringify() => base.stringify() + '\n' + "presence merlies x" + pluid.candidates.Count;
+    public override string stringify() => base.stringify() + '\n' + "presence merlies x" + pluid.candidates?.Count;
 
 }
