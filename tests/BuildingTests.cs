@@ -237,5 +237,23 @@ namespace Tests
 			Assert.Same(brain, popcorn.director.GetGenericBinding(camTrack));
 			Assert.Null(tiny.transform.parent);
 		}
+
+		[Fact]
+		public void ABubbleWithoutTimelineOrWithATinyOfNoKnownJobStillEndsItsBinding()
+		{
+			Guardian();
+			Popcorn bare = null;
+			EngineLoop.Load(() => {
+				Add<TiniesCameraMgr>("eye");
+				popcorn = Bubble(null, out var tinyTrack);
+				tinyTrack.name = "tiny.ghost.visual";
+				bare = Bubble(null, out _);
+				bare.director.playableAsset = null;
+				bare.autoBinding = true;
+			});
+			var bound = false;
+			popcorn.bind(() => bound = true);
+			Assert.True(EngineLoop.RunUntil(() => bound && bare.director.enabled, 20));
+		}
 	}
 }

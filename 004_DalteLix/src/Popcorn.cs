@@ -205,7 +205,7 @@ public class Popcorn : TiniesMiomeObject
     IEnumerator setupBindings(Action onDone = null)
     {
         PlayableAsset playableAsset = director.playableAsset;
-        if (director.playableAsset.outputs.Count() > 0)
+        if (playableAsset != null && playableAsset.outputs.Count() > 0)
         {
             // get each streams.
             // filtering according to their naming pattern
@@ -272,6 +272,10 @@ public class Popcorn : TiniesMiomeObject
 
         // fetch critter, according to bind tag filter
         BrainCritterTiny tiny = fetchTiny(track.job);
+        if (tiny == null)
+        {
+            yield break;
+        }
 
         // wait for tiny to be ready, since it's a real time generation that matters
         yield return new WaitUntil(() => tiny.IsReadyDelayed);
@@ -363,8 +367,8 @@ public class Popcorn : TiniesMiomeObject
     {
         string result = base.stringify();
         result += stringifyFormatStatus(director != null, "director");
-        result += stringifyFormatStatus(IsBinded, "binded");
-        if (!IsBinded)
+        result += stringifyFormatStatus(director != null && IsBinded, "binded");
+        if (director != null && !IsBinded)
         {
             if (director.playableAsset == null)
             {
@@ -466,7 +470,7 @@ public class PopcornTrack
         job = bind.streamName.Substring(bind.streamName.IndexOf(path_separator)+1);
 
         // some condition on job type
-        visual = job.EndsWith("visual");
+        visual = job.EndsWith(path_separator + "visual");
         if (visual)
         {
             // The suffix is cut at the last separator, so "guard.visual" becomes "guard".
