@@ -184,6 +184,32 @@ namespace Tests
 			Trigger(flower).StartInteraction(player, "water");
 			EngineLoop.RunSeconds(2.5f);
 			Assert.False(done || player.Appearance.getAnimator().GetBool("doing"));
+
+			// pressed while still walking: done, and the player does not start watering after
+			player.transform.position = Vector3.zero;
+			Trigger(flower).StartInteraction(player, "water");
+			Press();
+			EngineLoop.RunSeconds(1f);
+			Assert.True(done);
+			Assert.False(player.Appearance.getAnimator().GetBool("doing"));
+		}
+
+		[Fact]
+		public void AGameStoppedWhileItsCareIsHiddenIsNotHandledTwiceOnTheNextRun()
+		{
+			CareActivity_Cleanable sink = null;
+			Village(() => sink = Care<CareActivity_Cleanable>("sink", Cleaning("sink", 3)));
+			sink.MakeAvailable();
+			int done = 0;
+			sink.onChoresDone += _ => done++;
+			Trigger(sink).StartInteraction(player, "clean");
+			sink.gameObject.SetActive(false);
+			EngineLoop.RunSeconds(3.5f);
+			sink.gameObject.SetActive(true);
+			Trigger(sink).StartInteraction(player, "clean");
+			EngineLoop.RunSeconds(1f);
+			Press();
+			Assert.Equal(1, done);
 		}
 
 		[Fact]

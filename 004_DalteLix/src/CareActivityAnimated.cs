@@ -101,10 +101,14 @@ public abstract class CareActivityAnimated : VillageCareActivity
     protected virtual void OnGameStop()
     {
         // A coroutine needs an active GameObject, so the stop handling only runs while this one is
-        // active.
-        if (gameObject.activeSelf)
+        // active; otherwise the handlers are removed at once.
+        if (gameObject.activeInHierarchy)
         {
             StartCoroutine(OnGameStop_routine());
+        }
+        else
+        {
+            UnsubToMinigameEvents();
         }
     }
 

@@ -38,7 +38,7 @@ public class CareActivity_Garden : CareActivityChores
         base.Activation();
 
         // The QTE launches at once while the player is still moving. The animation starts only
-        // after the move completes.
+        // after the move completes, and not once the QTE has already ended.
         if (this.qte != null)
         {
             this.sub();
@@ -51,7 +51,8 @@ public class CareActivity_Garden : CareActivityChores
     IEnumerator  ActivationRoutine()
     {
         yield return spawner.MovePlayerMerlieThenRotate(playerStartPos, TicoutOrder.Flip.Right, 0.75f);
-        this.HandleAnimation(true);
+        if (this.qte == null || hasSub)
+            this.HandleAnimation(true);
     }
 
     #region FEEDBACKS LOGIC
