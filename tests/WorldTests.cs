@@ -176,6 +176,13 @@ namespace Tests
 			crawler.transform.position = new Vector3(4, 0, 0);
 			EngineLoop.RunSeconds(3f);
 			Assert.True(Loaded("desert_01"));
+
+			// a crawler joining as the last one leaves, before the zone saw it go: the zone unstreams
+			var second = Add<Crawler>("second crawler");
+			second.transform.position = crawler.transform.position = new Vector3(10, 0, 0);
+			TiniesStreamCrawl.instance.sub(second);
+			EngineLoop.RunSeconds(5.1f);
+			Assert.False(Loaded("desert_01"));
 		}
 	}
 }

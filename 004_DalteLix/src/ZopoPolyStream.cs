@@ -89,14 +89,15 @@ public class ZopoPolyStream : TiniesAtom{
 	/// </summary>
 	public void solvePolyGroupOverlap(List<iStreamCrawler> managerCrawlers, bool noDelay = false){
 		
-		// Membership is rebuilt from the manager's list. The alive flag and timers change only
-		// through onEnter, not through this clear.
+		// Membership is rebuilt from the manager's list. A zone left without crawlers arms its
+		// unstream timer.
 		localCrawlers.Clear();
 		foreach(var c in managerCrawlers){
 			if(overlap(c.getCrawlerPivot())){
 				onEnter(c, noDelay);
 			}
 		}
+		checkAliveState();
 	}
 	public bool overlap(Transform pivot){
 		if(poly == null){
