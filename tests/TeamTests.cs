@@ -233,6 +233,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void APresenceDestroyedUnderAHiddenParentLeavesTheRegistry()
+		{
+			var folder = new GameObject("folder");
+			var tiny = Member("tiny", 0);
+			tiny.transform.SetParent(folder.transform);
+			EngineLoop.Run(2);
+			Assert.Contains(tiny, fwp.industries.facebook.TinyFacebook.getGroup<BrainCritterTiny>());
+			folder.SetActive(false);
+			Object.Destroy(tiny.gameObject);
+			EngineLoop.Frame();
+			Assert.DoesNotContain(tiny, fwp.industries.facebook.TinyFacebook.getGroup<BrainCritterTiny>());
+		}
+
+		[Fact]
 		public void ThePreloaderRequestsEachPageOfItsBundlesThenDematerializesIt()
 		{
 			var cook = Sign<SignatureTiny>(MetaType.tiny, "job/cook");

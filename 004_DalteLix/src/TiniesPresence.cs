@@ -39,9 +39,8 @@ public class TiniesPresence : TiniesObjectUpdate, iAppearance {
     protected override void validate(bool force = false) {
         base.validate(force);
         if (force || presenceParent == null) {
-            // GetComponentInParent also checks this GameObject, so this can resolve to this same
-            // presence.
-            presenceParent = GetComponentInParent<TiniesPresence>();
+            // The lookup starts at the parent, since GetComponentInParent also checks this GameObject.
+            presenceParent = transform.parent != null ? transform.parent.GetComponentInParent<TiniesPresence>() : null;
         }
         if (force) {
             var anim = GetComponentInChildren<Animator>();
@@ -162,9 +161,8 @@ public class TiniesPresence : TiniesObjectUpdate, iAppearance {
         if (!IsReadyDelayed) {
             return;
         }
-        // Only a materialized object needs the teardown; otherwise it already ran or never
-        // applied.
-        if (isMaterialized()) {
+        // The teardown runs unless dematerialize already ran, also under an inactive parent.
+        if (materializeToken != null) {
             dematerialize();
         }
     }
