@@ -52,6 +52,16 @@ namespace Tests
 			Assert.Equal(new[] { new Vector2(8, 5), new Vector2(12, 5) }, garland.getAnchors());
 			Assert.Equal(new Vector3(10, 5), garland.transform.position);
 			Assert.Equal(2 * Mathf.PI, garland.getLength(), 3);
+
+			// a length given to setup comes back too
+			garland.setup(new Vector2(8, 5), new Vector2(12, 5), 9f);
+			_ = SaveMgr.SaveActive.gather();
+			SaveMgr.saveInstant();
+			EngineLoop.Reset();
+			SaveMgr.unloadRuntime();
+			SaveMgr.runtimeBoot();
+			garland = Garland(Vector3.zero);
+			Assert.Equal(9f, garland.getLength(), 3);
 		}
 
 		[Fact]

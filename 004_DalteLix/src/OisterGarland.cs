@@ -117,8 +117,8 @@ public class OisterGarland : OisterOrnament, iTiniesSavable, selnelix.save.iSave
         for (short i = 0; i < anchorPoints.Length; i++) {
             save.anchors[i] = new SerializableVector2(anchorPoints[i]);
         }
-        // Saves the length derived from the anchors, not getLength().
-        save.length = getDefaultLength();
+        // Saves the rope's own length, so a length given to setup comes back on load.
+        save.length = getLength();
 
         return save; //Note that serializing the rope is way too memory intensive
     }
