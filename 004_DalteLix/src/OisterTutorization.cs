@@ -147,12 +147,10 @@ public class OisterTutorization : OisterBase, iTiniesSavable, selnelix.save.iSav
             {
                 if (zopo.gameObject.activeSelf)
                 {
-                    // The handler is added only when the zone has no subscriber yet, so a zone
-                    // that is already bound is not bound a second time on a later CallOn.
-                    if (zopo.onCross == null)
-                    {
-                        zopo.onCross += OnCross;
-                    }
+                    // The handler is removed before it is added, so a zone that is already bound
+                    // is not bound a second time on a later CallOn; other subscribers are kept.
+                    zopo.onCross -= OnCross;
+                    zopo.onCross += OnCross;
                     // If any active zone already holds the crosser, the panel starts as present
                     // without waiting for a new crossing.
                     if (zopo.HasPresence)
