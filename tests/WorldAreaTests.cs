@@ -191,6 +191,15 @@ namespace Tests
 			EngineLoop.RunSeconds(0.6f);
 			Assert.Equal((0f, 0f), (demo.GetProgress(), none.GetProgress()));
 			Assert.False(pwp.isBusy());
+
+			// revealed again while its mask still rewinds
+			pwp.callReveal(PowerPointSlide.demo, 0.5f);
+			EngineLoop.RunSeconds(0.6f);
+			pwp.callMask(0.5f);
+			EngineLoop.RunSeconds(0.2f);
+			pwp.callReveal(PowerPointSlide.demo, 0.5f);
+			EngineLoop.RunSeconds(0.6f);
+			Assert.Equal(1f, demo.GetProgress());
 		}
 
 		[Fact]

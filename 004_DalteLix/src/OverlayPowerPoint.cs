@@ -211,6 +211,7 @@ public class TppAnimated
         {
             pwp.StopCoroutine(_fading_transparent);
             this._fading_transparent = null;
+            this._visible = false;
         }
 
         // A reveal starts only from the hidden state and when no reveal is already running.
