@@ -86,6 +86,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OnConsolesAVideoSlideNotForConsolesOpensNoVideo()
+		{
+			Application.platform = RuntimePlatform.Switch;
+			EngineLoop.Start(1);
+			Object.FindAnyObjectByType<SplashVideo>().notConsole = true;
+			Assert.Equal(new[] { "logo" }, RunSplash());
+			EngineLoop.Run(10);
+			Assert.Null(TiniesOverlay.get<OverlayVideo>());
+		}
+
+		[Fact]
 		public void TheHomeShowsTheChineseLogoInChinese()
 		{
 			TiniesLanguages.SetIso(IsoLanguages.CHINESE_SIMPLIFIED, false);

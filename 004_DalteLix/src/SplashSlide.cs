@@ -38,9 +38,9 @@ public abstract class SplashSlide : TiniesAtom
     public void launch(Splashscreens owner)
     {
         this.splashs = owner;
-        // The coroutine starts before the availability check. An unavailable slide is ended at
-        // once, and onEnded stops that coroutine.
-        this.coExec = StartCoroutine(execSlide());
+        // The coroutine starts only for an available slide; an unavailable one is ended at once,
+        // before any of its specifics run.
+        this.coExec = IsAvailable() ? StartCoroutine(execSlide()) : null;
         owner.slideLaunched(this);
         if (IsAvailable())
         {
