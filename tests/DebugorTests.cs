@@ -82,10 +82,13 @@ namespace Tests
 			Assert.Null(Shown);
 			Hold(K.D);
 			Assert.Same(tabs[0], Shown);
-			// left still held: back, around to the last
-			Hold(K.D, false);
+			// releasing the combo turns no tab
+			Hold(K.D, false); Hold(K.A, false); Hold(K.W, false); Hold(K.S, false);
+			Assert.Same(tabs[0], Shown);
+			// left: back, around to the last
+			Hold(K.A);
 			Assert.Same(tabs[^1], Shown);
-			Hold(K.A, false); Hold(K.W, false); Hold(K.S, false);
+			Hold(K.A, false);
 			Hold(K.D);
 			Assert.Same(tabs[0], Shown);
 			// both held: left wins

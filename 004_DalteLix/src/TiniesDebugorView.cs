@@ -69,9 +69,9 @@ public class TiniesDebugorView : DebugorView
 
 
 
-        if (visible)
+        if (visible && state && (button == InputDPad.DPAD_WEST || button == InputDPad.DPAD_EAST))
         {
-            // When left and right are both held, left wins.
+            // Only a left or right press turns a tab. When left and right are both held, left wins.
             if (_left)
             {
                 previousTab();
