@@ -187,6 +187,12 @@ namespace Tests
 			Assert.True(panel.isVisible());
 			EngineLoop.RunSeconds(1f);
 			Assert.Null(EngineLoop.Get<Coroutine>(panel, "co_opening"));
+			// opened again while it closes: it stays
+			panel.close();
+			EngineLoop.RunSeconds(0.3f);
+			panel.open();
+			EngineLoop.RunSeconds(1.5f);
+			Assert.True(panel != null && panel.isVisible());
 			panel.close();
 			EngineLoop.RunSeconds(0.3f);
 			Assert.True(panel != null);

@@ -21,6 +21,8 @@ public abstract class UiOpenCloseObject : TinyObjectUiCanvas {
     }
 
     public void open () {
+        // A close still running would destroy the reopened panel when its animation settles.
+        if ( co_closing != null ) { StopCoroutine(co_closing); co_closing = null; }
         openBefore();
         // openBefore shows the object first, since a coroutine cannot start on an inactive
         // GameObject.
