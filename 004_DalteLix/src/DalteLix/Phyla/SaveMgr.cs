@@ -540,7 +540,7 @@ namespace DalteLix.Phyla
         {
             File.Delete( System.IO.Path.Combine(SaveFileSystem.System.GetStoragePath(), fileNameExt ) );
 
-            return false;
+            return true;
         }
 
         #endregion
