@@ -165,8 +165,8 @@ public class DebugTimeSpeeder : TiniesObjectUpdateOptIn
     public void onButton(InputButtons type, bool status)
     {
         // Checked before the state update, so releasing either shoulder while both are held still
-        // sees both as true and toggles.
-        if (status == false && left && right)
+        // sees both as true and toggles; releasing any other button does not.
+        if (status == false && left && right && (type == InputButtons.BL || type == InputButtons.BR))
         {
             toggleUserTimeScale();
         }
