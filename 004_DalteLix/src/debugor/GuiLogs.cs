@@ -102,9 +102,9 @@ public class GuiLogs {
 		// scrollview buffer size controlled by content codesize : height incrasesd by textsize
 		var qContent = region;
 		qContent.width = region.width * .9f; // #define SCROLLER_WIDTH 0.9f
-		// The content height is fixed at five times the visible height, not measured from the
-		// text.
-		qContent.height = region.height * 5f;
+		// The content height is at least five times the visible height, and grows with the
+		// lines (one line height each, plus the empty first line) so the newest stays reachable.
+		qContent.height = Mathf.Max(region.height * 5f, (lines.Count + 1) * lineH);
 
 		// scroll prevent auto display corrections
 		scroll = GUI.BeginScrollView(DebugorDrawHelper.px(region), scroll, DebugorDrawHelper.px(qContent), false, true);
