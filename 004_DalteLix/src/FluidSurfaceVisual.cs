@@ -138,6 +138,7 @@ public class FluidSurfaceVisual : TiniesObjectUpdate
     public void EdPolyAlignZopo()
     {
         Vector2[] path = polyPath;
+        if (path == null) return;
 
         Vector2 leftUp    = polygonCollider2D.transform.TransformPoint( path[ 0 ] );
         Vector2 rightUp   = polygonCollider2D.transform.TransformPoint( path[ 1 ] );
