@@ -34,6 +34,14 @@ namespace Tests
 		[Fact]
 		public void AGarlandHangsARopeHalfACircleLongBetweenItsEndsAndItsSaveBringsItBack()
 		{
+			OisterGarland Reloaded()
+			{
+				SaveMgr.saveInstant();
+				EngineLoop.Reset();
+				SaveMgr.unloadRuntime();
+				SaveMgr.runtimeBoot();
+				return Garland(Vector3.zero);
+			}
 			var garland = Garland(new Vector3(10, 5));
 			var rope = garland.getRope();
 			Assert.Equal(new Vector2(8, 5), rope.particles[0].position);
@@ -44,11 +52,7 @@ namespace Tests
 			Assert.Equal(rope.getNumParticles(), spline.GetPointCount());
 			Assert.Equal((Vector3)(rope.particles[1].position - new Vector2(10, 5)), spline.GetPosition(1));
 
-			SaveMgr.saveInstant();
-			EngineLoop.Reset();
-			SaveMgr.unloadRuntime();
-			SaveMgr.runtimeBoot();
-			garland = Garland(Vector3.zero);
+			garland = Reloaded();
 			Assert.Equal(new[] { new Vector2(8, 5), new Vector2(12, 5) }, garland.getAnchors());
 			Assert.Equal(new Vector3(10, 5), garland.transform.position);
 			Assert.Equal(2 * Mathf.PI, garland.getLength(), 3);
@@ -56,11 +60,7 @@ namespace Tests
 			// a length given to setup comes back too
 			garland.setup(new Vector2(8, 5), new Vector2(12, 5), 9f);
 			_ = SaveMgr.SaveActive.gather();
-			SaveMgr.saveInstant();
-			EngineLoop.Reset();
-			SaveMgr.unloadRuntime();
-			SaveMgr.runtimeBoot();
-			garland = Garland(Vector3.zero);
+			garland = Reloaded();
 			Assert.Equal(9f, garland.getLength(), 3);
 		}
 
