@@ -14,7 +14,7 @@ namespace DalteLix.Anify
     2. This adapter requires designated clip controllers which corresponded to Animator.
 
      */
-    // Plan B: Integration with Unity Animator
+    // Integration with Unity Animator
     [Serializable]
     public class AnimatorAdapter : UniversalAnimator
     {

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DalteLix.Anify
 {
-    // Plan A: ClipAnimotionController wrapper
+    // ClipAnimotionController wrapper
     [System.Serializable]
     public class ClipAnimotionControllerAdapter : UniversalAnimator
     {
