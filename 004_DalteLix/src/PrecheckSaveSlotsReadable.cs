@@ -28,7 +28,7 @@ public class PrecheckSaveSlotsReadable : PrecheckStep
         string unreadable = string.Empty;
         int found = 0;
         // All slots are tried before failing, so two bad files give both names in one message.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < SaveSlots.slot_count; i++)
         {
             if (!SaveSlots.hasFile(i))
             {

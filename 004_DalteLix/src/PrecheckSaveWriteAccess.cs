@@ -47,7 +47,7 @@ public class PrecheckSaveWriteAccess : PrecheckStep
         //read-only attribute on slot files : the game couldn't overwrite them
         string lockedSlots = string.Empty;
         // Same fixed slots 0 to 2; a missing file is not an error.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < SaveSlots.slot_count; i++)
         {
             string path = SaveSlots.getPath(i);
             if (File.Exists(path) && (File.GetAttributes(path) & FileAttributes.ReadOnly) != 0)
