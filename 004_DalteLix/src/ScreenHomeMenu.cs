@@ -38,9 +38,9 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
     #region saves
     public void reloadedSave()
     {
-        bool val = SaveMgr.HasSave;
-        Debug.LogWarning($"home : reload.save (has a save ? {val})");
-        subHome.setupContinue(val);
+        bool hasSave = SaveMgr.HasSave;
+        Debug.LogWarning($"home : reload.save (has a save ? {hasSave})");
+        subHome.setupContinue(hasSave);
         subHome.Select();
     }
     private void onSlotChanged(int slot)
@@ -505,7 +505,7 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
             case "NEWGAME":
                 // Goes straight to slot 0 when there is a single slot or no slot is in use
                 // (getFirstUsed gives -1). Otherwise the player picks a slot.
-                if (SaveSlots.IsSingleSlot || SaveSlots.getFirstUsed() == -1) {
+                if (SaveSlots.IsSingleSlot || SaveSlots.getFirstUsed() == SaveSlots.slot_none) {
                     pressNewGame();
                     return;
                 }
