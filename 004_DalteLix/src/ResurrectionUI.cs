@@ -48,7 +48,7 @@ public class ResurrectionUI : TiniesObject
     {
         CancelToken(ref updateCts);
 
-        Array.ForEach(units, token => Destroy(token.gameObject));
+        Array.ForEach(units, unit => Destroy(unit.gameObject));
 
         if(partialUnit != null) Destroy(partialUnit.gameObject);
 
