@@ -223,7 +223,7 @@ public class Rebinder
     {
         var c = current;
 
-        // (D1) single buttons: Path is the binding unchanged
+        // single buttons: Path is the binding unchanged
         add(c.start, actions.buttonStart);
         add(c.back, actions.buttonBack);
 
@@ -236,12 +236,12 @@ public class Rebinder
         add(c.dSouth, actions.dPadSouth);
         add(c.dWest,  actions.dPadWest);
         
-        // (D2) one composite; its parts follow the composite's binding index in Up/Down/Left/Right order
+        // one composite; its parts follow the composite's binding index in Up/Down/Left/Right order
         var joy = actions.joyLeft;
         // The composite gets index idx0, and its parts follow at idx0+1..idx0+4 in the order of
         // the With calls.
         var idx0 = joy.bindings.Count;
-        var right = joy
+        var composite = joy
             .AddCompositeBinding("2DVector")
             .With("Up", c.joyLNorth.Path)
             .With("Down", c.joyLSouth.Path)
