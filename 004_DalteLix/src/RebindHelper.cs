@@ -329,9 +329,9 @@ public class RebindHardcoded : Rebind
         set(RebindHelper.Pad.bumperL, Key.T);
         set(RebindHelper.Pad.bumperR, Key.R);
 
-        for (int ok = 0; ok < slots.Length; ok++)
+        for (int i = 0; i < slots.Length; i++)
         {
-            var s = slots[ok];
+            var s = slots[i];
         }
     }
     /// <summary>
