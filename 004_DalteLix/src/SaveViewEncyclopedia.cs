@@ -114,14 +114,14 @@ public static class SaveViewEncyclopedia //* all the get/set are knitted here
     public static EncyclopedicData FetchData(TinyIdentity id) {
         if (!SaveMgr.HasSave) return null;
         EncyclopedicData data;
-        var point = GetData(id); 
-        if (point == null) {
+        var existing = GetData(id); 
+        if (existing == null) {
             // Create on miss: the new blob is injected into the active save so later GetData calls
             // find it.
             data = new EncyclopedicData(id);
             SaveMgr.SaveActive.injectBlob(data);
         } else {
-            data = point;
+            data = existing;
         }
         return data;
     }
@@ -130,9 +130,9 @@ public static class SaveViewEncyclopedia //* all the get/set are knitted here
         EncyclopedicData data = null;
         // No HasSave check here; a null active save simply yields null.
         if (SaveMgr.SaveActive != null) {
-            var spt = SaveMgr.SaveActive.getCouple(SaveQuery.genEncycloDataGUID(id));
-            if (spt != null) {
-				data = spt.IBlob as EncyclopedicData;
+            var couple = SaveMgr.SaveActive.getCouple(SaveQuery.genEncycloDataGUID(id));
+            if (couple != null) {
+				data = couple.IBlob as EncyclopedicData;
             }
         }
         return data;
