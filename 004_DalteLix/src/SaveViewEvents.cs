@@ -48,12 +48,12 @@ public static class SaveViewEvents //* all the unlock are knitted here
 
     public static uint LanternThresholdCount {
         get {
-            uint b = CountLandlordsWithBuilding();
-            uint a = CountOisif();
+            uint landlords = CountLandlordsWithBuilding();
+            uint oisifs = CountOisif();
             if (count_include_populous) {
-                return b + a;
+                return landlords + oisifs;
             } else {
-                return b;
+                return landlords;
             }
         }
     }
@@ -122,9 +122,9 @@ public static class SaveViewEvents //* all the unlock are knitted here
         return OisterActivityLantern.GetOisifCount();
     }
     public static uint CountPopulationGiga() {
-        uint a = CountOisif();
-        uint b = CountPossibleLandlords();
-        return a + b ;
+        uint oisifs = CountOisif();
+        uint landlords = CountPossibleLandlords();
+        return oisifs + landlords ;
     }
     public static uint CountOisifPanel(uint step) {
         return CountPossibleLandlords() + OisterActivityLantern.CountOisifPanel(step);
@@ -139,8 +139,8 @@ public static class SaveViewEvents //* all the unlock are knitted here
         
         uint counter = 0;
         foreach (var item in lands) {
-            SignatureTiny tdat = item as SignatureTiny;
-            if (tdat != null && enc.Contains(tdat)) counter++;
+            SignatureTiny tiny = item as SignatureTiny;
+            if (tiny != null && enc.Contains(tiny)) counter++;
         }
         return counter;
     }
@@ -168,8 +168,8 @@ public static class SaveViewEvents //* all the unlock are knitted here
     public static uint CountGameLandlordHomeless() {
         uint counter = 0;
         foreach (var item in GuardianData.getLandlords().Pages) {
-            var x = (item as SignatureTiny);
-            if (!isConstructed(x.building)) counter++;
+            var tiny = (item as SignatureTiny);
+            if (!isConstructed(tiny.building)) counter++;
         }
         return counter;
     }
