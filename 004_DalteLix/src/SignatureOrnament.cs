@@ -47,8 +47,7 @@ public class SignatureOrnament : SignatureRandomPool
     /// </summary>
     public bool match(OrnamentType ot)
     {
-        bool isThisType = name.EndsWith(ot.ToString());
-        return isThisType;
+        return name.EndsWith(ot.ToString());
     }
 
     public override IFactoryRandomPoolObject extractRandom()
@@ -68,8 +67,7 @@ public class SignatureOrnament : SignatureRandomPool
     /// </summary>
     public Sprite getIconForVariant(int variantIndex)
     {
-        Sprite s = ornamentsSignatures[variantIndex].ui.getDefaultIcon();
-        return s;
+        return ornamentsSignatures[variantIndex].ui.getDefaultIcon();
     }
     
     public Color getUIBgColorForVariant(int variantIndex)
