@@ -16,10 +16,10 @@ public class SignatureArtefact : SignatureEncyclopedia
         }
     }
     /// <summary>
-    /// The factory result is cast to iTiniesFactoryObject.
+    /// The artefact factory hands back an iTiniesFactoryObject.
     /// </summary>
     public static iTiniesFactoryObject extract(string uid)
     {
-        return (iTiniesFactoryObject)FactoriesMgr.getFactory<FactoryArtefact>().extract(uid);
+        return FactoriesMgr.getFactory<FactoryArtefact>().extract(uid);
     }
 }

@@ -12,7 +12,7 @@ public class SignatureBuildable : SignatureEncyclopedia // BUILDABLE
     /// <summary>
     /// Known means listed in the encyclopedia. Construction is tracked separately in the save blob.
     /// </summary>
-    public bool IsKnown => Encyclopedia.Instance.Contains(this as SignatureEncyclopedia);
+    public bool IsKnown => Encyclopedia.Instance.Contains(this);
     public bool IsConstructed
     {
         get

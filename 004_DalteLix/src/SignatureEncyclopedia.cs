@@ -122,10 +122,10 @@ public abstract class SignatureEncyclopedia : SignatureFactory
                 Debug.LogWarning("item is null in unlockedItems[] ? " + this, this);
                 continue;
             }
-            if (item == this as SignatureFactory) Debug.LogError("INFLOOP, remove self ref in dependencies", this);
+            if (item == this) Debug.LogError("INFLOOP, remove self ref in dependencies", this);
             else
             {
-                Encyclopedia.Instance.AddItem(item as SignatureEncyclopedia);
+                Encyclopedia.Instance.AddItem(item);
             }
         }
     }
