@@ -48,10 +48,10 @@ using Cysharp.Threading.Tasks;
             var factory = SignatureFactory.getFactoryByMeta(tid.meta);
             TiniesPresence ret = null;
 
-            factory.extractAsync(tid.sub, onNewElmt: (new System.Action<fwp.industries.iFactoryObject>(elmt =>
+            factory.extractAsync(tid.sub, onNewElmt: elmt =>
             {
                 ret = elmt as TiniesPresence;
-            })));
+            });
 
             await UniTask.WaitUntil(() => ret != null).SuppressCancellationThrow();
             // After a suppressed cancellation ret can still be null. This check then skips the
