@@ -347,20 +347,20 @@ namespace DalteLix.Map
         /// </summary>
         public void DispelFogAt((int, int) center, (int, int) axis)
         {
-            int yBegin = Mathf.Max(0, center.Item1 - (axis.Item1));
-            int yEnd = Mathf.Min(textureReveal.width, center.Item1 + (axis.Item1));
+            int xBegin = Mathf.Max(0, center.Item1 - (axis.Item1));
+            int xEnd = Mathf.Min(textureReveal.width, center.Item1 + (axis.Item1));
 
-            int xBegin = Mathf.Max(0, center.Item2 - axis.Item2);
-            int xEnd = Mathf.Min(textureReveal.height, center.Item2 + axis.Item2);
+            int yBegin = Mathf.Max(0, center.Item2 - axis.Item2);
+            int yEnd = Mathf.Min(textureReveal.height, center.Item2 + axis.Item2);
 
             (float, float) axisSqr = (Mathf.Pow(axis.Item1, 2), Mathf.Pow(axis.Item2, 2));
 
             Color color = Color.white;
 
             dirty = true;
-            for (int x = yBegin; x < yEnd; x++)
+            for (int x = xBegin; x < xEnd; x++)
             {
-                for (int y = xBegin; y < xEnd; y++)
+                for (int y = yBegin; y < yEnd; y++)
                 {
                     if (InsideEllipse(x, y, center, axisSqr))
                     {
