@@ -76,8 +76,8 @@ namespace DalteLix.Map
         {
             // The parent of the first non-null layer is left out, so the layers' container stays
             // active. Every other child of the Map is shown and hidden with it.
-            MapLayer dft = layers != null ? Array.Find(layers, layer => layer != null) : null;
-            var exceptSiblingParent = dft != null ? dft.transform.parent : null;
+            MapLayer firstLayer = layers != null ? Array.Find(layers, layer => layer != null) : null;
+            var exceptSiblingParent = firstLayer != null ? firstLayer.transform.parent : null;
             List<GameObject> toggled = new();
             foreach (Transform child in transform)
             {
@@ -93,9 +93,9 @@ namespace DalteLix.Map
         {
             this.isOpened = flag;
 
-            foreach (var GameObject in toggledOnOpen)
+            foreach (var toggled in toggledOnOpen)
             {
-                GameObject.SetActive(flag);
+                toggled.SetActive(flag);
             }
         }
 
@@ -112,9 +112,9 @@ namespace DalteLix.Map
             if (instances.Length > 1)
             {
                 Debug.LogError("multiple map instance ??");
-                foreach (var VARIABLE in instances)
+                foreach (var mapInstance in instances)
                 {
-                    Debug.Log($"/!{VARIABLE}", VARIABLE);
+                    Debug.Log($"/!{mapInstance}", mapInstance);
                 }
             }
 
