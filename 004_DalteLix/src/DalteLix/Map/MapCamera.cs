@@ -189,7 +189,7 @@ namespace DalteLix.Map
 
             // Height is fixed at 1080 and width follows the aspect. For example, 2560x1440 gives
             // 1920x1080.
-            var h_res = (int)((float)1080 * w / h);
+            var h_res = (int)(1080f * w / h);
             renderTextureRevealArea = new RenderTexture(h_res, 1080, 0)
             {
                 name = string.Format("RT_{0}x{1}", h_res, 1080),
