@@ -81,21 +81,21 @@ namespace DalteLix.Phyla
 
             if ( ornements.onUnlocked == null )
             {
-                ornements.onUnlocked += cbh;
+                ornements.onUnlocked += onOrnementUnlocked;
             }
 
             if ( featsVillage.onUnlocked == null )
             {
-                featsVillage.onUnlocked += cbi;
+                featsVillage.onUnlocked += onFeatureUnlocked;
             }
         }
 
-        void cbh(VillageOrnement v)
+        void onOrnementUnlocked(VillageOrnement v)
         {
             setDirty("ornements");
         }
 
-        void cbi(GameplayFeatureVillage feature)
+        void onFeatureUnlocked(GameplayFeatureVillage feature)
         {
             Terbosity.flow("feature.unlock", $"village:{feature}");
 
