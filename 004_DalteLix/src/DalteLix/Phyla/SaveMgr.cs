@@ -339,10 +339,10 @@ namespace DalteLix.Phyla
                 fName = save_default_load_editor;
             }
 
-            int d = fName.IndexOf(".");
-            if ( d > 0 )
+            int dotIndex = fName.IndexOf(".");
+            if ( dotIndex > 0 )
             {
-                fName = fName.Substring(0, d);
+                fName = fName.Substring(0, dotIndex);
             }
 
             return fName;
@@ -504,12 +504,12 @@ namespace DalteLix.Phyla
 
         static string getDirectoryFirstFilePath()
         {
-            var firstFileAvailable = getSaveFiles();
-            if ( firstFileAvailable.Length == 0 )
+            var saveFiles = getSaveFiles();
+            if ( saveFiles.Length == 0 )
             {
                 return string.Empty;
             }
-            return firstFileAvailable[0];
+            return saveFiles[0];
         }
 
 
