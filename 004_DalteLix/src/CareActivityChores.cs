@@ -146,19 +146,19 @@ public abstract class CareActivityChores : CareActivityAnimated, iTiniesSavable,
         {
             // Level + 1 is clamped to between 1 and the maximum. With a maximum of 3, level 1
             // becomes 2, and level 3 stays 3.
-            var thisValue = Mathf.Clamp((int)Level + 1, 1, SoilLevelMax);
+            var newLevel = Mathf.Clamp((int)Level + 1, 1, SoilLevelMax);
 
             // The level and cycle are written and the save is marked dirty only when the level
             // actually rises.
             if ((int)Level < SoilLevelMax)
             {
-                ChangeSoilLevel(thisValue);
+                ChangeSoilLevel(newLevel);
                 ChangeSoilCycle(CurrentCycle);
                 SaveMgr.SaveRuntime?.setDirty();
             }
 
             // Visuals are refreshed even when the level is already at its maximum.
-            ShowAllSoilLevelVisuals((SoilLevel)thisValue);
+            ShowAllSoilLevelVisuals((SoilLevel)newLevel);
         }
         else
             ShowAllSoilLevelVisuals(SoilLevel.Slight);
