@@ -187,12 +187,12 @@ public class ArrivalSolver : TiniesVillageObject
 		yield return null;
 
 		var tin = TinySelector.instance.getCurrentTiny();
-		if(@where==null){
+		if(where==null){
 			Debug.LogError("no pivot to spawn to ??", where);
 			yield break;
 		}
 		// Spawns one unit above the pivot.
-		tin.spawnAt((Vector2)@where.position + Vector2.up);
+		tin.spawnAt((Vector2)where.position + Vector2.up);
 	}
 	private void close(string euid){
 		// Closing posts euid plus "_done". filterHistory then skips the event.
@@ -206,8 +206,7 @@ public class ArrivalSolver : TiniesVillageObject
 		if(CareActivitiesShowManager.Instance == null){
 			return null;
 		}
-		var a = CareActivitiesShowManager.Instance.onVillageNarrativeTunnelEnded(value);
-		return a;
+		return CareActivitiesShowManager.Instance.onVillageNarrativeTunnelEnded(value);
 	}
 	// keep only valid events, not already closed
 	public static PostalEvent[] filterHistory(){
