@@ -28,7 +28,7 @@ public class AutoRespawner : TiniesObject
     /// Unity's == null; plain interface values only need the null test.
     /// </summary>
     public bool HasRespawn => (!(currentRespawnPoint is UnityEngine.Object unityObject) || unityObject != null) && currentRespawnPoint != null;
-    public bool IsActiveRespawn(IRespawnPoint b) => HasRespawn && currentRespawnPoint == b;
+    public bool IsActiveRespawn(IRespawnPoint respawnPoint) => HasRespawn && currentRespawnPoint == respawnPoint;
 
     protected override void build()
     {
@@ -90,7 +90,7 @@ public class AutoRespawner : TiniesObject
 
         // Selection waits for the respawn to finish so a revived member can be chosen, and the
         // camera is released only after that.
-        SelectRandomTiny();
+        SelectFirstSelectableTiny();
             
         DeactivateRespawnCam();
     }
@@ -115,7 +115,7 @@ public class AutoRespawner : TiniesObject
     /// <summary>
     /// Takes the first selectable member, not a random one.
     /// </summary>
-    void SelectRandomTiny() 
+    void SelectFirstSelectableTiny() 
         => TinySelector.instance.setControllableSelection(Singleton<TinyTeam>.instance.GetFirstSelectableMember());
 
     public override string stringify()
