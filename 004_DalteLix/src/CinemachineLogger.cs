@@ -29,8 +29,8 @@ public class CinemachineLogger : MonoBehaviour {
         }
     }
 
-    void Log(ICinemachineCamera cam1, ICinemachineCamera cam2) {
+    void Log(ICinemachineCamera incomingCamera, ICinemachineCamera outgoingCamera) {
         // The first event argument is the incoming camera.
-        Debug.Log("[VCAM] *New* active virtual camera: <b>"+ cam1.Name + "</b>", cam1.VirtualCameraGameObject);
+        Debug.Log("[VCAM] *New* active virtual camera: <b>"+ incomingCamera.Name + "</b>", incomingCamera.VirtualCameraGameObject);
     }
 }
