@@ -87,20 +87,20 @@ namespace Tests
 		[Fact]
 		public void TheConnectorComesFromTheSpawnOfTheActiveSave()
 		{
-			Assert.Null(ScreenHomeMenu.sovleConnectorFromActiveSave());
+			Assert.Null(ScreenHomeMenu.solveConnectorFromActiveSave());
 			SaveSlots.create(0, false);
-			var village = ScreenHomeMenu.sovleConnectorFromActiveSave();
+			var village = ScreenHomeMenu.solveConnectorFromActiveSave();
 			Assert.Equal(MiomesStreamer.miome_village, village.Destination);
 			Assert.IsType<InfoConnectorArrival>(village);
 
 			var spawn = GlobalSpawn.Instance.data.spawnData;
 			spawn.miome = "forest_a";
-			Assert.IsNotType<InfoConnectorArrival>(ScreenHomeMenu.sovleConnectorFromActiveSave());
+			Assert.IsNotType<InfoConnectorArrival>(ScreenHomeMenu.solveConnectorFromActiveSave());
 			spawn.arrival = "gate";
-			Assert.Equal("connector>forest_a @gate", ScreenHomeMenu.sovleConnectorFromActiveSave().stringify());
+			Assert.Equal("connector>forest_a @gate", ScreenHomeMenu.solveConnectorFromActiveSave().stringify());
 			// an arrival without its miome leads nowhere
 			spawn.miome = null;
-			Assert.Null(ScreenHomeMenu.sovleConnectorFromActiveSave());
+			Assert.Null(ScreenHomeMenu.solveConnectorFromActiveSave());
 			Assert.True(Logged("null connector from valid spawn data"));
 		}
 

@@ -155,7 +155,7 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
         }
         // The connector is resolved before the mode is set. A save without a usable spawn leaves
         // the menu open with mode None.
-        InfoConnector conn = sovleConnectorFromActiveSave();
+        InfoConnector conn = solveConnectorFromActiveSave();
         if(conn == null)
         {
             Debug.LogWarning("could not use save spawn connector");
@@ -327,7 +327,7 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
             Debug.LogWarning("another biome startup is busy ?");
             return;
         }
-        InfoConnector conn = sovleConnectorFromActiveSave();
+        InfoConnector conn = solveConnectorFromActiveSave();
         Terbosity.flow("home.launch", "launch.game @ " + conn.stringify());
         TinyTeam.Init();
         GuardianData.Instance.injectMandatoryData();
@@ -338,7 +338,7 @@ public class ScreenHomeMenu : TiniesScreenInteractive, IUIComponentMediator, iLa
     /// prefers the arrival connector over the plain one. Spawn data without a miome returns null
     /// and logs errors.
     /// </summary>
-    public static InfoConnector sovleConnectorFromActiveSave() {
+    public static InfoConnector solveConnectorFromActiveSave() {
         GlobalSpawn gs = GlobalSpawn.Instance;
         if(gs == null)
         {
