@@ -70,7 +70,7 @@ public class MapUpdater : TiniesAtom
 
 		if (_cursorPosition != cursor.position)
 		{
-			baseLayer?.RevealAt((Vector2) cursor.position, discoveryRadius);
+			baseLayer?.RevealAt(cursor.position, discoveryRadius);
 			playerLayer?.MovePlayerCursorTo(cursor.position);
 			_cursorPosition = cursor.position;
 		}
