@@ -32,28 +32,28 @@ public class MeldalinDoorWeightSwitch : MeldalinActor<BrainBase>
     protected override void OnTargetAdded(BrainBase brain)
     {
         base.OnTargetAdded(brain);
-        BrainCritterTiny tinies = brain as BrainCritterTiny;
+        BrainCritterTiny tiny = brain as BrainCritterTiny;
         // Brains that are not BrainCritterTiny are ignored and do not count as tinies on.
-        if (null == tinies)
+        if (null == tiny)
         {
             Debug.LogError("not a tiny given ? brain=" + brain, brain);
             return;
         }
-        tiniesOn.Add(tinies);
+        tiniesOn.Add(tiny);
         canTryOpenDoor = true;
     }
 
     protected override void OnTargetRemoved(BrainBase brain)
     {
         base.OnTargetRemoved(brain);
-        BrainCritterTiny tinies = brain as BrainCritterTiny;
-        if (null == tinies)
+        BrainCritterTiny tiny = brain as BrainCritterTiny;
+        if (null == tiny)
         {
             Debug.LogError("not a tiny given ? ", this);
             return;
         }
 
-        tiniesOn.Remove(tinies);
+        tiniesOn.Remove(tiny);
     }
     #endregion
     #region runtime
