@@ -169,7 +169,7 @@ public abstract class OisterActivityBuilding : OisterActivityTrigger
     protected override void validate(bool force = false)
     {
         base.validate(force);
-        bool flag = TinySignature == null;
+        bool noTinySignature = TinySignature == null;
     }
 
     protected sealed override void onMiomeLinked()
@@ -332,12 +332,12 @@ public abstract class OisterActivityBuilding : OisterActivityTrigger
     /// </summary>
     protected bool HasPlayedFirst()
     {
-        string text = building.BuildingSignature.dialog_activity.stump_activity_first;
-        if (string.IsNullOrEmpty(text))
+        string firstDialog = building.BuildingSignature.dialog_activity.stump_activity_first;
+        if (string.IsNullOrEmpty(firstDialog))
         {
             return true;
         }
-        return TiniesDialogMgr.Instance.isDialogPlayed(text);
+        return TiniesDialogMgr.Instance.isDialogPlayed(firstDialog);
     }
 
     /// <summary>

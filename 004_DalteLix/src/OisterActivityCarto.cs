@@ -40,14 +40,14 @@ public class OisterActivityCarto : OisterActivityBuilding
 
     public override string stringify()
     {
-        string text = base.stringify();
+        string result = base.stringify();
         if (SaveMgr.HasSave)
         {
-            text += stringifyFormatStatus(GlobalCartographer.Instance.hasSomethingForCarto(), "+carto.content");
-            text = text + "\ncartographer?" + GlobalCartographer.Instance?.ToString();
+            result += stringifyFormatStatus(GlobalCartographer.Instance.hasSomethingForCarto(), "+carto.content");
+            result = result + "\ncartographer?" + GlobalCartographer.Instance?.ToString();
         }
 
-        return text;
+        return result;
     }
 
 }
