@@ -27,10 +27,9 @@ public class OisterActivityFarming : OisterActivityBuilding
     protected override void reactLordPresence(bool presence)
     {
         base.reactLordPresence(presence);
-        OisterGrowSlot[] array = slots;
-        foreach (OisterGrowSlot oisterGrowSlot in array)
+        foreach (OisterGrowSlot slot in slots)
         {
-            oisterGrowSlot.reactBuildingPlaced(presence);
+            slot.reactBuildingPlaced(presence);
         }
     }
 
