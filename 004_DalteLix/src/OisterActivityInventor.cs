@@ -53,7 +53,7 @@ public class OisterActivityInventor : OisterActivityBuilding
 
     protected override bool EvalMustExpress()
     {
-        if (getAvailablePowerUpgToUnlock() != 0)
+        if (getAvailablePowerUpgToUnlock() != GameplayFeaturePower.none)
         {
             return true;
         }
