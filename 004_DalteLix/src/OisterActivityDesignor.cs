@@ -28,7 +28,7 @@ public class OisterActivityDesignor : OisterActivityBuilding
         base.evalInterruptions();
         if (!SaveViewEvents.IsMoodUnlocked)
         {
-            pileInterruption(GameplayFeatureVillage.villageMood.ToString(), flag: true);
+            pileInterruption(GameplayFeatureVillage.villageMood.ToString(), interrupts: true);
         }
     }
 

@@ -104,9 +104,9 @@ public abstract class OisterActivityTrigger : OisterTouchable
         }
     }
 
-    protected void pileInterruption(string uid, bool flag)
+    protected void pileInterruption(string uid, bool interrupts)
     {
-        if (flag)
+        if (interrupts)
         {
             interruptions.Add(new ActionInterruption(uid));
         }
