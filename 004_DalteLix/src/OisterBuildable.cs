@@ -48,7 +48,7 @@ public class OisterBuildable : OisterBase, iTiniesFactoryObject, IFacebook {
                     // The ghost sub-state reads hasValidPosition, so that field must be set before
                     // VState, as setStateGhosting does.
                     var stghost = hasValidPosition ? "valid" : "notallowed";
-                    Appearance.toggleVisualState(BuildableVisualState.ghost.ToString(), stghost.ToString());
+                    Appearance.toggleVisualState(BuildableVisualState.ghost.ToString(), stghost);
                     break;
                 case BuildableVisualState.active:
                     if (HasVisibleAnim)
@@ -154,8 +154,8 @@ public class OisterBuildable : OisterBase, iTiniesFactoryObject, IFacebook {
         if (bboxCursor != null) return bboxCursor;
         return getBbox();
     }
-    public void setFindable(bool flag) {
-        bbox.setUsable(flag);
+    public void setFindable(bool findable) {
+        bbox.setUsable(findable);
     }
 
     bool _unplacing;
