@@ -184,10 +184,10 @@ public class OisterBuilding : OisterBuildable, iTiniesSavable, selnelix.save.iSa
         if (presence) {
             if ( popcorn != null && HasActivity) {
                 // avoid popping the popcorn in the buildings where the tino is already understood
-                var b = TinySelector.instance.getCurrentTiny();
+                var currentTiny = TinySelector.instance.getCurrentTiny();
                 // The bubble is skipped when the landlord is already selected or is the current
                 // tiny, since the player already sees that tiny.
-                if ( !activity.Landlord.isSelected() && b != activity.Landlord) {
+                if ( !activity.Landlord.isSelected() && currentTiny != activity.Landlord) {
                     // showing the lantern.tico
                     if ( popcorn.IsReadyDelayed && !popcorn.isMaterialized()) { popcorn.materialize(); }
                     // Binding needs an assigned landlord. Without one the bubble can show unbound.
@@ -293,13 +293,13 @@ public class OisterBuildingSaveData: TaveBlobBase {
     public bool canBeColorized() { if (!BuildingSignature.HasColors) { return false; } if ( tintables.Count <= 0) { return false; } return true; }
     
     void applySavedTint() {
-        var p = Tint;
+        var tint = Tint;
 
         Color c;
         // Tint 0 means the signature default. Tint n picks palette colour n-1, so tint 1 gives the
         // first palette entry.
-        if (p == 0) { c = BuildingSignature.tintDefault; }
-        else { c = BuildingSignature.palette.colors[p - 1]; }
+        if (tint == 0) { c = BuildingSignature.tintDefault; }
+        else { c = BuildingSignature.palette.colors[tint - 1]; }
 
         foreach( var t in tintables) { t.color = c; }
     }
