@@ -17,7 +17,7 @@ public class CareActivity_Cleanable : CareActivityChores
         base.validateDataInEditor();
 
         if (minigameCleanable != null)
-            SoilLevelMax = minigameCleanable.SoilVisualLenght;
+            SoilLevelMax = minigameCleanable.SoilVisualLength;
     }
 
     protected override void setupInternalEarly()

@@ -17,7 +17,7 @@ public class OisterMinigame_Cleanable : OisterMinigameVillageQte, ISelectableAbs
     /// <summary>
     /// Bounds the soil levels of CareActivity_Cleanable through validateDataInEditor.
     /// </summary>
-    public int SoilVisualLenght => this.soilVisual.Length;
+    public int SoilVisualLength => this.soilVisual.Length;
 
     [SerializeField, ReadOnly] int qte_needed = 1;
     /// <summary>
