@@ -27,7 +27,7 @@ public class ActivityAction
         verb = ver;
     }
 
-    public string stringfify()
+    public string stringify()
     {
         return $"<{GetType()}>{action}={value}";
     }

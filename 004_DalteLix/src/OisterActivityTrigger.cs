@@ -151,7 +151,7 @@ public abstract class OisterActivityTrigger : OisterTouchable
         }
 
         string blocker = GetActivityCinematicBlockerUid();
-        Terbosity.flow("activity", blocker + (act != null ? " " + act.stringfify() : " run"));
+        Terbosity.flow("activity", blocker + (act != null ? " " + act.stringify() : " run"));
         if (act != null)
         {
             yield return act.exec();
