@@ -83,36 +83,36 @@ public class UIDecoratorMainMenu : UIOverlaySubscreen, IUIDecoratorUpdatable {
 
 
 	protected override UIComponentControllerInput[] GetInputs() {
-		List<UIComponentControllerInput> lsat_inputs = new List<UIComponentControllerInput>();
+		List<UIComponentControllerInput> list_inputs = new List<UIComponentControllerInput>();
 
-		lsat_inputs.AddRange(base.GetInputs());
+		list_inputs.AddRange(base.GetInputs());
 
 		// :: construction mde
 		if (inputs.input_build != null)
-			lsat_inputs.Add(inputs.input_build);
+			list_inputs.Add(inputs.input_build);
 
 		// :: buidable focus
 		if(FocusedBuildable != null) {
 
 			if (FocusedBuildable.onPlacedSpawn != null)
-				lsat_inputs.Add(inputs.input_teleport);
+				list_inputs.Add(inputs.input_teleport);
 
 			if (!FocusedBuildable.Is(MetaType.building)) {
-				lsat_inputs.Add(inputs.input_remove);
+				list_inputs.Add(inputs.input_remove);
 
 			} else if(GlobalVillageFeatures.Instance.featsVillage.isUnlock(GameplayFeatureVillage.villageColoring)) {
 				if ((FocusedBuildable as OisterBuilding).BuildingSignature.HasColors) {
-					lsat_inputs.Add(inputs.input_custom);
+					list_inputs.Add(inputs.input_custom);
 				}
 			}
 		// :: mood
 		} else {
 			// Mood is offered only when no item is focused.
 			if (SaveViewEvents.IsMoodUnlocked && IsHoveringMood)
-				lsat_inputs.Add(inputs.input_mood);
+				list_inputs.Add(inputs.input_mood);
 		}
 
-		return lsat_inputs.ToArray();
+		return list_inputs.ToArray();
 	}
 
 	public override void Init() {
@@ -191,10 +191,10 @@ public class UIDecoratorMainMenu : UIOverlaySubscreen, IUIDecoratorUpdatable {
 	public void OnCameraPositionUpdated(Vector2 cursorPosition) {
 		// Zone first, then item focus, so both labels refresh from the same position.
 		SetZone(TiniesConstructionManager.instance.zones_moods.getUnlockedZoneAtPosition(cursorPosition));
-		refreshCameraFocusBuidlable(cursorPosition);
+		refreshCameraFocusBuildable(cursorPosition);
 	}
 
-	private void refreshCameraFocusBuidlable(Vector2 cursorPosition) {
+	private void refreshCameraFocusBuildable(Vector2 cursorPosition) {
 		// A focused item stays focused while the cursor overlaps it, even over another item. A new
 		// search runs only when nothing is focused.
 		if(FocusedBuildable == null) {
