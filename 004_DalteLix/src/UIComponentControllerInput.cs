@@ -20,9 +20,9 @@ public class UIComponentControllerInput : DalteLix.UIComponent.UIComponent
     /// <summary>
     /// A locked input shows but its button does nothing now.
     /// </summary>
-    public void SetLocked(bool flag)
+    public void SetLocked(bool isLocked)
     {
-        locked = flag;
+        locked = isLocked;
     }
 
     public bool matchInput(InputButtons input)
