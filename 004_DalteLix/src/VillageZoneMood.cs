@@ -76,8 +76,8 @@ public class VillageZoneMood : VillageZoneAtom {
         zone = default;
 
         PolygonCollider2D polygon = getCollider() as PolygonCollider2D;
-        Vector2[] worldPath = polygon != null ? polygon.points : null;
-        if (worldPath == null || worldPath.Length == 0 || vcamera == null) {
+        Vector2[] localPath = polygon != null ? polygon.points : null;
+        if (localPath == null || localPath.Length == 0 || vcamera == null) {
             Debug.LogWarning(name + " framing > needs a polygon and a vcam", this);
             return false;
         }
@@ -88,9 +88,9 @@ public class VillageZoneMood : VillageZoneAtom {
         Vector2 camPos = vcamera.transform.position;
         // The bounds start at the first vertex with zero size, so Encapsulate never pulls in the
         // origin.
-        zone = new Bounds(polygon.transform.TransformPoint(worldPath[0] + polygon.offset), Vector3.zero);
+        zone = new Bounds(polygon.transform.TransformPoint(localPath[0] + polygon.offset), Vector3.zero);
         float requiredCameraZ = 0f;
-        foreach (Vector2 po in worldPath) {
+        foreach (Vector2 po in localPath) {
             Vector2 po_t = polygon.transform.TransformPoint(po + polygon.offset);
             zone.Encapsulate(po_t);
             requiredCameraZ = Mathf.Max(requiredCameraZ,
@@ -242,8 +242,7 @@ public class VillageZoneMood : VillageZoneAtom {
     }
     private MoodOrnamentItem GetOrnement(OrnamentType ot, int itemIndex) {
         var ornamants = GetOrnamentsOfType(ot);
-        var selected = ornamants[itemIndex];
-        return selected;
+        return ornamants[itemIndex];
     }
 
     /**
