@@ -41,11 +41,10 @@ public class UiListPoolable<T> where T : Component {
         T item = GameObject.Instantiate<T>(poolObject,carryTransform);
         item.gameObject.SetActive(true);
 
-        ItemWrapper wrapper = new() {
+        return new() {
             identifier = id,
             item = item
         };
-        return wrapper;
     }
 
     public ItemWrapper Get (string id) {

@@ -245,10 +245,9 @@ public class ZopoPolyStream : TiniesAtom{
 		alive = false;
 	}
 	public override string stringify(){
-		string str = base.stringify()
+		return base.stringify()
 			+ stringifyFormatStatus(this.gameObject.activeInHierarchy, "go.active")
 			+ stringifyFormatStatus(this.alive, "alive")
 			+ "\ncrawlers.local x"+this.localCrawlers.Count;
-		return str;
 	}
 }
