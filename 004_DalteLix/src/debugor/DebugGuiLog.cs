@@ -88,8 +88,8 @@ public class DebugGuiLog : DebugLayerModule
 	////////////////////////////////
 	// DISPLAY CONDITION
 
-	public void setVisibility(bool flag) {
-		showGui = flag;
+	public void setVisibility(bool visible) {
+		showGui = visible;
 	}
 	public bool guiVisible() => showGui;
 

@@ -92,7 +92,7 @@ public abstract class DebugorTab : MonoBehaviour
 		};
 	}
 
-	protected void drawLabel(string label, float w = 300f, float h = 20f, float factor = 1f) {
+	protected void drawLabel(string label, float w = 300f, float h = DebugorDrawHelper.debugorDrawLineHeight, float factor = 1f) {
 		var current = DebugorContainer.Current;
 		// Inside an open container, the container does the layout and w is ignored.
 		if (current != null) { current.label(label, h, factor); } // container cascade

@@ -24,9 +24,9 @@ public class GuiLogs {
 
 	public void forceScrollBottom() {
 		// -20% relative to buffer space
-		var test = lines.Count > (maxSize - (maxSize * .2f));
+		var mustScroll = lines.Count > (maxSize - (maxSize * .2f));
 		// The scroll view clamps this to the bottom of the content.
-		if (test) scroll.y = 9999999f; // force scroll array bottom
+		if (mustScroll) scroll.y = 9999999f; // force scroll array bottom
 	}
 	public void invertBuffer() { _inverted = !_inverted; }
 	public void setMaxLogs(int max) { maxSize = max; }

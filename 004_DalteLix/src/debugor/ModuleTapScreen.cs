@@ -75,15 +75,15 @@ public class ModuleTapScreen : DebugLayerModule
 
 	public void drawGizmos() {
 		Debug.Log(zone);
-		var vitu1 = zone.min;
-		var vitu2 = zone.max;
+		var min = zone.min;
+		var max = zone.max;
 
 		// Converts back to screen px. Debug.DrawLine draws in world space for 3 s.
-		vitu1.x *= Screen.width;
-		vitu1.y *= Screen.height;
-		vitu2.x *= Screen.width;
-		vitu2.y *= Screen.height;
-		Debug.DrawLine(vitu1,vitu2,Color.yellow, 3f);
+		min.x *= Screen.width;
+		min.y *= Screen.height;
+		max.x *= Screen.width;
+		max.y *= Screen.height;
+		Debug.DrawLine(min,max,Color.yellow, 3f);
 	}
 }
 
