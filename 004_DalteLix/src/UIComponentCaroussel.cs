@@ -44,7 +44,7 @@ public class UIComponentCaroussel : UIComponent
 
     public CarousselItemContent[] getContents() => contents;
 
-    public UIComponent GetCurentSlot() => slot;
+    public UIComponent GetCurrentSlot() => slot;
 
     public int CountToggled => contents.Count(c => c.selected);
 

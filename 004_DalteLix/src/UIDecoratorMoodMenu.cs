@@ -91,7 +91,7 @@ public class UIDecoratorMoodMenu : UiDecoratorMenuTabs {
 
 			int activeCount = ActiveMoodTab.caroussel.CountToggled;
 
-			var slot = ActiveMoodTab.caroussel.GetCurentSlot() as UIComponentCarousselItemToggle;
+			var slot = ActiveMoodTab.caroussel.GetCurrentSlot() as UIComponentCarousselItemToggle;
 
 			if (slot.IsLocked()) {
 				Debug.LogWarning("carrous.slot: locked", this);
