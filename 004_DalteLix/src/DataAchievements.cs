@@ -55,9 +55,9 @@ public class DataAchievements : TiniesScriptable
 	{
 		// Searches only the animatics list and returns the first match. Entries that are not
 		// visits are skipped.
-		foreach (DataAchievement animatic2 in animatics)
+		foreach (DataAchievement entry in animatics)
 		{
-			if (animatic2 is TachievementVisit tachievementVisit && tachievementVisit.match(animatic))
+			if (entry is TachievementVisit tachievementVisit && tachievementVisit.match(animatic))
 			{
 				return tachievementVisit;
 			}
