@@ -90,9 +90,8 @@ public abstract class DebugBootOverlay : MonoBehaviour {
     }
 
     private void updateFontSize() {
-        float gem_ratio_160px_per_1920 = 20f/1920;
+        float font_ratio_20px_per_1920 = 20f/1920;
         // Font scales with width: 1920 px gives 20, 1280 px gives 13.
-        var fi = Mathf.FloorToInt(Screen.width * gem_ratio_160px_per_1920);
-        guis.fontSize = fi;
+        guis.fontSize = Mathf.FloorToInt(Screen.width * font_ratio_20px_per_1920);
 	}
 }
