@@ -46,8 +46,8 @@ public abstract partial class DebugLogCatcher : MonoBehaviour
         toggleCanvas(false);
 
         SceneManager.GetActiveScene();
-        bool scn = SceneManager.GetActiveScene() == gameObject.scene;
-        if (scn)
+        bool inActiveScene = SceneManager.GetActiveScene() == gameObject.scene;
+        if (inActiveScene)
         {
             if (builder != null)
             {
@@ -57,7 +57,7 @@ public abstract partial class DebugLogCatcher : MonoBehaviour
 
             if (canvas != null)
             {
-                toggleCanvas(scn);
+                toggleCanvas(inActiveScene);
             }
         }
     }
