@@ -175,8 +175,8 @@ public class DebugTiniesSave : DebugLayerTinies
                 // After a catalog is applied the home menu, if present, is told so it can refresh
                 // from the changed save.
                 f.apply();
-                var tiniesOverlay = TiniesOverlay.get<ScreenHomeMenu>();
-                if (tiniesOverlay != null) { tiniesOverlay.reloadedSave(); }
+                var homeMenu = TiniesOverlay.get<ScreenHomeMenu>();
+                if (homeMenu != null) { homeMenu.reloadedSave(); }
 
                 queryVisibility(false);
             }
