@@ -303,13 +303,13 @@ public class FluidSurfaceVisual : TiniesObjectUpdate
     {
         crawlers.Clear();
 
-        // Despite the names, highest ends as the smallest currentY and lowest as the largest. With
-        // no points they stay at ±infinity.
-        var highest  = float.PositiveInfinity;
-        var lowest  = float.NegativeInfinity;
+        // minY ends as the smallest currentY and maxY as the largest. With no points they stay at
+        // ±infinity.
+        var minY  = float.PositiveInfinity;
+        var maxY  = float.NegativeInfinity;
         for(int i = 0; i < points.Count; i++){
-            highest = Mathf.Min(highest, points[i].currentY);
-            lowest = Mathf.Max(lowest, points[i].currentY);
+            minY = Mathf.Min(minY, points[i].currentY);
+            maxY = Mathf.Max(maxY, points[i].currentY);
         }
 
         // This is half the two box heights combined. With the defaults, (0.5 + 0.8) / 2 = 0.65.
@@ -334,7 +334,7 @@ public class FluidSurfaceVisual : TiniesObjectUpdate
 
             // Skips boxes lying wholly below or wholly above the band spanned by the surface
             // points.
-            if(top.y + offsetSize <= highest || top.y - offsetSize >= lowest)
+            if(top.y + offsetSize <= minY || top.y - offsetSize >= maxY)
                 continue;
 
             crawlers.Add(new CrawlerSnapshot
