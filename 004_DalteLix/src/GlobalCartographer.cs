@@ -125,21 +125,21 @@ public class GlobalCartographer : GlobalFeature
 	/// </summary>
 	public bool CartoSolveNewDiscoveries()
 	{
-		var num = 0;
+		var newAreas = 0;
 		foreach (var area in cairns)
 		{
 			if (CartoSolveArea(area))
 			{
-				num += 1;
+				newAreas += 1;
 			}
 		}
 
-		if (num > 0)
+		if (newAreas > 0)
 		{
-			SaveMgr.SaveActive.setDirty("carto:miomes:x" + num);
+			SaveMgr.SaveActive.setDirty("carto:miomes:x" + newAreas);
 		}
 
-		return num > 0;
+		return newAreas > 0;
 	}
 
 	private bool ObservatorSolveHint(string area)
@@ -159,54 +159,54 @@ public class GlobalCartographer : GlobalFeature
 	/// </summary>
 	public bool ObservatorSolveNewHints()
 	{
-		var num = 0;
+		var newHints = 0;
 		foreach (var area in discovered)
 		{
 			if (ObservatorSolveHint(area))
 			{
-				num += 1;
+				newHints += 1;
 			}
 		}
 
-		if (num > 0)
+		if (newHints > 0)
 		{
-			SaveMgr.SaveActive.setDirty("observator:hints:x" + num);
+			SaveMgr.SaveActive.setDirty("observator:hints:x" + newHints);
 		}
 
-		return num > 0;
+		return newHints > 0;
 	}
 
 	// debug
 
 	public override string stringify()
 	{
-		var a = base.stringify();
+		var text = base.stringify();
 		if (null == discovered)
 		{
-			a += "\n null areas";
+			text += "\n null areas";
 		}
 		else
 		{
-			a += "\n[cairns] x" + cairns.Count;
+			text += "\n[cairns] x" + cairns.Count;
 			foreach (var found in cairns)
 			{
-				a += "\n  found: " + found;
+				text += "\n  found: " + found;
 			}
 
-			a += "\n[discovered] x" + discovered.Count;
+			text += "\n[discovered] x" + discovered.Count;
 			foreach (var dis in discovered)
 			{
-				a += "\n  discovered: " + dis;
+				text += "\n  discovered: " + dis;
 			}
 
-			a += "\n[hints] x" + hinted.Count;
+			text += "\n[hints] x" + hinted.Count;
 			foreach (var hint in hinted)
 			{
-				a += "\n  hinted: " + hint;
+				text += "\n  hinted: " + hint;
 			}
 		}
 
-		return a;
+		return text;
 	}
 
 	public override string ToString()

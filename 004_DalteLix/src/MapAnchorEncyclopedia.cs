@@ -89,17 +89,17 @@ public class MapAnchorEncyclopedia : MapWorldAnchor
 
 	public override string stringify()
 	{
-		var a = base.stringify();
+		var text = base.stringify();
 
 		if (null == GetSignature())
 		{
-			a += "\nNO SIGNATURE";
+			text += "\nNO SIGNATURE";
 		}
 		else
 		{
-			a += "\nsignature: " + GetSignature();
+			text += "\nsignature: " + GetSignature();
 		}
 
-		return a;
+		return text;
 	}
 }
