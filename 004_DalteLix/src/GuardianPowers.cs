@@ -118,8 +118,8 @@ public class GuardianPowers : MonoBehaviour
             {
                 // All three must hold: the job feature is unlocked, at least one fossil is listed,
                 // and every fossil is in the encyclopedia.
-                var nkeys = GlobalGameplayFeatures.Instance;
-                if (!nkeys.featsJobs.isUnlock(power))
+                var features = GlobalGameplayFeatures.Instance;
+                if (!features.featsJobs.isUnlock(power))
                 {
                     return false;
                 }
