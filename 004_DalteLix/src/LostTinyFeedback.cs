@@ -32,7 +32,7 @@ public class LostTinyFeedback : PersistentDisplayable, IChronide
 
     public override UniTask DisplayAsyncAt(Transform target)
     {
-        var un = base.DisplayAsyncAt(target);
+        var displayTask = base.DisplayAsyncAt(target);
 
         fillAnim.Reset();
         fillAnim.Play();
@@ -48,7 +48,7 @@ public class LostTinyFeedback : PersistentDisplayable, IChronide
         SingletonMono<Chronos>.instance.Subscribe(this);
         ActivateStressModeWhenAlmostNoMoreTime().Forget();
 
-        return un;
+        return displayTask;
     }
 
     private async UniTaskVoid ActivateStressModeWhenAlmostNoMoreTime()
