@@ -33,16 +33,16 @@ public class MapAnchorSerial : MapWorldAnchor
 				return null;
 			}
 
-			var unkw = SaveMgr.SaveActive.getCoupleInstance(serial) as TaveUnlockable;
+			var stored = SaveMgr.SaveActive.getCoupleInstance(serial) as TaveUnlockable;
 
-			if (null != unkw)
+			if (null != stored)
 			{
-				return unkw;
+				return stored;
 			}
 
-			if (GetOwner() is iSaveSerializer che)
+			if (GetOwner() is iSaveSerializer serializer)
 			{
-				return che.serialize() as TaveUnlockable;
+				return serializer.serialize() as TaveUnlockable;
 			}
 
 			return null;
@@ -66,8 +66,8 @@ public class MapAnchorSerial : MapWorldAnchor
 	/// </summary>
 	public override bool IsSeen()
 	{
-		var ss = InstanceBlob;
-		return (ss != null && (ss.IsUnlock || ss.seen));
+		var blob = InstanceBlob;
+		return (blob != null && (blob.IsUnlock || blob.seen));
 	}
 
 	/// <summary>
