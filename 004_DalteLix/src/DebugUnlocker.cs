@@ -126,17 +126,17 @@ public static class DebugUnlocker
                 GlobalVillageFeatures.Instance.ornements.unlock((VillageOrnement)allOrnaments.GetValue(i));
                 // Ids use i - 1 with two digits, e.g. i = 1 gives "garland-00", "mobile-00" and
                 // "lamp-00".
-                Encyclopedia.Instance.AddItemByIdendity(new TinyIdentity
+                Encyclopedia.Instance.AddItemByIdentity(new TinyIdentity
                 {
                     meta = MetaType.ornament,
                     sub = "garland-" + (i - 1).ToString("00")
                 });
-                Encyclopedia.Instance.AddItemByIdendity(new TinyIdentity
+                Encyclopedia.Instance.AddItemByIdentity(new TinyIdentity
                 {
                     meta = MetaType.ornament,
                     sub = "mobile-" + (i - 1).ToString("00")
                 });
-                Encyclopedia.Instance.AddItemByIdendity(new TinyIdentity
+                Encyclopedia.Instance.AddItemByIdentity(new TinyIdentity
                 {
                     meta = MetaType.ornament,
                     sub = "lamp-" + (i - 1).ToString("00")

@@ -47,7 +47,7 @@ public class Encyclopedia : SaveBlobBase
     /// <summary>
     /// Adds a page for an identity alone (its signature is looked up when asked).
     /// </summary>
-    public void AddItemByIdendity(TinyIdentity id)
+    public void AddItemByIdentity(TinyIdentity id)
     {
         if (Contains(id)) return;
         pages.Add(new EncyclopedicPage(id));

@@ -80,11 +80,11 @@ public class OisterActivityDesignor : OisterActivityBuilding
             TinyIdentity identity = default(TinyIdentity);
             identity.meta = MetaType.ornament;
             identity.sub = "garland-" + (i - 1).ToString("00");
-            Encyclopedia.Instance.AddItemByIdendity(identity);
+            Encyclopedia.Instance.AddItemByIdentity(identity);
             identity.sub = "mobile-" + (i - 1).ToString("00");
-            Encyclopedia.Instance.AddItemByIdendity(identity);
+            Encyclopedia.Instance.AddItemByIdentity(identity);
             identity.sub = "lamp-" + (i - 1).ToString("00");
-            Encyclopedia.Instance.AddItemByIdendity(identity);
+            Encyclopedia.Instance.AddItemByIdentity(identity);
         }
     }
 
