@@ -157,13 +157,13 @@ public abstract class CareActivityVillageEvent : CareActivityEvent
     protected void StartVillageEventMusic()
     {
         Debug.Log("[VillageEvent] StartVillageEventMusic");
-        FmodWrapper.Instance.SetVillageEvent(FmodWrapper.VollageEvents.CO10);
+        FmodWrapper.Instance.SetVillageEvent(FmodWrapper.VillageEvents.CO10);
     }
 
     protected void StopVillageEventMusic()
     {
         Debug.Log("[VillageEvent] StopVillageEventMusic");
-        FmodWrapper.Instance.SetVillageEvent(FmodWrapper.VollageEvents.None);
+        FmodWrapper.Instance.SetVillageEvent(FmodWrapper.VillageEvents.None);
     }
 
     protected void LaunchVillageFeatureSFX()

@@ -30,13 +30,13 @@ public class FmodWrapper : MonoBehaviour
     /// <summary>
     /// The music layers of the village events.
     /// </summary>
-    public enum VollageEvents
+    public enum VillageEvents
     {
         None,
         CO10,
     }
 
-    private VollageEvents villageEvent;
+    private VillageEvents villageEvent;
     public struct MusicParams
     {
         public FMODBiome biomeName;
@@ -111,7 +111,7 @@ public class FmodWrapper : MonoBehaviour
     /// <summary>
     /// The village music plays the layer of that event (None: the village's own).
     /// </summary>
-    public void SetVillageEvent(VollageEvents ev)
+    public void SetVillageEvent(VillageEvents ev)
     {
         villageEvent = ev;
     }
