@@ -21,18 +21,18 @@ public class TachievementBook : DataAchievement
 			TiniesAchievements.log("book:no page?", this);
 			return false;
 		}
-		int num = 0;
+		int knownCount = 0;
 		SignatureEncyclopedia[] pages = book.Pages;
-		foreach (SignatureEncyclopedia signatureEncyclopedia in pages)
+		foreach (SignatureEncyclopedia page in pages)
 		{
-			if (!Encyclopedia.Instance.Contains(signatureEncyclopedia))
+			if (!Encyclopedia.Instance.Contains(page))
 			{
-				// Stops at the first unknown page. num counts the pages known before it, so "2/5"
-				// means the third page is missing.
-				TiniesAchievements.log("book.unknown(yet) : " + signatureEncyclopedia + " " + num + "/" + book.Pages.Length, this);
+				// Stops at the first unknown page. knownCount counts the pages known before it, so
+				// "2/5" means the third page is missing.
+				TiniesAchievements.log("book.unknown(yet) : " + page + " " + knownCount + "/" + book.Pages.Length, this);
 				return false;
 			}
-			num++;
+			knownCount++;
 		}
 		return true;
 	}
