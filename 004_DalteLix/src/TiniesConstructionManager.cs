@@ -414,10 +414,10 @@ public class TiniesConstructionManager : TiniesMiomeObject
     public ConstructionNavNode CreateBuildableRootNode(OisterBuildable buildable)
     {
         ConstructionNavNode node = new ConstructionNavNode(buildable.transform.position);
-        NodeItemType result = buildable is OisterBuilding ? NodeItemType.building : NodeItemType.platform;
+        NodeItemType itemType = buildable is OisterBuilding ? NodeItemType.building : NodeItemType.platform;
         // The item key is the hash of the serial uid, the same value getObjectIDHash returns for
         // this object.
-        node.AddItem(buildable.GetSerialUid().GetHashCode(), buildable.GetSerialUid(), result, true);
+        node.AddItem(buildable.GetSerialUid().GetHashCode(), buildable.GetSerialUid(), itemType, true);
         navGraph.AddNode(node, false);
 
         return node;
@@ -462,8 +462,7 @@ public class TiniesConstructionManager : TiniesMiomeObject
     Vector2 GetNormal(Vector2 a, Vector2 b)
     {
         // Rotates the direction 90 degrees counterclockwise. The result is zero when a equals b.
-        Vector2 vec = Vector2.Perpendicular((b - a).normalized);
-        return vec;
+        return Vector2.Perpendicular((b - a).normalized);
     }
     /// <summary>
     /// Absolute angle of the segment (a, b) relative  to the x axis
