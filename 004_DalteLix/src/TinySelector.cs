@@ -136,7 +136,7 @@ public class TinySelector : TiniesObject
 		// Unqueueing checks both.
 		if (target is ISelectableAbsorb absorb)
 		{
-			absorbs.queueSelection(target as ISelectableAbsorb);
+			absorbs.queueSelection(absorb);
 			onSelectionChanged?.Invoke(absorb);
 		}
 		else if (target is ISelectableControllable controls)
