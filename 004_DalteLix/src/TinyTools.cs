@@ -18,7 +18,7 @@ public static class TinyTools
         GameObject[] roots = context.scene.GetRootGameObjects();
         List<T> list = new List<T>();
         for (int index = 0; index < roots.Length; ++index)
-            list.AddRange((IEnumerable<T>) roots[index].GetComponentsInChildren<T>(true));
+            list.AddRange(roots[index].GetComponentsInChildren<T>(true));
         return list.ToArray();
     }
 
@@ -31,7 +31,7 @@ public static class TinyTools
         GameObject[] roots = context.scene.GetRootGameObjects();
         List<MonoBehaviour> monoBehaviourList = new List<MonoBehaviour>();
         for (int index = 0; index < roots.Length; ++index)
-            monoBehaviourList.AddRange((IEnumerable<MonoBehaviour>) roots[index].GetComponentsInChildren<MonoBehaviour>());
+            monoBehaviourList.AddRange(roots[index].GetComponentsInChildren<MonoBehaviour>());
         List<T> result = new List<T>();
         for (int index = 0; index < monoBehaviourList.Count; ++index)
         {
