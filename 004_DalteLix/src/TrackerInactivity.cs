@@ -132,8 +132,7 @@ public class TrackerInactivity : TiniesObjectUpdateOptIn, ISelectableJoy
             // The first idle tick after activity reports false once. Later ticks only accumulate.
             if (timer<=0)
                 OnActivityChanged?.Invoke(false);
-            float add = freqToTime() ;
-            timer +=  add ; //s
+            timer +=  freqToTime() ; //s
             // Each candidate fires at most once per stretch, on the first tick where the timer
             // exceeds its target.
             foreach (var kvp in candidates){
