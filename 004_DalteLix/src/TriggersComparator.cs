@@ -138,10 +138,10 @@ public class TriggersComparator {
                     }
                     continue;
                 }
-                bool issss = false; 
+                bool isInArea = false; 
                 // An unusable zone counts as not overlapping, so an existing overlap with it ends.
                 if (zone.IsUsable()) {
-                    issss = zone.inArea(reactorBoundings);
+                    isInArea = zone.inArea(reactorBoundings);
                 }
                 if (_verbose) {
                     Debug.Log(string.Format("reactorBox:{0}(usable?{1})" +
@@ -150,20 +150,20 @@ public class TriggersComparator {
                                             "\tISS?<b>{4}</b>", 
                                             reactorBoundings, reactorBoundings.isUsable(), 
                                             zone,  zone.IsUsable(), 
-                                            issss), 
+                                            isInArea), 
                         zone as UnityEngine.Component);
                 }
                 bool was = reactorArea.overlapAreas.Contains(zone);
-                if (was != issss) {
+                if (was != isInArea) {
                     if (_verbose) {
-                        Debug.Log($"OVERLAP.EVENT\twas?{was} & iss?{issss}");
+                        Debug.Log($"OVERLAP.EVENT\twas?{was} & iss?{isInArea}");
                     }
-                    if (!was & issss) {
+                    if (!was & isInArea) {
                         if (_verbose) {
                             Debug.Log(reactorArea.reactor+ " <color=green>starts</color> overlaps /w area : "+ zone, zone as UnityEngine.Component);
                         }
                         reactorArea.onOverlapStarted(zone);
-                    } else if (was && !issss) {
+                    } else if (was && !isInArea) {
                         if (_verbose) {
                             Debug.Log(reactorArea.reactor+ " <b>ended</b> overlap /w area : "+ zone, zone as UnityEngine.Component);
                         }
