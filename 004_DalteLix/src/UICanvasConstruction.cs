@@ -283,8 +283,7 @@ public abstract class UICanvasConstruction : UIOverlaySubscreen {
 		return slot_current;
 	}
 	protected virtual ConstructionPresetPosition solveNextSlot(int direction) {
-		var sot = TiniesConstructionManager.instance.presets.getNextAvailable(GetMeta(), direction, slot_current);
-		return sot;
+		return TiniesConstructionManager.instance.presets.getNextAvailable(GetMeta(), direction, slot_current);
 	}
 
 	private void UnfocusBuilder() {
@@ -401,13 +400,13 @@ public abstract class UICanvasConstruction : UIOverlaySubscreen {
 
 		this.SendNotification("HideAndLock");
 		var time = Time.time;
-		float _dt = 0;
+		float previousDt = 0;
 		while (!building.IsStateConstructed) {
 			float dt = Time.time - time;
-			if (((int)_dt) != ((int)dt)) {
+			if (((int)previousDt) != ((int)dt)) {
 				Debug.Log(" ... " + dt, this);
 			}
-			_dt = dt;
+			previousDt = dt;
 			yield return null;
 		}
 
@@ -471,9 +470,9 @@ public abstract class UICanvasConstruction : UIOverlaySubscreen {
 		// Moves only when the next slot differs from the current one. Otherwise the input falls
 		// through to the base.
 		if (joy == InputJoystickSide.LEFT && CanChangeSlot()) {
-			var sot = solveNextSlot(direction);
-			if (sot != this.slot_current) {
-				selectSlot(sot);
+			var slot = solveNextSlot(direction);
+			if (slot != this.slot_current) {
+				selectSlot(slot);
 				return true;
 			}
 		}
